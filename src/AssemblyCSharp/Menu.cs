@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleJSON;
+using Object = UnityEngine.Object;
+using System;
+
+using Random = UnityEngine.Random;
+
+using DictionaryToxic = System.Collections.Generic.Dictionary<string, object>;
+using ListToxic = System.Collections.Generic.List<object>;
+using UnityEngine.EventSystems;
+
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// Holds no state or members; constructing it has no effect.
+	/// </summary>
+	public class Menu
+	{
+		public Menu ()
+		{
+		}
+
+
+	}
+}
