@@ -15,6 +15,10 @@ public class AdManager : MonoBehaviour
     private static List<OnADUpdateMethod> mADUpdateListeners = new List<OnADUpdateMethod>();
     public const int AD_GAME_BOTTOM_BANNER = 0x1EEC;
     public const int AD_START_GAME_FULL_SCREEN = 0x1EF2;
+    /// <summary>
+    /// The full-screen ad shown when "next" is pressed on the Complete screen.
+    /// </summary>
+    public const int BIG_INSERTAD_POS_COMPLETE_CLICK_NEXT = AD_GAME_LEVEL_OVER_FULLSCREEN;
     private static bool RewardVedioReady = false;
     public static int REWARD_VIDEO_STATE_READY = 0;
     public static int REWARD_VIDEO_STATE_FINISH = 1;

@@ -400,6 +400,11 @@ public class ResourceDef
     public const string COMMON_DIR = "UIRes/Common/";
 
     /// <summary>
+    /// Layers pushed by name (GameMain.PushLayer) are the prefabs in this folder.
+    /// </summary>
+    public const string LAYER_DIR = "UIRes/Layer/";
+
+    /// <summary>
     /// Sound names; each must match the audio asset name exactly.
     /// </summary>
     public const string MUSIC_HOME_BGM = "home_bgm";

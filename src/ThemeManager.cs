@@ -19,6 +19,17 @@ public class ThemeManager : MonoBehaviour
     public GameMain m_GameMain;
 
     public const int LOCAL_THEME_COUNT = 9;
+
+    /// <summary>
+    /// Theme states as stored in "gd_theme_state"; the values are ThemeItem's STATE_ codes.
+    /// </summary>
+    public enum ThemeState
+    {
+        UNLOCK = ThemeItem.STATE_OWN,
+        UNLOCK_FOR_SUBSCRIPTION = ThemeItem.STATE_LOCK,
+        CURRENT = ThemeItem.STATE_SELECTED,
+        SELECTABLE = ThemeItem.STATE_NEW_UNLOCK
+    }
     
     public delegate void OnThemeChange(int themeId);
 
