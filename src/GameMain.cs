@@ -18,6 +18,7 @@ public class GameMain : MonoBehaviour {
 	/// Seconds the start-game ad may take to load before it is given up.
 	/// </summary>
 	public const float START_AD_WAIT_TIME = 5f;
+	private const string SIGN_IN_SHOW_DAYHASH = "sign_in_show_dayhash";
 
 	public static AudioSource m_BgmAudioSource;
 	public static AudioSource m_SoundAudioSource;
@@ -61,7 +62,10 @@ public class GameMain : MonoBehaviour {
 		BillingManager.CheckSubsReward(this);
 		PromotionalGift.CheckGiftConfig(this);
 		Dialog signIn = null;
-		if (!HasSignedInToday()) {
+		GameData data = GameData.GetInstance();
+		// Once a day: closing the dialog without the reward also counts as shown.
+		if (!HasSignedInToday() && data.GetInt(SIGN_IN_SHOW_DAYHASH) != PropUtil.GetTodayHash()) {
+			data.SetInt(SIGN_IN_SHOW_DAYHASH, PropUtil.GetTodayHash());
 			signIn = SignInDialog.ShowSigninRewardDialog(this, OnStartDialogClosed);
 		}
 		if (signIn == null) {

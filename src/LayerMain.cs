@@ -38,7 +38,13 @@ public class LayerMain : MonoBehaviour {
 		PopLayer();
 	}
 
+	/// <summary>
+	/// A plain layer closes with its "close" button.
+	/// </summary>
 	public virtual void OnClick(GameObject go) {
+		if (go.name == "close" && CanClick()) {
+			PopLayer();
+		}
 	}
 
 	/// <summary>

@@ -216,7 +216,7 @@ namespace UnityEngine {
 		// Input.GetKeyDown(KeyCode.Escape) is true during the next frame only.
 		public static void PressEscape() { sEscapeFrame = sFrame + 1; }
 
-		// One line per visible object that shows something: `name [button] "text"`, two spaces per depth level.
+		// One line per visible object that shows something (`name [button] "text"`) or holds one, two spaces per depth level.
 		public static string Screen() {
 			StringBuilder sb = new StringBuilder();
 			foreach (Transform root in sRoots.ToArray()) {
@@ -225,31 +225,37 @@ namespace UnityEngine {
 			return sb.ToString().TrimEnd('\n');
 		}
 
-		static void ScreenLines(GameObject go, int depth, StringBuilder sb) {
+		// Writes the lines of go's subtree; an object is named when it or something under it shows.
+		static bool ScreenLines(GameObject go, int depth, StringBuilder sb) {
 			if (!go.mActiveSelf) {
-				return;
+				return false;
 			}
 			Text text = go.GetComponent<Text>();
 			Button button = go.GetComponent<Button>();
 			InputField input = go.GetComponent<InputField>();
 			string label = input != null && input.mEnabled ? input.text : text != null && text.mEnabled ? text.text : null;
 			bool isButton = button != null && button.mEnabled;
-			if (isButton || input != null && input.mEnabled || !string.IsNullOrEmpty(label)) {
-				sb.Append(' ', depth * 2).Append(go.name);
-				if (isButton) {
-					sb.Append(" [button]");
-				}
-				if (input != null && input.mEnabled) {
-					sb.Append(" [input]");
-				}
-				if (!string.IsNullOrEmpty(label)) {
-					sb.Append(" \"").Append(label.Replace("\n", "\\n")).Append('"');
-				}
-				sb.Append('\n');
-			}
+			int at = sb.Length;
+			bool shown = false;
 			foreach (Transform child in go.mTransform.mChildren.ToArray()) {
-				ScreenLines(child.mGameObject, depth + 1, sb);
+				shown |= ScreenLines(child.mGameObject, depth + 1, sb);
 			}
+			if (!shown && !isButton && !(input != null && input.mEnabled) && string.IsNullOrEmpty(label)) {
+				return false;
+			}
+			StringBuilder line = new StringBuilder();
+			line.Append(' ', depth * 2).Append(go.name);
+			if (isButton) {
+				line.Append(" [button]");
+			}
+			if (input != null && input.mEnabled) {
+				line.Append(" [input]");
+			}
+			if (!string.IsNullOrEmpty(label)) {
+				line.Append(" \"").Append(label.Replace("\n", "\\n")).Append('"');
+			}
+			sb.Insert(at, line.Append('\n').ToString());
+			return true;
 		}
 
 		// Destroys every scene object at once and starts the clock, the prefs and the caches afresh.
