@@ -36,7 +36,7 @@ public class RewardPropUtil : MonoBehaviour
         // inclusive.
         int randomValue = UnityEngine.Random.Range(1, 100);
         Debug.Log("抽奖randomValue = " + randomValue);
-        if (!timeEnable)
+        if (timeEnable)
         {
             // The three-way split uses the countdown rates as cumulative thresholds: 1..30 and
             // 31..50 take the first two branches, 51..99 the last.
@@ -44,7 +44,7 @@ public class RewardPropUtil : MonoBehaviour
                 REWARD_PROP.PropTime : randomValue <= PROP_REWARD_RATE_HINT ?
                     REWARD_PROP.PropShuffle : REWARD_PROP.PropHint;
         }
-        // A single threshold of 60: values 1..60 take the first branch and 61..99 the second.
-        return randomValue <= PROP_WHITOUT_TIME_REWARD_RATE_HINT ? REWARD_PROP.PropShuffle : REWARD_PROP.PropHint;
+        // A single threshold of 40: values 1..40 take the first branch and 41..99 the second.
+        return randomValue <= PROP_WHITOUT_TIME_REWARD_RATE_SHUFFLE ? REWARD_PROP.PropShuffle : REWARD_PROP.PropHint;
     }
 }

@@ -98,9 +98,8 @@ public class ThemeManager : MonoBehaviour
     public static void OnChangeThemeSprite(int themeId, GameObject go)
     {
         Sprite sprite;
-        // This uses the item count as the built-in cutoff, unlike OnChangeTheme, which uses
-        // LOCAL_THEME_COUNT.
-        if (themeId < mAllThemeItems.Count)
+        // Built-in art below LOCAL_THEME_COUNT, as in OnChangeTheme; higher ids from bundles.
+        if (themeId < LOCAL_THEME_COUNT)
         {
             sprite = ResourceManager.LoadSprite("UIRes/Theme/b" + themeId, true);
         }

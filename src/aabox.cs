@@ -49,9 +49,9 @@ public class AABox : MonoBehaviour
 		float minDistance = float.MaxValue;
 		Vector2 normal = Vector2.zero;
 
-		// Integer division halves the size, so odd widths lose half a unit.
-		float distance = IntervalDistance(x1:mPosition.x - m_Width / 2, x2:mPosition.x + m_Width / 2,
-			x3:other.mPosition.x - other.m_Width / 2, x4:other.mPosition.x + other.m_Width / 2);
+		// Halves the size in floats, so odd widths keep their half unit.
+		float distance = IntervalDistance(x1:mPosition.x - m_Width / 2f, x2:mPosition.x + m_Width / 2f,
+			x3:other.mPosition.x - other.m_Width / 2f, x4:other.mPosition.x + other.m_Width / 2f);
 		// A non-negative gap on either axis means the boxes do not overlap.
 		if (distance >= 0f) {
 			return false;
@@ -59,8 +59,8 @@ public class AABox : MonoBehaviour
 		minDistance = Mathf.Abs(distance);
 		normal.Set(minDistance, 0f);
 
-		distance = IntervalDistance(x1:mPosition.y - m_Height / 2, x2:mPosition.y + m_Height / 2,
-			x3:other.mPosition.y - other.m_Height / 2, x4:other.mPosition.y + other.m_Height / 2);
+		distance = IntervalDistance(x1:mPosition.y - m_Height / 2f, x2:mPosition.y + m_Height / 2f,
+			x3:other.mPosition.y - other.m_Height / 2f, x4:other.mPosition.y + other.m_Height / 2f);
 		if (distance >= 0f) {
 			return false;
 		}
