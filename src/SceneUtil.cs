@@ -7,12 +7,16 @@ using UnityEngine.Events;
 /// </summary>
 public class SceneUtil {
 	/// <summary>
-	/// The first descendant of parent named name, depth first, inactive ones included; null when
+	/// parent itself when it has that name (PropUtil.SetHintPriceText hands the price text itself
+	/// on), else the first descendant named name, depth first, inactive ones included; null when
 	/// there is none.
 	/// </summary>
 	public static GameObject FindChild(GameObject parent, string name) {
 		if (parent == null) {
 			return null;
+		}
+		if (parent.name == name) {
+			return parent;
 		}
 		Transform child = FindDescendant(parent.transform, name);
 		return child == null ? null : child.gameObject;

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using Com.FQ.AdSdk;
 using UnityEngine;
 
@@ -14,8 +16,17 @@ static class Game {
 		dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "crossword-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
 		Player.Reset();
+		// Statics a new app process starts without: purchases begun and the gift bundle's readiness.
+		Array.Clear(BillingManager.m_UserBuy);
+		typeof(PromotionalGift).GetField("m_IsReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		GameMain game = new GameObject("GameMain").AddComponent<GameMain>();
 		Player.Run(1f);
+		// The gift bundle is checked and downloaded on worker threads, which the console player's real
+		// second lets finish: frames without game time until it is ready, and a few more for a second check.
+		for (int i = 0; i < 2000 && (!PromotionalGift.IsReady() || i < 20); i++) {
+			Thread.Sleep(1);
+			Player.Step(0);
+		}
 		return game;
 	}
 

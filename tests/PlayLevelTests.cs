@@ -1,0 +1,210 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayLevelTests {
+	static GameData Data { get { return GameData.GetInstance(); } }
+
+	// Home's play after `finished` levels; guides of later levels marked seen unless asked for.
+	static GameMain Play(int finished, bool guides = false) {
+		GameMain game = Game.Start();
+		Game.Click("close");
+		Data.SetInt("level_finish", finished);
+		if (!guides) {
+			foreach (string key in new[] { "guide_theme_unlock_1", "guide_theme_unlock_2", "guide_daily_challenge", "guide_special_prop", "guide_extra_words" }) {
+				Data.SetBool(key, true);
+			}
+		}
+		Game.Click("play", 2f);
+		return game;
+	}
+
+	static void Swipe(string word, float seconds = 1f) {
+		Assert.True(Player.PointerDown(word.Substring(0, 1)));
+		for (int i = 1; i < word.Length; i++) {
+			Player.PointerEnter(word.Substring(i, 1));
+		}
+		Player.PointerUp(word.Substring(word.Length - 1));
+		Player.Run(seconds);
+	}
+
+	static string LastSound() {
+		return GameMain.m_SoundAudioSource.played.Last();
+	}
+
+	static CrosswordMain Crossword(GameMain game) {
+		return game.transform.Find("Crossword").GetComponent<CrosswordMain>();
+	}
+
+	static int Shown(GameMain game) {
+		return Crossword(game).m_Panel.GetComponentsInChildren<LetterCell>().Count(c => c.letterState != LetterState.Hidden);
+	}
+
+	[Fact]
+	public void FoundWordIsRevealedAndSavedAndReportsExistWhenSpelledAgain() {
+		GameMain game = Play(0);
+		Assert.Equal("GuideNewPlayer", Game.Top(game));
+		Game.Click("btn_gotit");
+		Assert.True(Data.GetBool("guide_new_player"));
+		Assert.Contains("title \"LEVEL 1\"", Player.Screen());
+
+		Player.PointerDown("c");
+		Player.PointerEnter("a");
+		Assert.Contains("CurrentWord \"CA\"", Player.Screen());
+		Player.PointerEnter("t");
+		Player.PointerUp("t");
+		Player.Run(1f);
+		Assert.Equal("spell_correct", LastSound());
+		Assert.DoesNotContain("CurrentWord", Player.Screen());
+		Assert.Equal(3, Shown(game));
+		Assert.Contains("letter \"T\"", Player.Screen());
+		Assert.Equal("cat", Data.GetString("last_level_selected_words"));
+
+		Swipe("cat");
+		Assert.Equal("spell_word_exist", LastSound());
+		Assert.Equal("cat", Data.GetString("last_level_selected_words"));
+		Assert.Equal("Crossword", Game.Top(game));
+	}
+
+	[Fact]
+	public void WrongWordBreaksTheCombo() {
+		Play(1);
+		Swipe("eat");
+		Swipe("tae");
+		Assert.Equal("spell_error", LastSound());
+		Swipe("tea", 0.5f);
+		Assert.Contains("score \"2\"", Player.Screen());
+	}
+
+	[Fact]
+	public void ComboScoreAddsUpAndTheChapterEndPaysItsReward() {
+		GameMain game = Play(3);
+		Swipe("top");
+		Swipe("stop", 0.5f);
+		Assert.Contains("score \"4\"", Player.Screen());
+		Assert.Contains("combo_word \"Great!\"", Player.Screen());
+
+		Player.Run(2f);
+		Assert.Equal("Complete", Game.Top(game));
+		Assert.Equal(4, Data.GetInt("level_finish"));
+		Assert.Contains("score \"4\"", Player.Screen());
+		Assert.Equal(4, Data.GetInt("total_score"));
+		Player.Run(5f);
+		Assert.Equal(1f, game.GetComponentInChildren<CompleteMain>().m_Bar.fillAmount);
+		Assert.Contains("coin_text3 \"20\"", Player.Screen());
+		Assert.Equal(145, Data.GetInt("coins"));
+
+		Game.Click("next");
+		Assert.Equal(145, Data.GetInt("coins"));
+		Assert.Contains("title \"LEVEL 5\"", Player.Screen());
+	}
+
+	[Fact]
+	public void BonusWordIsStoredListedAndPaysItsCoinAtCompletion() {
+		GameMain game = Play(1, true);
+		Swipe("ate");
+		Swipe("ate");
+		Assert.Equal("ate", Data.GetStringInArray("level_extra_words", 2));
+		Assert.Equal(1, Data.GetIntInArray("level_extra_word_count", 2));
+		Assert.Equal(new[] { "FirstShow", "ShowUpAgain" }, SceneUtil.FindChild(game.gameObject, "extra_words").GetComponent<Animator>().triggers);
+		Player.Run(1f);
+		Assert.Equal("GuideExtraWords", Game.Top(game));
+		Game.Click("btn_positive");
+
+		Game.Click("extra_words");
+		Assert.Equal("ExtraWords", Game.Top(game));
+		Assert.Contains("Text1 \"ATE\"", Player.Screen());
+		Game.Click("close");
+		Assert.Equal(125, Data.GetInt("coins"));
+		Swipe("tea");
+		Swipe("eat");
+		Assert.Equal(126, Data.GetInt("coins"));
+		Assert.Equal(0, Data.GetIntInArray("level_extra_word_count", 2));
+	}
+
+	[Fact]
+	public void SpecialWordAsLastWordFliesItsCoinsBeforeCompletion() {
+		GameMain game = Play(4);
+		Swipe("rate");
+		// Without waiting for the last coin the result screen would be up a second after the word.
+		Swipe("tear", 1.6f);
+		Assert.True(Data.GetBoolInArray("level_special_word_coin_collected", 5));
+		Assert.Equal("Crossword", Game.Top(game));
+		Player.Run(3f);
+		Assert.Equal(129, Data.GetInt("coins"));
+		Assert.Equal("Complete", Game.Top(game));
+	}
+
+	[Fact]
+	public void LevelRestartsWithItsFoundWordsAndHints() {
+		GameMain game = Play(0);
+		Game.Click("btn_gotit");
+		Swipe("cat");
+		Game.Click("hint");
+		Assert.Equal(25, Data.GetInt("coins"));
+		Assert.Equal(4, Shown(game));
+
+		game = Game.Start(Game.DataFolder);
+		Game.Click("play", 2f);
+		Assert.Equal("Crossword", Game.Top(game));
+		Assert.Equal(4, Shown(game));
+		Assert.Equal(LetterState.Hint, Crossword(game).m_Panel.GetComponentsInChildren<LetterCell>().First(c => c.row == 0).letterState);
+		Swipe("act");
+		Assert.Equal(1, Data.GetInt("level_finish"));
+	}
+
+	[Fact]
+	public void PlayingTheHeldLevelAgainResumesIt() {
+		GameMain game = Play(0);
+		Game.Click("btn_gotit");
+		Swipe("cat");
+		LetterCell cell = Crossword(game).m_Panel.GetComponentInChildren<LetterCell>();
+		game.PlayNextLevel();
+		Player.Run(1f);
+		Assert.Equal("Crossword", Game.Top(game));
+		Assert.True(cell != null);
+		Assert.True(Crossword(game).m_Keyboard.isGameReady);
+		Assert.Equal(3, Shown(game));
+	}
+
+	[Fact]
+	public void FromLevel9TheScoreGoesToThePiggyBankThenNextPlaysOn() {
+		GameMain game = Play(8);
+		Swipe("top");
+		Swipe("stop", 2f);
+		Assert.Equal("PiggyBankDialog", Game.Top(game));
+		Player.Run(4f);
+		Assert.Equal(2, Data.GetInt("piggy_bank_coin"));
+		Assert.Equal("PiggyBankComplete", Game.Top(game));
+		Assert.Contains("btn_ok", Player.Screen());
+		Game.Click("btn_ok", 2f);
+		Assert.Equal("Complete", Game.Top(game));
+		Game.Click("next");
+		// Only a chapter's last level (progress 100) pays a reward.
+		Assert.Equal(125, Data.GetInt("coins"));
+		Assert.Contains("title \"LEVEL 10\"", Player.Screen());
+	}
+
+	[Fact]
+	public void LastLevelEndsInTheComingSoonDialog() {
+		GameMain game = Play(39);
+		Swipe("rate");
+		Swipe("tear", 5f);
+		Player.Run(5f);
+		Game.Click("btn_ok", 2f);
+		Game.Click("next");
+		Assert.Equal("ComingSoonDialog", Game.Top(game));
+		Game.Click("btn_positive");
+		Assert.Equal("Home", Game.Top(game));
+	}
+
+	[Fact]
+	public void ShuffleReordersTheKeyboard() {
+		GameMain game = Play(3);
+		Keyboard keyboard = Crossword(game).m_Keyboard;
+		string before = keyboard.letters;
+		Game.Click("shuffle");
+		Assert.NotEqual(before, keyboard.letters);
+		Assert.Equal(keyboard.letters, string.Concat(Enumerable.Range(0, 4).Select(i => keyboard.transform.GetChild(i).name)));
+	}
+}
