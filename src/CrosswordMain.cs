@@ -894,6 +894,8 @@ public class CrosswordMain : LayerMain {
 			ValratorChestController valratorChestController = mValratorChest.GetComponent<ValratorChestController>();
 			valratorChestController.playAnim();
 		}
+		// Coins redeemed in the support dialog are handed over once its dialogs have closed.
+		SupportMain.CheckRedeem(m_GameMain, OnRedeem);
 	}
 
 	/// <summary>

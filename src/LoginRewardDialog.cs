@@ -58,6 +58,8 @@ public class LoginRewardDialog : Dialog
 		dialog.m_GameMain = gameMain;
         mhasOtherDialog = hasOtherDialog;
         mChestIndex = chestIndex;
+        // A new dialog draws anew: the reward cached for the last chest is cleared.
+        LuckyConfig.mRewardBean = null;
         return dialog;
     }
 

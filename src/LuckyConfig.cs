@@ -17,7 +17,7 @@ public class LuckyConfig
     {
 		SetRewardsList (chestIndex);
 		// The first pick is cached in a static field, so later calls return the same reward
-		// whatever chestIndex is passed, until mRewardBean is reset.
+		// whatever chestIndex is passed, until mRewardBean is reset (each new LoginRewardDialog does).
 		if (mRewardBean != null) {
 			return mRewardBean;
 		}

@@ -61,9 +61,8 @@ public class MenuMain : Dialog {
                 break;
             case "challenge_unlock":
                 GeneralDialog comingSoonDialog = GeneralDialog.ShowGeneralDialog("ComingSoonDialog", m_GameMain);
-                // The shown unlock text is fixed and does not follow the threshold of 6 checked in
-                // OnShow.
-                SceneUtil.SetText(SceneUtil.FindChild(comingSoonDialog.gameObject, "content"), "Unlock at Lv 11!");
+                // The unlock level follows the threshold of 6 finished levels checked in OnShow.
+                SceneUtil.SetText(SceneUtil.FindChild(comingSoonDialog.gameObject, "content"), "Unlock at Lv " + (KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL + 1) + "!");
                 comingSoonDialog.listener = delegate(Dialog dialog2, GameObject gameObject) {
                     switch (gameObject.name) {
                         case "btn_positive":

@@ -113,6 +113,9 @@ public class SettingsMain : Dialog {
                 PopLayer();
                 ShowAboutUsDialog();
                 break;
+            case "support":
+                ShowSupportDialog(m_GameMain);
+                break;
             default:
                 break;
         }

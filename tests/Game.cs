@@ -19,6 +19,10 @@ static class Game {
 		// Statics a new app process starts without: purchases begun and the gift bundle's readiness.
 		Array.Clear(BillingManager.m_UserBuy);
 		typeof(PromotionalGift).GetField("m_IsReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		// And AdManager's ad flags (ads loaded, video ready, banner state).
+		foreach (FieldInfo field in typeof(AdManager).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)) {
+			if (field.FieldType == typeof(bool)) field.SetValue(null, false);
+		}
 		GameMain game = new GameObject("GameMain").AddComponent<GameMain>();
 		Player.Run(1f);
 		// The gift bundle is checked and downloaded on worker threads, which the console player's real

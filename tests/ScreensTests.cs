@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ScreensTests : IDisposable {
+	readonly List<string> mHost = new List<string>();
+
+	public ScreensTests() { Player.OnHostLog += mHost.Add; }
+
+	public void Dispose() { Player.OnHostLog -= mHost.Add; }
+
+	static GameData Data { get { return GameData.GetInstance(); } }
+
+	static bool Shows(string part) { return Player.Screen().Contains(part); }
+
+	static GameObject Find(GameMain game, string name) { return SceneUtil.FindChild(game.GetTopLayer().gameObject, name); }
+
+	// Home with the day's sign-in taken, after finishing `finished` levels.
+	static GameMain Home(int finished = 0) {
+		Game.Start();
+		Game.Click("close");
+		Data.SetInt("level_finish", finished);
+		return Game.Start(Game.DataFolder);
+	}
+
+	// The first start of a day whose sign-in index is `day`.
+	static GameMain SignInDay(int day) {
+		Game.Start();
+		Data.SetInt("sign_in_count", day);
+		Data.SetInt("sign_in_show_dayhash", 0);
+		return Game.Start(Game.DataFolder);
+	}
+
+	[Fact]
+	public void SettingsSoundAndMusicStayOffAfterARestart() {
+		Home();
+		Game.Click("settings");
+		Assert.True(Shows("on \"SOUND ON\"") && Shows("on \"MUSIC ON\""));
+		Game.Click("sound");
+		Game.Click("music");
+		Assert.True(Shows("off \"SOUND OFF\"") && Shows("off \"MUSIC OFF\""));
+		Assert.False(GameMain.m_BgmAudioSource.isPlaying);
+
+		Game.Start(Game.DataFolder);
+		Game.Click("settings");
+		Assert.True(Shows("off \"SOUND OFF\"") && Shows("off \"MUSIC OFF\""));
+		Game.Click("music");
+		Assert.True(Shows("on \"MUSIC ON\"") && GameMain.m_BgmAudioSource.isPlaying);
+	}
+
+	[Fact]
+	public void SettingsAboutShowsTheVersionAndPermissionWithdrawsConsent() {
+		GameMain game = Home();
+		Game.Click("settings");
+		Assert.False(Player.Click("permission"));
+		Game.Click("about");
+		Assert.Equal("AboutUsDialog", Game.Top(game));
+		Assert.Contains("version \"-    V1.0.2 (2)    -\"", Player.Screen());
+		Game.Click("btn_close");
+
+		Data.SetBool("gdpr_setting_switch_active", true);
+		Game.Click("settings");
+		Game.Click("permission");
+		Assert.Equal("GdprCancelAuthorizeDialog", Game.Top(game));
+		Game.Click("btn_positive");
+		Assert.Contains("gdpr: " + MsgCode.MSG_GDPR_DISAGREE + " 0 0", mHost);
+		Assert.Equal("Settings", Game.Top(game));
+	}
+
+	[Fact]
+	public void SettingsLeadsToThemesHomeAndTheChallengeFromSixLevels() {
+		GameMain game = Home(5);
+		Game.Click("settings");
+		Game.Click("challenge");
+		Assert.Equal("Settings", Game.Top(game));
+		Game.Click("resume");
+		Assert.Equal("Home", Game.Top(game));
+		Game.Click("settings");
+		Game.Click("theme");
+		Assert.Equal("ThemeShop", Game.Top(game));
+		game.PushLayer("Settings");
+		Game.Click("home");
+		Assert.Equal("Home", Game.Top(game));
+
+		game = Home(6);
+		Game.Click("settings");
+		Game.Click("challenge");
+		Assert.Equal("DailyChallenge", Game.Top(game));
+		Assert.Equal("Home", game.GetUnderLayer().name);
+	}
+
+	[Fact]
+	public void MenuLeadsHomeToThemesAndToTheChallengeUnlockedAtLevelSeven() {
+		GameMain game = Home(5);
+		game.PushLayer("DailyChallenge");
+		Data.SetBool("guide_theme_unlock_red_dot", true);
+		game.PushLayer("Menu");
+		Player.Run(1f);
+		Assert.True(Find(game, "red_dot").activeSelf);
+		Assert.False(Player.Click("challenge"));
+		Game.Click("challenge_unlock");
+		Assert.Equal("ComingSoonDialog", Game.Top(game));
+		Assert.Contains("content \"Unlock at Lv 7!\"", Player.Screen());
+		Game.Click("btn_close");
+		Game.Click("theme");
+		Assert.Equal("ThemeShop", Game.Top(game));
+		Assert.False(Data.GetBool("guide_theme_unlock_red_dot"));
+		game.PushLayer("Menu");
+		Assert.False(Find(game, "red_dot").activeSelf);
+		Game.Click("home");
+		Assert.Equal("Home", Game.Top(game));
+
+		game = Home(6);
+		game.PushLayer("Menu");
+		Assert.False(Player.Click("challenge_unlock"));
+		Game.Click("challenge");
+		Assert.Equal("DailyChallenge", Game.Top(game));
+	}
+
+	[Fact]
+	public void RedeemRejectsEmptyAndLongCodesWithoutAskingAndShowsTheServersErrors() {
+		GameMain game = Home();
+		Game.Click("settings");
+		Game.Click("support");
+		Assert.Equal("SupportDialog", Game.Top(game));
+		foreach (string code in new string[] { "", new string('A', 31) }) {
+			Player.SetInputText("code", code);
+			Game.Click("ok");
+			Assert.Contains("msg \"Code is wrong, please try again.\"", Player.Screen());
+		}
+		Assert.DoesNotContain(mHost, l => l.StartsWith("redeem"));
+
+		string[,] answers = { { "OLDCODE", "Code is expired." }, { "USEDCODE", "Code has been used." }, { "NOSUCHCODE", "Code is wrong, please try again." } };
+		for (int i = 0; i < answers.GetLength(0); i++) {
+			Player.SetInputText("code", answers[i, 0]);
+			Assert.True(Player.Click("ok"));
+			Assert.Equal("RequestDialog", Game.Top(game));
+			Player.Run(1f);
+			Assert.Equal("SupportDialog", Game.Top(game));
+			Assert.Contains("msg \"" + answers[i, 1] + "\"", Player.Screen());
+		}
+		Assert.Equal(3, mHost.Count(l => l.StartsWith("redeem: ")));
+	}
+
+	[Fact]
+	public void RedeemingAKnownCodeClosesTheDialogsAndKeepsItsCoinsForTheGameScreen() {
+		SupportMain.sAddCoin = 0;
+		GameMain game = Home();
+		Game.Click("settings");
+		Game.Click("support");
+		Player.SetInputText("code", "WELCOME100");
+		Game.Click("ok");
+		Assert.Contains("redeem: WELCOME100 -> coin/100", mHost);
+		Assert.Equal("Home", Game.Top(game));
+		Assert.Equal(100, SupportMain.sAddCoin);
+		Assert.Equal(125, Data.GetInt("coins"));
+		SupportMain.sAddCoin = 0;
+	}
+
+	[Fact]
+	public void SignInPaysTheDaysCoinsAndWrapsAfterDaySeven() {
+		GameMain game = Game.Start();
+		Assert.True(Player.Click("btn_ok"));
+		Assert.Equal(1, Data.GetInt("sign_in_count"));
+		Assert.Equal(135, Data.GetInt("coins"));
+		Player.Run(3f);
+		Assert.Equal(140, Data.GetInt("coins"));
+		Assert.Equal("Home", Game.Top(game));
+		Assert.Contains("coin_text \"140\"", Player.Screen());
+
+		game = SignInDay(6);
+		Game.Click("btn_ok");
+		Assert.Equal(0, Data.GetInt("sign_in_count"));
+		Assert.Equal("LoginRewardDialog", Game.Top(game));
+	}
+
+	[Fact]
+	public void DayTwoUnlocksTheSuperHintWithItsGuide() {
+		GameMain game = SignInDay(1);
+		Game.Click("icon_prop");
+		Assert.Equal("GuideSuperPropUnlock1", Game.Top(game));
+		Assert.False(Player.Click("btn_positive"));
+		Game.Click("btn_close");
+		Game.Click("btn_ok");
+		Assert.True(Data.GetBool("super_prop_unlock"));
+		Assert.Equal(125, Data.GetInt("coins"));
+		Assert.Equal("GuideSuperPropUnlock", Game.Top(game));
+		Game.Click("btn_close");
+		Assert.Equal("Home", Game.Top(game));
+	}
+
+	[Fact]
+	public void ChestSlidesToTheMiddleAndOpensThenDaySevenDrawsItsOwnReward() {
+		GameMain game = SignInDay(2);
+		Game.Click("btn_ok");
+		LoginRewardDialog chests = (LoginRewardDialog)game.GetTopLayer();
+		RewardBean day3 = LuckyConfig.mRewardBean;
+		Assert.Contains(day3.mCoinCount, new int[] { 50, 60, 0 });
+		Assert.True(Player.Click("chest_close_1"));
+		Player.Step(0.1f);
+		Assert.True(chests.m_ChestAnimators[1].GetBool("DisappearChest") && chests.m_ChestAnimators[2].GetBool("DisappearChest"));
+		Assert.False(chests.m_ChestAnimators[0].GetBool("OpenChest"));
+		Player.Click("chest_close_3");
+		Player.Run(1f);
+		Assert.Equal(Vector3.zero, chests.m_chest1.transform.localPosition);
+		Assert.True(chests.m_ChestAnimators[0].GetBool("OpenChest"));
+		Assert.False(chests.m_ChestAnimators[2].GetBool("OpenChest"));
+		Game.Click("collect_coin", 3f);
+		Assert.Equal(125 + day3.mCoinCount, Data.GetInt("coins"));
+		Assert.Equal("Home", Game.Top(game));
+
+		game = SignInDay(6);
+		Game.Click("btn_ok");
+		Assert.Contains(LuckyConfig.mRewardBean, LuckyConfig.sRewards);
+		Assert.Contains(LuckyConfig.mRewardBean.mCoinCount, new int[] { 100, 120, 0 });
+		Game.Click("chest_close_2");
+		Game.Click("collect_discount");
+		Assert.True(Data.GetBool("has_discount"));
+		PropUtil.getInstance().StartCheckHasDiscount();
+		Assert.Equal(PropUtil.DISCOUNT_HINT_COST, PropUtil.getInstance().m_HintCost);
+	}
+}
