@@ -13,6 +13,11 @@ public class Dialog : LayerMain {
 	private static readonly Color MASK_COLOR = new Color(0f, 0f, 0f, 0.6f);
 
 	public OnDialogClickDelegate listener;
+	/// <summary>
+	/// A dialog that is not modal (a guide pointing at the buttons of the layer under it) lets
+	/// that layer take clicks too; see LayerMain.CanClick.
+	/// </summary>
+	public bool m_Modal = true;
 
 	public override void OnClick(GameObject go) {
 		if (listener != null && CanClick()) {

@@ -62,10 +62,15 @@ public class LayerMain : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the top layer takes clicks.
+	/// Only the top layer takes clicks, and the layer right under a dialog that is not modal.
 	/// </summary>
 	public bool CanClick() {
-		return m_GameMain != null && m_GameMain.GetTopLayer() == this;
+		if (m_GameMain == null) {
+			return false;
+		}
+		LayerMain top = m_GameMain.GetTopLayer();
+		Dialog dialog = top as Dialog;
+		return top == this || (dialog != null && !dialog.m_Modal && m_GameMain.GetUnderLayer() == this);
 	}
 
 	public void PushLayer(string layerName) {

@@ -370,11 +370,11 @@ public class PromotionalGift : MonoBehaviour{
 	}
 
 	/// <summary>
-	/// Post-increment allows up to GET_CONFIG_COUNT_LIMIT + 1 (6) download rounds. An empty array
+	/// At most GET_CONFIG_COUNT_LIMIT (5) download rounds run. An empty array
 	/// marks the gift ready, tells listeners -1, and starts the minute ticker.
 	/// </summary>
 	private void OnAssetsDownloadFinish(int[] incompletes){
-		if (incompletes.Length > 0 && tryGetConfigCount++ <= GET_CONFIG_COUNT_LIMIT ) {
+		if (incompletes.Length > 0 && ++tryGetConfigCount <= GET_CONFIG_COUNT_LIMIT ) {
 			DownloadFilesAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Urls, new Action<int[]> (this.OnAssetsDownloadFinish));
 		} else {
 			if (incompletes.Length > 0) {

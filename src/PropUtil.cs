@@ -87,7 +87,7 @@ public class PropUtil : MonoBehaviour
 			StartCheckPromotionalHint();
 	}
 
-	private void Destroy(){
+	private void OnDestroy(){
 		PromotionalGift.RemovePromotionalGiftListener (OnPromotionalGiftUpdate);
 	}
 

@@ -288,8 +288,8 @@ public class ScrollPicker : ScrollRect
     }
 
     /// <summary>
-    /// On release, snaps by fling direction: a velocity above 1 px/s moves one item that way,
-    /// otherwise it stays.
+    /// On release, snaps by fling direction: a velocity above 1 px/s moves one item that way when
+    /// that item is near enough the centre, otherwise it stays.
     /// </summary>
     public override void OnEndDrag(PointerEventData eventData)
     {
@@ -310,8 +310,8 @@ public class ScrollPicker : ScrollRect
             float distToCurFocus = DistFromChildToCenterOfViewPort(mFocusedIndex);
             float distToNextFocus = DistFromChildToCenterOfViewPort(nextFocusedIndex);
 
-            // Result unused: the scroll below goes to GetNextIndex() again, so finalFocusedIndex
-            // has no effect.
+            // The fling moves on only when the next item is within ten times the current one's
+            // distance from the centre.
             if ( distToNextFocus * 0.1f < distToCurFocus)
             {
                 finalFocusedIndex = nextFocusedIndex;
@@ -322,7 +322,7 @@ public class ScrollPicker : ScrollRect
             }
         }
 
-        ScrollToItem(GetNextIndex());
+        ScrollToItem(finalFocusedIndex);
     }
 
     private int GetNextIndex()

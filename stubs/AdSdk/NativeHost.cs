@@ -20,13 +20,15 @@ namespace Com.FQ.AdSdk
         /// <summary>The ad module shown as a banner (AdManager.AD_GAME_BOTTOM_BANNER); any other module is full screen.</summary>
         public const int BANNER_MODULE = 0x1EEC;
         public const int BANNER_HEIGHT = 150;
-        /// <summary>Game seconds the rewarded video takes to load, after the first ad load request and after each check (4303).</summary>
+        /// <summary>Game seconds the rewarded video takes to load. A load request (4300) or a check (4303) starts
+        /// loading one when none is loaded or loading; a shown video is used up.</summary>
         public const float VIDEO_LOAD_SECONDS = 3f;
         public const int SUBSCRIPTION_SKU_INDEX = 11;
 
         private static readonly JsonSerializerOptions sJson = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private static bool sPayNext;
-        private static bool sVideoLoadStarted;
+        private static bool sVideoLoading;
+        private static bool sVideoReady;
         private static JsonElement sSettings;
 
         /// <summary>Test hook: the next purchase (4004) answers paid (arg2 = 1); later ones answer not bought again.</summary>
@@ -39,7 +41,8 @@ namespace Com.FQ.AdSdk
         public static void Reset()
         {
             sPayNext = false;
-            sVideoLoadStarted = false;
+            sVideoLoading = false;
+            sVideoReady = false;
         }
 
         /// <summary>A message from the game (AppUtils.SendHostMessage).</summary>
@@ -47,11 +50,9 @@ namespace Com.FQ.AdSdk
         {
             switch (what) {
                 case 4300: // load ad
+                    Player.HostLog("ad: loaded, module " + arg1);
                     Answer("AdManager", "HandleMessage", 0x10D1, arg1, 0, null);
-                    if (!sVideoLoadStarted) {
-                        sVideoLoadStarted = true;
-                        LoadVideo();
-                    }
+                    LoadVideo();
                     break;
                 case 4301: // show ad
                     if (arg1 == BANNER_MODULE) {
@@ -65,10 +66,18 @@ namespace Com.FQ.AdSdk
                 case 4302:
                     Player.HostLog("ad: banner hidden, module " + arg1);
                     break;
-                case 4303: // check rewarded video: loads another
-                    LoadVideo();
+                case 4303: // check rewarded video: none loaded or loading answers "not loaded" (0x10D5) and loads one
+                    if (!sVideoReady && !sVideoLoading) {
+                        Answer("AdManager", "HandleMessage", 0x10D5, 0, 0, null);
+                        LoadVideo();
+                    }
                     break;
-                case 4304:
+                case 4304: // show rewarded video: watched to the end (0x10D6), which uses it up
+                    if (!sVideoReady) {
+                        Answer("AdManager", "HandleMessage", 0x10D5, 0, 0, null);
+                        break;
+                    }
+                    sVideoReady = false;
                     Player.HostLog("ad: rewarded video watched, entrance " + arg1 + " level " + arg2);
                     Answer("AdManager", "HandleMessage", 0x10D6, arg1, arg2, null);
                     break;
@@ -129,7 +138,7 @@ namespace Com.FQ.AdSdk
                 bundle["url"] = "file://" + file;
                 bundle["md5"] = File.Exists(file) ? Convert.ToHexStringLower(MD5.HashData(File.ReadAllBytes(file))) : "";
             }
-            Post("PromotionalGift", "OnGetPromotionalGiftConfig", name + "," + config.ToJsonString(sJson), 0);
+            Post("PromotionalGift", "OnGetPromotionalGiftConfig", name + "," + config.ToJsonString(sJson));
         }
 
         /// <summary>An analytics event (AppUtils.Upload101/103): logged, no answer.</summary>
@@ -144,7 +153,9 @@ namespace Com.FQ.AdSdk
         public static bool HasMarket { get { return Setting("market").GetBoolean(); } }
         public static bool HasNetwork { get { return Setting("network").GetBoolean(); } }
         public static bool IsInterstitialWild { get { return Setting("interstitial_wild").GetBoolean(); } }
-        public static bool IsSubsShowUpOnStart { get { return Setting("subs_show_up_on_start").GetBoolean(); } }
+        /// <summary>Test hook: a device fact, so it outlives Reset: when set, it overrides the settings file's subs_show_up_on_start.</summary>
+        public static bool? SubsShowUpOnStart { get; set; }
+        public static bool IsSubsShowUpOnStart { get { return SubsShowUpOnStart ?? Setting("subs_show_up_on_start").GetBoolean(); } }
 
         private static JsonElement Setting(string key)
         {
@@ -156,7 +167,16 @@ namespace Com.FQ.AdSdk
 
         private static void LoadVideo()
         {
-            Answer("AdManager", "HandleMessage", 0x10D4, 0, 0, null, VIDEO_LOAD_SECONDS);
+            if (sVideoReady || sVideoLoading) {
+                return;
+            }
+            sVideoLoading = true;
+            Player.Post(delegate {
+                sVideoLoading = false;
+                sVideoReady = true;
+                Player.HostLog("ad: rewarded video loaded");
+                Deliver("AdManager", "HandleMessage", Json(0x10D4, 0, 0, null));
+            }, VIDEO_LOAD_SECONDS);
         }
 
         /// <summary>Redeem server: the code table maps a code to "type/value" (success) or to an error
@@ -174,23 +194,32 @@ namespace Com.FQ.AdSdk
             Answer("SupportDialog", "OnRedeemCodeChecked", 4113, success ? 1 : 0, 0, result);
         }
 
-        private static void Answer(string target, string method, int what, int arg1, int arg2, string extra, float delay = 0)
+        private static void Answer(string target, string method, int what, int arg1, int arg2, string extra)
         {
-            string json = "{\"what\":" + what + ",\"arg1\":" + arg1 + ",\"arg2\":" + arg2
-                + ",\"extra\":" + JsonSerializer.Serialize(extra ?? "", sJson) + "}";
-            Post(target, method, json, delay);
+            Post(target, method, Json(what, arg1, arg2, extra));
         }
 
-        private static void Post(string target, string method, string arg, float delay)
+        private static string Json(int what, int arg1, int arg2, string extra)
+        {
+            return "{\"what\":" + what + ",\"arg1\":" + arg1 + ",\"arg2\":" + arg2
+                + ",\"extra\":" + JsonSerializer.Serialize(extra ?? "", sJson) + "}";
+        }
+
+        private static void Post(string target, string method, string arg)
         {
             Player.Post(delegate {
-                GameObject receiver = GameObject.Find(target);
-                if (receiver == null) {
-                    Player.HostLog("host: no " + target + " for " + method);
-                    return;
-                }
-                receiver.SendMessage(method, arg);
-            }, delay);
+                Deliver(target, method, arg);
+            });
+        }
+
+        private static void Deliver(string target, string method, string arg)
+        {
+            GameObject receiver = GameObject.Find(target);
+            if (receiver == null) {
+                Player.HostLog("host: no " + target + " for " + method);
+                return;
+            }
+            receiver.SendMessage(method, arg);
         }
 
         private static string DataPath(string file)

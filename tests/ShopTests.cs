@@ -1,0 +1,260 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Com.FQ.AdSdk;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class ShopTests {
+	static readonly List<string> sLog = new List<string>();
+	static ShopTests() { Player.OnHostLog += sLog.Add; }
+
+	static GameData Data { get { return GameData.GetInstance(); } }
+	static string Screen { get { return Player.Screen(); } }
+
+	// Starts the same player again (the sign-in was shown today already), with the host log from then on.
+	static GameMain Restart(int finished = -1) {
+		if (finished >= 0) Data.SetInt("level_finish", finished);
+		sLog.Clear();
+		return Game.Start(Game.DataFolder);
+	}
+
+	static void Drag(ScrollPicker picker, float dx) {
+		PointerEventData e = new PointerEventData { delta = new Vector2(dx, 0) };
+		picker.OnBeginDrag(e);
+		picker.OnDrag(e);
+		picker.OnEndDrag(e);
+		Player.Run(1f);
+	}
+
+	[Fact]
+	public void PackSendsItsSheetRowAndOnlyAPaidBuyTheUserStartedAddsCoins() {
+		Game.Start();
+		Game.Click("close");
+		GameMain game = Restart(6);
+		Assert.Contains("ad: banner shown, module 7916", sLog);
+		game.PushLayer("Shop");
+		Player.Run(1f);
+
+		Game.Click("button_coin_500");
+		Assert.Contains("purchase: word.coin_500 (index 2) not bought", sLog);
+		Assert.Equal(125, Data.GetInt("coins"));
+
+		NativeHost.PayNextPurchase();
+		Game.Click("button_coin_500", 0.2f);
+		Assert.NotNull(GameObject.Find("ValratorCoin(Clone)"));
+		Player.Run(3f);
+		Assert.Null(GameObject.Find("ValratorCoin(Clone)"));
+		Assert.Contains("coin_text \"625\"", Screen);
+
+		// A paid answer for a buy the user did not start here (a restore) credits nothing.
+		game.m_BillingManager.HandleMessage("{\"what\":4005,\"arg1\":3,\"arg2\":1,\"extra\":\"word.coin_1200\"}");
+		Assert.Equal(625, Data.GetInt("coins"));
+
+		NativeHost.PayNextPurchase();
+		Game.Click("button_remove_ads");
+		Assert.True(Data.GetBool("remove_ads"));
+		Assert.Contains("purchased \"PURCHASED\"", Screen);
+		Assert.DoesNotContain("button_remove_ads", Screen);
+		sLog.Clear();
+		Game.Click("close", 2f);
+		Assert.Equal("Home", Game.Top(game));
+		Assert.DoesNotContain(sLog, line => line.StartsWith("ad: banner shown"));
+	}
+
+	[Fact]
+	public void StartQueryEndsTheSubscriptionAndItsDailyRewardShowsOnce() {
+		GameMain game = Game.Start();
+		Game.Click("close");
+		game.m_BillingManager.Test();
+		Assert.True(BillingManager.IsInSubsciption());
+		Data.SetInt("selected_theme_id", 3);
+
+		game = Restart();
+		Assert.Equal("SignupGiftsDialog", Game.Top(game));
+		Assert.Equal(2125, Data.GetInt("coins"));
+		Assert.Equal(1, Data.GetInt("free_super_hint_count"));
+		Assert.Equal(3, Data.GetInt("free_special_hint_count"));
+		// The host's start query answered "sku|0": the subscription is over.
+		Assert.False(BillingManager.IsInSubsciption());
+		Assert.Equal(0, Data.GetInt("selected_theme_id"));
+		Assert.Equal(103, Data.GetIntInArray("gd_theme_state", 0));
+		Assert.Equal(102, Data.GetIntInArray("gd_theme_state", 1));
+		Assert.True(Data.GetBool("guide_theme_subs_renew"));
+
+		game.m_BillingManager.Test();
+		game = Restart();
+		Assert.Equal("Home", Game.Top(game));
+
+		game.m_BillingManager.Test();
+		Data.SetInt("subscribe_recent_reward_dayhash", PropUtil.GetTodayHash() - 1);
+		game = Restart();
+		Assert.Equal("VIPGiftsDialog", Game.Top(game));
+		Assert.Contains("super_hint_num \"4\"", Screen);
+		Assert.Equal(5, Data.GetInt("free_super_hint_count"));
+		Assert.Equal(2125, Data.GetInt("coins"));
+	}
+
+	[Fact]
+	public void SubscriptionOpensFromTheShopAndOnceAtStart() {
+		GameMain game = Game.Start();
+		Game.Click("close");
+		game.PushLayer("Shop");
+		Player.Run(1f);
+		Game.Click("subscription");
+		Assert.Equal("Subscription", Game.Top(game));
+		Assert.DoesNotContain("home_content", Screen);
+		Game.Click("link_gp");
+		Game.Click("link_tos");
+		Game.Click("link_pp");
+		Assert.Contains("OpenURL https://support.google.com/googleplay/answer/7018481", sLog);
+		Assert.Contains("OpenURL http://terms.example/service.html", sLog);
+		Assert.Contains("OpenURL http://terms.example/privacy.html", sLog);
+		Game.Click("btn_try");
+		Assert.Contains("purchase: word.subscription (index 11) not bought", sLog);
+		Assert.Equal("Subscription", Game.Top(game));
+		Game.Click("btn_close");
+		Assert.Equal("Shop", Game.Top(game));
+
+		NativeHost.SubsShowUpOnStart = true;
+		try {
+			game = Restart(6);
+			Assert.Equal("Subscription", Game.Top(game));
+			Assert.Contains("home_content", Screen);
+			Assert.False(Player.Click("btn_close"));
+			Player.Run(1.1f);
+			Assert.DoesNotContain("ad: full screen shown and closed, module 7922", sLog);
+			Game.Click("btn_close");
+			Assert.Contains("ad: full screen shown and closed, module 7922", sLog);
+			Assert.Equal("Home", Game.Top(Restart()));
+		} finally {
+			NativeHost.SubsShowUpOnStart = null;
+		}
+	}
+
+	[Fact]
+	public void GiftCarouselShowsGrowthAndPromotionalGiftsAndMoves() {
+		Game.Start();
+		Game.Click("close");
+		GameMain game = Restart(39);
+		// As a level starts with 39 finished: the three growth gifts open, the highest one's dialog shows.
+		GiftUtil.getInstance().CheckGrowthGift(39);
+		Player.Run(1f);
+		Assert.Equal("GrowthGiftDialog3", Game.Top(game));
+		Assert.Contains("time_text \"47H 59M\"", Screen);
+		Game.Click("btn_buy");
+		Assert.Contains("purchase: word.growth_gift_lv3 (index 10) not bought", sLog);
+		Game.Click("btn_close");
+		game.PushLayer("Shop");
+		Player.Run(1f);
+		Assert.Contains("gift_content_title \"1/4\"", Screen);
+		Assert.Contains("lv1_time_text \"OFFER ENDS IN: 1D, 23H\"", Screen);
+		Assert.False(Player.Click("gift_button_left"));
+
+		Game.Click("gift_button_right");
+		Assert.Contains("gift_content_title \"2/4\"", Screen);
+		ScrollPicker picker = GameObject.Find("gift_scroll").GetComponent<ScrollPicker>();
+		Drag(picker, -400);
+		Assert.Contains("gift_content_title \"3/4\"", Screen);
+		// A short fling leaves the next gift too far from the centre to move on.
+		Drag(picker, -20);
+		Assert.Contains("gift_content_title \"3/4\"", Screen);
+		Game.Click("gift_button_left");
+		Assert.Contains("gift_content_title \"2/4\"", Screen);
+
+		Game.Click("button_promotional_gift");
+		Assert.Contains("purchase: com.freeword.scramble.promotional_gift (index -1) not bought", sLog);
+		NativeHost.PayNextPurchase();
+		Game.Click("button_growth_lv1", 2f);
+		Assert.True(Data.GetBool("growth_gift_lv1_buyed"));
+		Assert.Equal(1125, Data.GetInt("coins"));
+		Assert.Contains("gift_content_title \"2/3\"", Screen);
+	}
+
+	// What the game screen does when a level from 9 on is complete with `score` points.
+	static void Bank(GameMain game, int score, float seconds) {
+		game.PushLayer("PiggyBankDialog", Message.Obtain(20012, score, 9, null));
+		Player.Run(seconds);
+	}
+
+	[Fact]
+	public void PiggyBankBanksTheScoreAtARisingRateAndPaysOutWhenFull() {
+		Game.Start();
+		Game.Click("close");
+		Data.SetInt("piggy_bank_coin", 40);
+		GameMain game = Restart(9);
+		Bank(game, 25, 7f);
+		Assert.Equal(50, Data.GetInt("piggy_bank_coin"));
+		Assert.Equal("PiggyBankComplete", Game.Top(game));
+		Game.Click("btn_get_coins", 4f);
+		Assert.Equal(175, Data.GetInt("coins"));
+		Assert.Equal(0, Data.GetInt("piggy_bank_coin"));
+		Assert.Equal("Complete", Game.Top(game));
+
+		Data.SetInt("piggy_bank_coin", 30);
+		Bank(game, 11, 5f);
+		Assert.Equal(33, Data.GetInt("piggy_bank_coin"));
+		Assert.Contains("x8_coins \"264\"", Screen);
+		Assert.Contains("x30_coins \"990\"", Screen);
+		Game.Click("btn_buy_x8");
+		Assert.Contains("purchase: word.piggy_bank_x8 (index 12) not bought", sLog);
+		Assert.Equal(33, Data.GetInt("piggy_bank_coin"));
+		Assert.Equal(175, Data.GetInt("coins"));
+		Game.Click("btn_close", 2f);
+
+		Data.SetInt("piggy_bank_get_reward_count", 2);
+		Bank(game, 9, 5f);
+		Assert.Equal(35, Data.GetInt("piggy_bank_coin"));
+	}
+
+	[Fact]
+	public void DamagedGiftBundleFailsItsMd5AndIsDownloadedAgain() {
+		Game.Start();
+		string bundle = Path.Combine(Game.DataFolder, "PromotionalGift", "gift_activity", "gift_bundle.json");
+		string good = File.ReadAllText(bundle);
+		File.WriteAllText(bundle, "{}");
+		Game.Start(Game.DataFolder);
+		Assert.Equal(good, File.ReadAllText(bundle));
+	}
+
+	[Fact]
+	public void UnreachableGiftBundleIsTriedFiveRounds() {
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+		free.Stop();
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add(url);
+		server.Start();
+		int requests = 0;
+		new Thread(() => {
+			try {
+				while (true) {
+					HttpListenerContext c = server.GetContext();
+					Interlocked.Increment(ref requests);
+					c.Response.StatusCode = 404;
+					c.Response.Close();
+				}
+			} catch (System.Exception) {
+			}
+		}) { IsBackground = true }.Start();
+		try {
+			// A second start finds its bundle in place, so this campaign's bundle has all five rounds.
+			Game.Start();
+			Game.Start(Game.DataFolder);
+			GameObject.Find("PromotionalGift").SendMessage("OnGetPromotionalGiftConfig", "gift_activity,{\"AssetBundle\":{"
+				+ "\"file_name\":\"b.json\",\"url\":\"" + url + "b.json\",\"md5\":\"0\",\"start_time\":\"2000-01-01\",\"end_time\":\"2999-01-01\"},"
+				+ "\"Hint\":{\"start_time\":\"2000-01-01\",\"end_time\":\"2000-01-02\",\"price\":\"50\"}}");
+			for (int i = 0; i < 500 && (requests < 5 || i < 100); i++) {
+				Thread.Sleep(5);
+				Player.Step(1f / 30);
+			}
+			Assert.Equal(5, requests);
+		} finally {
+			server.Stop();
+		}
+	}
+}
