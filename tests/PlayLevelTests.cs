@@ -11,7 +11,7 @@ public class PlayLevelTests {
 		Game.Click("close");
 		Data.SetInt("level_finish", finished);
 		if (!guides) {
-			foreach (string key in new[] { "guide_theme_unlock_1", "guide_theme_unlock_2", "guide_daily_challenge", "guide_special_prop", "guide_extra_words" }) {
+			foreach (string key in new[] { "guide_theme_unlock_1", "guide_theme_unlock_2", "guide_daily_challenge", "guide_special_prop", "guide_extra_words", "guide_rate_finished" }) {
 				Data.SetBool(key, true);
 			}
 		}
