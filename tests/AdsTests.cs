@@ -35,15 +35,6 @@ public class AdsTests : IDisposable {
 		return Game.Start(Game.DataFolder);
 	}
 
-	static void Swipe(string word) {
-		Player.PointerDown(word.Substring(0, 1));
-		for (int i = 1; i < word.Length; i++) {
-			Player.PointerEnter(word.Substring(i, 1));
-		}
-		Player.PointerUp(word.Substring(word.Length - 1));
-		Player.Run(0.5f);
-	}
-
 	static int Shown(GameMain game) {
 		return game.GetComponentsInChildren<LetterCell>().Count(c => c.letterState != LetterState.Hidden);
 	}
@@ -84,8 +75,8 @@ public class AdsTests : IDisposable {
 		Assert.Equal(407 + 150, SceneUtil.FindChildRectTransform(game.transform, "Keyboard").anchoredPosition.y);
 		Assert.Equal(150, SceneUtil.FindChildRectTransform(game.transform, "menu").anchoredPosition.y);
 
-		Swipe("tea");
-		Swipe("eat");
+		Game.Swipe("tea", 0.5f);
+		Game.Swipe("eat", 0.5f);
 		Player.Run(3f);
 		Game.Click("next");
 		Assert.Contains("ad: full screen shown and closed, module 7917", mHost);
@@ -95,8 +86,8 @@ public class AdsTests : IDisposable {
 	[Fact]
 	public void NoFullScreenAdOrBannerBelowSixFinishedLevels() {
 		GameMain game = Play(4);
-		Swipe("rate");
-		Swipe("tear");
+		Game.Swipe("rate", 0.5f);
+		Game.Swipe("tear", 0.5f);
 		Player.Run(4f);
 		Game.Click("next");
 		Assert.DoesNotContain(mHost, l => l.Contains("full screen shown") || l.Contains("banner shown"));
@@ -141,8 +132,8 @@ public class AdsTests : IDisposable {
 	[Fact]
 	public void CompleteBonusVideoAddsTheLevelsCoins() {
 		GameMain game = Play(3);
-		Swipe("stop");
-		Swipe("top");
+		Game.Swipe("stop", 0.5f);
+		Game.Swipe("top", 0.5f);
 		Player.Run(6f);
 		Assert.Equal(145, Data.GetInt("coins"));
 		Game.Click("bonus", 0.1f);

@@ -48,4 +48,18 @@ static class Game {
 		}
 		Player.Run(seconds);
 	}
+
+	/// <summary>
+	/// A swipe over the keyboard's letters, as the player's `swipe` command does.
+	/// </summary>
+	public static void Swipe(string word, float seconds = 1f) {
+		if (!Player.PointerDown(word.Substring(0, 1))) {
+			throw new InvalidOperationException("no letter " + word[0] + " on\n" + Player.Screen());
+		}
+		for (int i = 1; i < word.Length; i++) {
+			Player.PointerEnter(word.Substring(i, 1));
+		}
+		Player.PointerUp(word.Substring(word.Length - 1));
+		Player.Run(seconds);
+	}
 }

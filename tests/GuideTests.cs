@@ -29,15 +29,6 @@ public class GuideTests : IDisposable {
 		return game;
 	}
 
-	static void Swipe(string word, float seconds = 1f) {
-		Player.PointerDown(word.Substring(0, 1));
-		for (int i = 1; i < word.Length; i++) {
-			Player.PointerEnter(word.Substring(i, 1));
-		}
-		Player.PointerUp(word.Substring(word.Length - 1));
-		Player.Run(seconds);
-	}
-
 	static GameObject Find(GameMain game, string layer, string name) {
 		return SceneUtil.FindChild(game.transform.Find(layer).gameObject, name);
 	}
@@ -97,7 +88,7 @@ public class GuideTests : IDisposable {
 	[Fact]
 	public void BonusWordGuideMasksAroundTheBonusWordsButton() {
 		GameMain game = Level(2, "guide_extra_words");
-		Swipe("ate", 2f);
+		Game.Swipe("ate", 2f);
 		Assert.Equal("GuideExtraWords", Game.Top(game));
 		foreach (string side in new[] { "top", "left", "right", "bottom" }) {
 			Assert.NotNull(Find(game, "GuideExtraWords", "mask_" + side));
@@ -135,8 +126,8 @@ public class GuideTests : IDisposable {
 	[Fact]
 	public void FinishingLevel12StartsTheRateChainWhichEndsInAFeedbackMail() {
 		GameMain game = Level(12);
-		Swipe("tea");
-		Swipe("eat", 6f);
+		Game.Swipe("tea");
+		Game.Swipe("eat", 6f);
 		Assert.True(Data.GetLong("guide_rate_start_time") > 0);
 		Game.Click("btn_ok", 2f);
 		Assert.Equal("GuideHavingFun", Game.Top(game));
@@ -159,16 +150,16 @@ public class GuideTests : IDisposable {
 			Data.SetLong("guide_rate_start_time", now);
 			Data.SetLong("guide_rate_last_show_time", now - TimeUtil.MILLISECONDS_IN_DAY);
 		});
-		Swipe("top");
-		Swipe("stop", 3f);
+		Game.Swipe("top");
+		Game.Swipe("stop", 3f);
 		Assert.Equal("Complete", Game.Top(game));
 
 		Data.SetInt("level_finish", 3);
 		Data.SetLong("guide_rate_last_show_time", now - 2 * TimeUtil.MILLISECONDS_IN_DAY);
 		game = Game.Start(Game.DataFolder);
 		Game.Click("play", 2f);
-		Swipe("top");
-		Swipe("stop", 3f);
+		Game.Swipe("top");
+		Game.Swipe("stop", 3f);
 		Assert.Equal("GuideHavingFun", Game.Top(game));
 		Game.Click("btn_positive");
 		Game.Click("btn_positive");
@@ -184,8 +175,8 @@ public class GuideTests : IDisposable {
 	[Fact]
 	public void ThemeGuideAtLevel5SelectsItsThemeEverywhereAndTheLevelMakesItSelectable() {
 		GameMain game = Level(4, "guide_theme_unlock_1");
-		Swipe("top");
-		Swipe("stop", 5f);
+		Game.Swipe("top");
+		Game.Swipe("stop", 5f);
 		Assert.Equal("b0", Background(game, "Complete"));
 		Game.Click("next", 2f);
 		Assert.Equal("GuideThemeUnlock", Game.Top(game));
@@ -196,8 +187,8 @@ public class GuideTests : IDisposable {
 		Assert.Equal(1, Data.GetInt("selected_theme_id"));
 		Assert.Equal(103, Data.GetIntInArray("gd_theme_state", 1));
 
-		Swipe("rate");
-		Swipe("tear", 5f);
+		Game.Swipe("rate");
+		Game.Swipe("tear", 5f);
 		Assert.Equal("Complete", Game.Top(game));
 		Assert.Equal((int)ThemeManager.ThemeState.SELECTABLE, Data.GetIntInArray("gd_theme_state", 1));
 		Assert.Equal(0, Data.GetIntInArray("gd_theme_state", 2));

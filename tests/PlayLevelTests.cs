@@ -19,15 +19,6 @@ public class PlayLevelTests {
 		return game;
 	}
 
-	static void Swipe(string word, float seconds = 1f) {
-		Assert.True(Player.PointerDown(word.Substring(0, 1)));
-		for (int i = 1; i < word.Length; i++) {
-			Player.PointerEnter(word.Substring(i, 1));
-		}
-		Player.PointerUp(word.Substring(word.Length - 1));
-		Player.Run(seconds);
-	}
-
 	static string LastSound() {
 		return GameMain.m_SoundAudioSource.played.Last();
 	}
@@ -60,7 +51,7 @@ public class PlayLevelTests {
 		Assert.Contains("letter \"T\"", Player.Screen());
 		Assert.Equal("cat", Data.GetString("last_level_selected_words"));
 
-		Swipe("cat");
+		Game.Swipe("cat");
 		Assert.Equal("spell_word_exist", LastSound());
 		Assert.Equal("cat", Data.GetString("last_level_selected_words"));
 		Assert.Equal("Crossword", Game.Top(game));
@@ -69,18 +60,18 @@ public class PlayLevelTests {
 	[Fact]
 	public void WrongWordBreaksTheCombo() {
 		Play(1);
-		Swipe("eat");
-		Swipe("tae");
+		Game.Swipe("eat");
+		Game.Swipe("tae");
 		Assert.Equal("spell_error", LastSound());
-		Swipe("tea", 0.5f);
+		Game.Swipe("tea", 0.5f);
 		Assert.Contains("score \"2\"", Player.Screen());
 	}
 
 	[Fact]
 	public void ComboScoreAddsUpAndTheChapterEndPaysItsReward() {
 		GameMain game = Play(3);
-		Swipe("top");
-		Swipe("stop", 0.5f);
+		Game.Swipe("top");
+		Game.Swipe("stop", 0.5f);
 		Assert.Contains("score \"4\"", Player.Screen());
 		Assert.Contains("combo_word \"Great!\"", Player.Screen());
 
@@ -102,8 +93,8 @@ public class PlayLevelTests {
 	[Fact]
 	public void BonusWordIsStoredListedAndPaysItsCoinAtCompletion() {
 		GameMain game = Play(1, true);
-		Swipe("ate");
-		Swipe("ate");
+		Game.Swipe("ate");
+		Game.Swipe("ate");
 		Assert.Equal("ate", Data.GetStringInArray("level_extra_words", 2));
 		Assert.Equal(1, Data.GetIntInArray("level_extra_word_count", 2));
 		Assert.Equal(new[] { "FirstShow", "ShowUpAgain" }, SceneUtil.FindChild(game.gameObject, "extra_words").GetComponent<Animator>().triggers);
@@ -116,8 +107,8 @@ public class PlayLevelTests {
 		Assert.Contains("Text1 \"ATE\"", Player.Screen());
 		Game.Click("close");
 		Assert.Equal(125, Data.GetInt("coins"));
-		Swipe("tea");
-		Swipe("eat");
+		Game.Swipe("tea");
+		Game.Swipe("eat");
 		Assert.Equal(126, Data.GetInt("coins"));
 		Assert.Equal(0, Data.GetIntInArray("level_extra_word_count", 2));
 	}
@@ -125,9 +116,9 @@ public class PlayLevelTests {
 	[Fact]
 	public void SpecialWordAsLastWordFliesItsCoinsBeforeCompletion() {
 		GameMain game = Play(4);
-		Swipe("rate");
+		Game.Swipe("rate");
 		// Without waiting for the last coin the result screen would be up a second after the word.
-		Swipe("tear", 1.6f);
+		Game.Swipe("tear", 1.6f);
 		Assert.True(Data.GetBoolInArray("level_special_word_coin_collected", 5));
 		Assert.Equal("Crossword", Game.Top(game));
 		Player.Run(3f);
@@ -139,7 +130,7 @@ public class PlayLevelTests {
 	public void LevelRestartsWithItsFoundWordsAndHints() {
 		GameMain game = Play(0);
 		Game.Click("btn_gotit");
-		Swipe("cat");
+		Game.Swipe("cat");
 		Game.Click("hint");
 		Assert.Equal(25, Data.GetInt("coins"));
 		Assert.Equal(4, Shown(game));
@@ -149,7 +140,7 @@ public class PlayLevelTests {
 		Assert.Equal("Crossword", Game.Top(game));
 		Assert.Equal(4, Shown(game));
 		Assert.Equal(LetterState.Hint, Crossword(game).m_Panel.GetComponentsInChildren<LetterCell>().First(c => c.row == 0).letterState);
-		Swipe("act");
+		Game.Swipe("act");
 		Assert.Equal(1, Data.GetInt("level_finish"));
 	}
 
@@ -157,7 +148,7 @@ public class PlayLevelTests {
 	public void PlayingTheHeldLevelAgainResumesIt() {
 		GameMain game = Play(0);
 		Game.Click("btn_gotit");
-		Swipe("cat");
+		Game.Swipe("cat");
 		LetterCell cell = Crossword(game).m_Panel.GetComponentInChildren<LetterCell>();
 		game.PlayNextLevel();
 		Player.Run(1f);
@@ -170,8 +161,8 @@ public class PlayLevelTests {
 	[Fact]
 	public void FromLevel9TheScoreGoesToThePiggyBankThenNextPlaysOn() {
 		GameMain game = Play(8);
-		Swipe("top");
-		Swipe("stop", 2f);
+		Game.Swipe("top");
+		Game.Swipe("stop", 2f);
 		Assert.Equal("PiggyBankDialog", Game.Top(game));
 		Player.Run(4f);
 		Assert.Equal(2, Data.GetInt("piggy_bank_coin"));
@@ -188,8 +179,8 @@ public class PlayLevelTests {
 	[Fact]
 	public void LastLevelEndsInTheComingSoonDialog() {
 		GameMain game = Play(39);
-		Swipe("rate");
-		Swipe("tear", 5f);
+		Game.Swipe("rate");
+		Game.Swipe("tear", 5f);
 		Player.Run(5f);
 		Game.Click("btn_ok", 2f);
 		Game.Click("next");
