@@ -25,7 +25,6 @@ public class GameMain : MonoBehaviour {
 
 	public AdManager m_AdManager;
 	public BillingManager m_BillingManager;
-	public ThemeManager m_ThemeManager;
 
 	private List<LayerMain> mLayers = new List<LayerMain>();
 	private int mBannerHeight;
@@ -48,8 +47,7 @@ public class GameMain : MonoBehaviour {
 		m_BillingManager.m_GameMain = this;
 		m_AdManager = new GameObject("AdManager").AddComponent<AdManager>();
 		m_AdManager.m_GameMain = this;
-		m_ThemeManager = new GameObject("ThemeManager").AddComponent<ThemeManager>();
-		m_ThemeManager.m_GameMain = this;
+		new GameObject("ThemeManager").AddComponent<ThemeManager>().m_GameMain = this;
 		PropUtil.getInstance();
 		GiftUtil.getInstance().m_GameMain = this;
 		PromotionalGift.getInstance().m_GameMain = this;

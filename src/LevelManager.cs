@@ -29,10 +29,6 @@ public class LevelManager {
 			}
 			return sLevels;
 		}
-		set {
-			sLevels = value;
-			sLevelsUncross = sUncrossMode;
-		}
 	}
 
 	public static void LoadLevelFinished() {

@@ -24,10 +24,6 @@ public class Message {
 	/// </summary>
 	public string extra;
 
-	public static Message Obtain(int what, int arg1, int arg2) {
-		return Obtain(what, arg1, arg2, null);
-	}
-
 	public static Message Obtain(int what, int arg1, int arg2, object obj) {
 		Message msg = new Message();
 		msg.what = what;

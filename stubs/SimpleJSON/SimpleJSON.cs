@@ -37,15 +37,6 @@ namespace SimpleJSON
             }
         }
 
-        public bool AsBool
-        {
-            get
-            {
-                bool b;
-                return bool.TryParse(mValue, out b) ? b : AsInt != 0;
-            }
-        }
-
         public JSONObject AsObject { get { return this as JSONObject ?? new JSONObject(); } }
         public JSONArray AsArray { get { return this as JSONArray ?? new JSONArray(); } }
 

@@ -20,10 +20,6 @@ namespace UnityEngine.EventSystems {
 		void OnPointerEnter(PointerEventData eventData);
 	}
 
-	public interface IPointerExitHandler {
-		void OnPointerExit(PointerEventData eventData);
-	}
-
 	public interface IBeginDragHandler {
 		void OnBeginDrag(PointerEventData eventData);
 	}

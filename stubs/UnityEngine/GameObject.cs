@@ -16,8 +16,6 @@ namespace UnityEngine {
 		internal bool mIsAsset;
 		string mTag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, sBuildingAsset > 0) { }
 
 		internal GameObject(string name, bool asset) {
@@ -65,13 +63,6 @@ namespace UnityEngine {
 		public Component AddComponent(Type componentType) {
 			if (typeof(Transform).IsAssignableFrom(componentType)) {
 				return mTransform;
-			}
-			foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type t in required.mTypes) {
-					if (t != null && GetComponent(t) == null) {
-						AddComponent(t);
-					}
-				}
 			}
 			Component c = AddRaw(componentType);
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -150,8 +141,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
 		// Calls the method on every MonoBehaviour that has it (any visibility); not sent to inactive objects.
 		public void SendMessage(string methodName, object value) {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
@@ -18,11 +17,9 @@ namespace UnityEngine {
 	public class Time {
 		public static float time { get { return (float)Player.sTime; } }
 		public static float deltaTime { get { return Player.sDeltaTime; } }
-		public static int frameCount { get { return Player.sFrame; } }
 	}
 
 	public enum KeyCode {
-		None = 0,
 		Escape = 27,
 	}
 
@@ -37,8 +34,6 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { mSeconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 	public abstract class CustomYieldInstruction : IEnumerator {
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
@@ -48,7 +43,6 @@ namespace UnityEngine {
 
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour mOwner;
-		internal IEnumerator mRoutine;
 		internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal object mWait;
 		internal double mWaitUntil;
@@ -66,7 +60,6 @@ namespace UnityEngine {
 		string mError;
 
 		public WWW(string url) {
-			this.url = url;
 			try {
 				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
 					Uri uri;
@@ -87,11 +80,9 @@ namespace UnityEngine {
 			}
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return mTask == null || mTask.IsCompleted; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public byte[] bytes { get { return isDone && mBytes != null ? mBytes : new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public string error { get { return isDone ? mError : null; } }
 	}
 
@@ -99,8 +90,6 @@ namespace UnityEngine {
 	public sealed class AudioSource : Behaviour {
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1;
-		public bool mute;
 		public List<string> played = new List<string>();
 
 		public bool isPlaying { get; private set; }
@@ -143,10 +132,8 @@ namespace UnityEngine {
 	}
 
 	public sealed class ParticleSystem : Component {
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Pause() { }
 	}
 
 	public sealed class SpriteRenderer : Component {
@@ -171,7 +158,6 @@ namespace UnityEngine {
 
 	public class AndroidJavaObject {
 		internal AndroidJavaObject() { }
-		public AndroidJavaObject(string className, params object[] args) { throw new NotSupportedException("no Android player here: " + className); }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { throw new NotSupportedException("no Android player here"); }
 		public FieldType GetStatic<FieldType>(string fieldName) { throw new NotSupportedException("no Android player here"); }
 	}

@@ -11,8 +11,6 @@ namespace UnityEngine {
 
 		public virtual string name { get { return mName; } set { mName = value; } }
 
-		public int GetInstanceID() { return mId; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && mDestroyed; }
@@ -40,17 +38,11 @@ namespace UnityEngine {
 			return copy;
 		}
 
-		public static Object Instantiate(Object original) { return GameObject.Clone(original, null, false, default(Vector3), default(Quaternion)); }
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)GameObject.Clone(original, null, false, default(Vector3), default(Quaternion)); }
-
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)GameObject.Clone(original, parent, false, default(Vector3), default(Quaternion)); }
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)GameObject.Clone(original, null, true, position, rotation); }
 
-		public static void Destroy(Object obj) { Player.QueueDestroy(obj, 0); }
-
-		public static void Destroy(Object obj, float t) { Player.QueueDestroy(obj, t); }
+		public static void Destroy(Object obj) { Player.QueueDestroy(obj); }
 
 		public static void DontDestroyOnLoad(Object target) { }
 	}
@@ -61,35 +53,14 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 
-		public bool CompareTag(string tag) { return mGameObject.CompareTag(tag); }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component {
 		internal bool mEnabled = true;
-
-		public bool enabled {
-			get { return mEnabled; }
-			set {
-				if (mEnabled == value) {
-					return;
-				}
-				mEnabled = value;
-				MonoBehaviour mb = this as MonoBehaviour;
-				if (mb != null && mGameObject != null && mGameObject.inScene && mGameObject.activeInHierarchy) {
-					if (value) {
-						mb.DoEnable();
-					} else {
-						mb.DoDisable();
-					}
-				}
-			}
-		}
 
 		internal bool ActiveAndEnabled { get { return mEnabled && !mDestroyed && mGameObject.activeInHierarchy; } }
 	}
@@ -121,14 +92,8 @@ namespace UnityEngine {
 		}
 
 		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { Player.sInvokes.RemoveAll(i => ReferenceEquals(i.target, this)); }
-		public void CancelInvoke(string methodName) { Player.sInvokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Player.sInvokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { Player.StopCoroutines(co => ReferenceEquals(co.mOwner, this) && co.mRoutine == routine); }
-		public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(co => ReferenceEquals(co.mOwner, this) && ReferenceEquals(co, routine)); }
-		public void StopAllCoroutines() { Player.StopCoroutines(co => ReferenceEquals(co.mOwner, this)); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -136,14 +101,4 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute {
-		internal readonly Type[] mTypes;
-		public RequireComponent(Type requiredComponent) { mTypes = new[] { requiredComponent }; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { mTypes = new[] { requiredComponent, requiredComponent2 }; }
-	}
 }

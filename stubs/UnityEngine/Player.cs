@@ -33,7 +33,6 @@ namespace UnityEngine {
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
 		static readonly List<Posted> sPosted = new List<Posted>();
 		static readonly List<Object> sDestroyQueue = new List<Object>();
-		static readonly List<KeyValuePair<double, Object>> sTimedDestroys = new List<KeyValuePair<double, Object>>();
 		static readonly Dictionary<(Type, string, bool), MethodInfo> sMethods = new Dictionary<(Type, string, bool), MethodInfo>();
 		static long sSeq;
 		static Vector2 sPressPosition;
@@ -124,12 +123,6 @@ namespace UnityEngine {
 					p.action();
 				} catch (Exception e) {
 					LogException(e);
-				}
-			}
-			for (int i = sTimedDestroys.Count - 1; i >= 0; i--) {
-				if (sTimedDestroys[i].Key <= sTime + EPSILON) {
-					sDestroyQueue.Add(sTimedDestroys[i].Value);
-					sTimedDestroys.RemoveAt(i);
 				}
 			}
 			while (sDestroyQueue.Count > 0) {
@@ -273,7 +266,6 @@ namespace UnityEngine {
 				sPosted.Clear();
 			}
 			sDestroyQueue.Clear();
-			sTimedDestroys.Clear();
 			sTime = 0;
 			sDeltaTime = 0;
 			sFrame = 0;
@@ -364,13 +356,11 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void QueueDestroy(Object obj, float t) {
+		internal static void QueueDestroy(Object obj) {
 			if (!Object.Alive(obj)) {
 				return;
 			}
-			if (t > 0) {
-				sTimedDestroys.Add(new KeyValuePair<double, Object>(sTime + t, obj));
-			} else if (!sDestroyQueue.Exists(o => ReferenceEquals(o, obj))) {
+			if (!sDestroyQueue.Exists(o => ReferenceEquals(o, obj))) {
 				sDestroyQueue.Add(obj);
 			}
 		}
@@ -501,7 +491,7 @@ namespace UnityEngine {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { mOwner = owner, mRoutine = routine };
+			Coroutine co = new Coroutine { mOwner = owner };
 			co.mStack.Push(routine);
 			sCoroutines.Add(co);
 			Advance(co);

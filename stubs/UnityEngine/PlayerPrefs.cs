@@ -85,6 +85,5 @@ namespace UnityEngine {
 
 		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { sStore = new Store(); Save(); }
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine {
 		internal TextAsset(byte[] bytes) { mBytes = bytes; }
 
 		public string text { get { return Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return mBytes; } }
 	}
 
 	public sealed class Sprite : Object {
@@ -33,8 +32,6 @@ namespace UnityEngine {
 		static readonly string[] sExtensions = { ".prefab", ".json", ".txt", ".bytes", ".png", ".wav" };
 		static readonly Type[] sKinds = { typeof(GameObject), typeof(TextAsset), typeof(TextAsset), typeof(TextAsset), typeof(Sprite), typeof(AudioClip) };
 		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
-
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 

@@ -6,7 +6,6 @@ namespace UnityEngine {
 		internal Transform mParent;
 		internal readonly List<Transform> mChildren = new List<Transform>();
 		Vector3 mLocalPosition;
-		Vector3 mLocalScale = Vector3.one;
 		Vector3 mLocalEulerAngles;
 		Quaternion mRotation = Quaternion.identity;
 
@@ -16,7 +15,6 @@ namespace UnityEngine {
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
-		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
 		public Quaternion rotation { get { return mRotation; } set { mRotation = value; } }
 		public Vector3 localEulerAngles { get { return mLocalEulerAngles; } set { mLocalEulerAngles = value; } }
 
@@ -27,7 +25,6 @@ namespace UnityEngine {
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 position) { return position - this.position; }
-		public Vector3 TransformPoint(Vector3 position) { return position + this.position; }
 
 		// A "/"-separated path of child names; inactive children are found too.
 		public Transform Find(string name) {
@@ -90,7 +87,6 @@ namespace UnityEngine {
 
 		internal virtual void CopyValues(Transform source) {
 			mLocalPosition = source.mLocalPosition;
-			mLocalScale = source.mLocalScale;
 			mLocalEulerAngles = source.mLocalEulerAngles;
 			mRotation = source.mRotation;
 		}
@@ -114,7 +110,6 @@ namespace UnityEngine {
 		public Vector2 sizeDelta { get { return mSizeDelta; } set { mSizeDelta = value; } }
 		public Vector2 anchorMin { get { return mAnchorMin; } set { mAnchorMin = value; } }
 		public Vector2 anchorMax { get { return mAnchorMax; } set { mAnchorMax = value; } }
-		public Vector2 pivot { get { return mPivot; } set { mPivot = value; } }
 
 		// Centred on the pivot, sized by sizeDelta.
 		public Rect rect { get { return new Rect(-mSizeDelta.x * mPivot.x, -mSizeDelta.y * mPivot.y, mSizeDelta.x, mSizeDelta.y); } }

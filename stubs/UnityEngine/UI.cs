@@ -10,8 +10,6 @@ namespace UnityEngine.Events {
 		readonly List<UnityAction> mCalls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { mCalls.Add(call); }
-		public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
-		public void RemoveAllListeners() { mCalls.Clear(); }
 
 		public void Invoke() {
 			foreach (UnityAction call in mCalls.ToArray()) {
@@ -66,7 +64,6 @@ namespace UnityEngine.UI {
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }
 
 		RectTransform View { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
