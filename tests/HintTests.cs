@@ -92,12 +92,7 @@ public class HintTests {
 	[Fact]
 	public void RevealedCoinCellFliesItsCoin() {
 		GameMain game = Level(5);
-		Player.PointerDown("r");
-		foreach (string letter in new[] { "a", "t", "e" }) {
-			Player.PointerEnter(letter);
-		}
-		Player.PointerUp("e");
-		Player.Run(1f);
+		Game.Swipe("rate");
 		Game.Click("hint", 3f);
 
 		LetterCell cell = Assert.Single(Cells(game), c => c.letterState == LetterState.Hint);
