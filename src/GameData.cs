@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The save data, kept in PlayerPrefs and saved at each write. Bools are stored as ints 0/1, longs
 /// as strings, and the *InArray values under "key_index". Unset values read as the default, 0,
-/// false or "". The first use on a fresh install gives the starting coins and sets "inited".
+/// false or "". The first use on a fresh install gives the starting coins, puts the default theme 0
+/// (selected_theme_id 0) in use, as BillingManager's level rules do, and sets "inited".
 /// </summary>
 public class GameData {
 	private static GameData sInstance;
@@ -24,6 +25,7 @@ public class GameData {
 		if (!PlayerPrefs.HasKey(KeyDef.GD_COINS)) {
 			PlayerPrefs.SetInt(KeyDef.GD_COINS, KeyDef.GD_INIT_COINS);
 		}
+		PlayerPrefs.SetInt(ArrayKey(KeyDef.GD_THEME_STATE, 0), ThemeItem.STATE_SELECTED);
 		PlayerPrefs.SetInt(KeyDef.GD_INITED, 1);
 		PlayerPrefs.Save();
 	}

@@ -173,11 +173,12 @@ public class GuideTests : IDisposable {
 	}
 
 	[Fact]
-	public void ThemeGuideAtLevel5SelectsItsThemeEverywhereAndTheLevelMakesItSelectable() {
+	public void ThemeGuideAtLevel5SelectsTheThemeLevel4MadeNewAndItStaysInUse() {
 		GameMain game = Level(4, "guide_theme_unlock_1");
 		Game.Swipe("top");
 		Game.Swipe("stop", 5f);
 		Assert.Equal("b0", Background(game, "Complete"));
+		Assert.Equal((int)ThemeManager.ThemeState.SELECTABLE, Data.GetIntInArray("gd_theme_state", 1));
 		Game.Click("next", 2f);
 		Assert.Equal("GuideThemeUnlock", Game.Top(game));
 		Assert.Equal("s1", Find(game, "GuideThemeUnlock", "theme").GetComponent<Image>().sprite.name);
@@ -185,12 +186,12 @@ public class GuideTests : IDisposable {
 		Assert.Equal("b1", Background(game, "Crossword"));
 		Assert.Equal("b1", Background(game, "Complete"));
 		Assert.Equal(1, Data.GetInt("selected_theme_id"));
-		Assert.Equal(103, Data.GetIntInArray("gd_theme_state", 1));
+		Assert.Equal(101, Data.GetIntInArray("gd_theme_state", 0));
 
 		Game.Swipe("rate");
 		Game.Swipe("tear", 5f);
 		Assert.Equal("Complete", Game.Top(game));
-		Assert.Equal((int)ThemeManager.ThemeState.SELECTABLE, Data.GetIntInArray("gd_theme_state", 1));
+		Assert.Equal(103, Data.GetIntInArray("gd_theme_state", 1));
 		Assert.Equal(0, Data.GetIntInArray("gd_theme_state", 2));
 	}
 
@@ -218,11 +219,47 @@ public class GuideTests : IDisposable {
 		Assert.Equal("Crossword", Game.Top(game));
 		Assert.DoesNotContain("red_dot", Player.Screen());
 
+		// A new theme lights the dot until the theme list has shown it.
 		Data.SetIntInArray("gd_theme_state", 3, (int)ThemeManager.ThemeState.SELECTABLE);
 		Game.Click("menu");
-		Game.Click("theme");
-		Game.Click("close");
 		Assert.Contains("red_dot \"NEW\"", Player.Screen());
+		Game.Click("theme");
+		Assert.Equal("NEW", ThemeText(game, 3));
+		Game.Click("close");
+		Assert.DoesNotContain("red_dot", Player.Screen());
+		Assert.Equal(101, Data.GetIntInArray("gd_theme_state", 3));
+	}
+
+	static string ThemeText(GameMain game, int id) {
+		return Find(game, "ThemeShop", "theme_" + id).transform.Find("state").GetComponent<Text>().text;
+	}
+
+	[Fact]
+	public void ThemeListUsesAnOwnedThemeEverywhereAndALockedOneOnlyDuringASubscription() {
+		GameMain game = Level(1);
+		Data.SetIntInArray("gd_theme_state", 2, 101);
+		Game.Click("menu");
+		Game.Click("theme");
+		Assert.Equal("IN USE", ThemeText(game, 0));
+		Assert.Equal("", ThemeText(game, 2));
+		Assert.Equal("Lv 12", ThemeText(game, 3));
+		Game.Click("theme_3");
+		Assert.Equal(0, Data.GetInt("selected_theme_id"));
+		Assert.Equal("Lv 12", ThemeText(game, 3));
+
+		Game.Click("theme_2");
+		Assert.Equal("IN USE", ThemeText(game, 2));
+		Assert.Equal("", ThemeText(game, 0));
+		Assert.Equal(101, Data.GetIntInArray("gd_theme_state", 0));
+		Assert.Equal(2, Data.GetInt("selected_theme_id"));
+		Assert.Equal("b2", Background(game, "Crossword"));
+		Assert.Contains(mHost, line => line.Contains("word_themes_use") && line.Contains("tab=2"));
+
+		game.m_BillingManager.Test();
+		Game.Click("theme_3");
+		Assert.Equal("IN USE", ThemeText(game, 3));
+		Assert.Equal(101, Data.GetIntInArray("gd_theme_state", 2));
+		Assert.Equal("b3", Background(game, "Crossword"));
 	}
 
 	[Fact]
