@@ -45,6 +45,7 @@ public class CompleteMain : LayerMain
             case "next":
 
                 if (curCoin != 0 && !isCoinReach) {
+                    isCoinReach = true;
                     CoinUtil.AddCoin(curCoin, m_CoinText);
                 }
                 if (LevelManager.sLevelFinished == LevelManager.mAllLevelConfigs.Count)
@@ -139,6 +140,7 @@ public class CompleteMain : LayerMain
 
     private void ChangeProgressUI(Message msg){
         curCoin = 0;
+        isCoinReach = false;
         m_Bonus.SetActive(false);
         int level = msg.arg1;
 
@@ -207,6 +209,10 @@ public class CompleteMain : LayerMain
 
     void ShowRwardCoinAnim()
     {
+        if (isCoinReach)
+        {
+            return;
+        }
         isCoinReach = true;
         //更新金币显示文本 在飞行动画期间不通过飞行动画增加
         CoinUtil.AddCoin(curCoin - 5, false, m_CoinText);

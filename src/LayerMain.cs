@@ -22,7 +22,12 @@ public class LayerMain : MonoBehaviour {
 	public virtual void OnHide() {
 	}
 
+	/// <summary>
+	/// By default the layer's "coin_text" shows the stored coins again, as a dialog above may have
+	/// paid or spent some.
+	/// </summary>
 	public virtual void OnTranslucentShow() {
+		CoinUtil.UpdateCoins(gameObject);
 	}
 
 	/// <summary>

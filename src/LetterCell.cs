@@ -28,6 +28,8 @@ public class LetterCell : MonoBehaviour {
 		get { return mLetterState; }
 		set {
 			mLetterState = value;
+			// A hint pays a coin letter's coin, so the cell no longer carries it.
+			mCoin &= value != LetterState.Hint;
 			UpdateLetter();
 			UpdateCoin();
 		}

@@ -115,7 +115,7 @@ public class LoginRewardDialog : Dialog
 		Vector2 from = selectedChest.transform.localPosition;
 		Vector2 to = m_chest2.transform.localPosition;
 		if (from == to) {
-			m_ChestAnimators[selectedChestIndex].SetBool("OpenChest", true);
+			OpenChest(kind, selectedChestIndex);
 		} else {
             TranslateAnimation translate = new TranslateAnimation(from.x, from.y, to.x, to.y);
 			translate.duration = 0.3f;
@@ -125,9 +125,23 @@ public class LoginRewardDialog : Dialog
             // the same call.
             translate.endListener = (UIAnimation anim2) =>
             {
-                m_ChestAnimators[selectedChestIndex].SetBool("OpenChest", true);
+                OpenChest(kind, selectedChestIndex);
             };
 		}
+    }
+
+    /// <summary>
+    /// Opens the chosen chest and shows the one collect button for what it holds: the coins with
+    /// their count, or the discount.
+    /// </summary>
+    void OpenChest(int kind, int chestIndex)
+    {
+        m_ChestAnimators[chestIndex].SetBool("OpenChest", true);
+        GameObject collect = SceneUtil.FindChild(gameObject, kind == RewardBean.KIND_COIN ? "collect_coin" : "collect_discount");
+        if (kind == RewardBean.KIND_COIN) {
+            SceneUtil.SetText(collect, "" + mRewardBean.mCoinCount);
+        }
+        collect.SetActive(true);
     }
 
     void ClickCollectCoin(GameObject go) {

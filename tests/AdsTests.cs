@@ -140,6 +140,7 @@ public class AdsTests : IDisposable {
 		Assert.Equal("AddCoinDialog", Game.Top(game));
 		Player.Run(3f);
 		Assert.Equal(165, Data.GetInt("coins"));
+		Assert.Contains("coin_text \"165\"", Player.Screen());
 		Assert.DoesNotContain("bonus [button]", Player.Screen());
 	}
 

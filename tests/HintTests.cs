@@ -90,7 +90,7 @@ public class HintTests {
 	}
 
 	[Fact]
-	public void RevealedCoinCellFliesItsCoin() {
+	public void RevealedCoinCellFliesItsCoinOnceAlsoAfterARestart() {
 		GameMain game = Level(5);
 		Game.Swipe("rate");
 		Game.Click("hint", 3f);
@@ -98,6 +98,11 @@ public class HintTests {
 		LetterCell cell = Assert.Single(Cells(game), c => c.letterState == LetterState.Hint);
 		Assert.Equal("2 1", cell.row + " " + cell.col);
 		Assert.Equal(125 - 100 + 1, Data.GetInt("coins"));
+
+		Game.Start(Game.DataFolder);
+		Game.Click("play", 3f);
+		Game.Swipe("tear", 5f);
+		Assert.Equal(125 - 100 + 1 + 3, Data.GetInt("coins"));
 	}
 
 	[Fact]

@@ -80,14 +80,22 @@ public class PlayLevelTests {
 		Assert.Equal(4, Data.GetInt("level_finish"));
 		Assert.Contains("score \"4\"", Player.Screen());
 		Assert.Equal(4, Data.GetInt("total_score"));
-		Player.Run(5f);
+		Player.Run(2f);
 		Assert.Equal(1f, game.GetComponentInChildren<CompleteMain>().m_Bar.fillAmount);
 		Assert.Contains("coin_text3 \"20\"", Player.Screen());
-		Assert.Equal(145, Data.GetInt("coins"));
+		Assert.Equal(125, Data.GetInt("coins"));
 
-		Game.Click("next");
+		// `next` before the reward's coins fly pays it once, and so does the next chapter's end.
+		Game.Click("next", 3f);
 		Assert.Equal(145, Data.GetInt("coins"));
 		Assert.Contains("title \"LEVEL 5\"", Player.Screen());
+		foreach (string[] words in new[] { new[] { "rate", "tear" }, new[] { "cat", "act" }, new[] { "eat", "tea" }, new[] { "dog", "god" } }) {
+			Game.Swipe(words[0]);
+			Game.Swipe(words[1], 4f);
+			Game.Click("next", 2f);
+		}
+		Assert.Contains("title \"LEVEL 9\"", Player.Screen());
+		Assert.Equal(145 + 4 + 20, Data.GetInt("coins"));
 	}
 
 	[Fact]

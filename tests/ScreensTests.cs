@@ -191,34 +191,44 @@ public class ScreensTests : IDisposable {
 		Assert.Equal("Home", Game.Top(game));
 	}
 
+	// The opened chest's one collect button, for the drawn kind, pays exactly what was drawn.
+	static void Collect(GameMain game, RewardBean drawn, int coins) {
+		bool coin = drawn.mKind == RewardBean.KIND_COIN;
+		Assert.DoesNotContain(coin ? "collect_discount" : "collect_coin", Player.Screen());
+		Assert.Contains(coin ? "collect_coin [button] \"" + drawn.mCoinCount + "\"" : "collect_discount [button]", Player.Screen());
+		Game.Click(coin ? "collect_coin" : "collect_discount", 3f);
+		Assert.Equal(coins + drawn.mCoinCount, Data.GetInt("coins"));
+		Assert.Equal(!coin, Data.GetBool("has_discount"));
+		Assert.Equal("Home", Game.Top(game));
+	}
+
 	[Fact]
-	public void ChestSlidesToTheMiddleAndOpensThenDaySevenDrawsItsOwnReward() {
+	public void ChestSlidesToTheMiddleOpensAndPaysWhatItDrewThenDaySevenDrawsItsOwnReward() {
 		GameMain game = SignInDay(2);
 		Game.Click("btn_ok");
 		LoginRewardDialog chests = (LoginRewardDialog)game.GetTopLayer();
 		RewardBean day3 = LuckyConfig.mRewardBean;
 		Assert.Contains(day3.mCoinCount, new int[] { 50, 60, 0 });
+		Assert.DoesNotContain("collect_", Player.Screen());
 		Assert.True(Player.Click("chest_close_1"));
 		Player.Step(0.1f);
 		Assert.True(chests.m_ChestAnimators[1].GetBool("DisappearChest") && chests.m_ChestAnimators[2].GetBool("DisappearChest"));
 		Assert.False(chests.m_ChestAnimators[0].GetBool("OpenChest"));
+		Assert.DoesNotContain("collect_", Player.Screen());
 		Player.Click("chest_close_3");
 		Player.Run(1f);
 		Assert.Equal(Vector3.zero, chests.m_chest1.transform.localPosition);
 		Assert.True(chests.m_ChestAnimators[0].GetBool("OpenChest"));
 		Assert.False(chests.m_ChestAnimators[2].GetBool("OpenChest"));
-		Game.Click("collect_coin", 3f);
-		Assert.Equal(125 + day3.mCoinCount, Data.GetInt("coins"));
-		Assert.Equal("Home", Game.Top(game));
+		Collect(game, day3, 125);
 
 		game = SignInDay(6);
 		Game.Click("btn_ok");
 		Assert.Contains(LuckyConfig.mRewardBean, LuckyConfig.sRewards);
 		Assert.Contains(LuckyConfig.mRewardBean.mCoinCount, new int[] { 100, 120, 0 });
 		Game.Click("chest_close_2");
-		Game.Click("collect_discount");
-		Assert.True(Data.GetBool("has_discount"));
+		Collect(game, LuckyConfig.mRewardBean, 125);
 		PropUtil.getInstance().StartCheckHasDiscount();
-		Assert.Equal(PropUtil.DISCOUNT_HINT_COST, PropUtil.getInstance().m_HintCost);
+		Assert.Equal(LuckyConfig.mRewardBean.mKind == RewardBean.KIND_DISCOUNT ? PropUtil.DISCOUNT_HINT_COST : PropUtil.HINT_COST, PropUtil.getInstance().m_HintCost);
 	}
 }
