@@ -50,7 +50,7 @@ public class AdManager : MonoBehaviour
 
     private void Start()
     {
-
+        AppUtils.SendHostMessage(MsgCode.MSG_GDPR_CHECK, 0, 0);
     }
 
     private void Update()
@@ -276,6 +276,12 @@ public class AdManager : MonoBehaviour
                         deleg(-1, getBannerState(), bannerSize);
                     }
                 }
+                break;
+            case MsgCode.MSG_GDPR_NOTIFY_TO_UNITY_CHECK_RESULT:
+            case MsgCode.MSG_GDPR_NOTIFY_TO_UNITY_DISAGREE_RESULT:
+                // Consent given shows Settings' permission entry; a withdrawal hides it.
+                GameData.GetInstance().SetBool(KeyDef.GD_GDPR_SETTING_SWITCH_ACTIVE, msg.what == MsgCode.MSG_GDPR_NOTIFY_TO_UNITY_CHECK_RESULT && msg.arg1 == 1);
+                m_GameMain.DispatchMessage(LayerDef.DIALOG_SETTINGS, msg);
                 break;
             case 0x10DA://adsdk的返回全屏广告点击展示
                 Debug.Log("ad_sdk: 收到展示返回全屏");

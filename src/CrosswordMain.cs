@@ -573,6 +573,7 @@ public class CrosswordMain : LayerMain {
 			StartCrossword ();
 			break;
 		case 20014:
+			m_Keyboard.isGameReady = false;
 			SetHintWords(true);
 			SetSelectedWords();
 			OnGameReady();

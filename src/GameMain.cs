@@ -28,6 +28,7 @@ public class GameMain : MonoBehaviour {
 
 	private List<LayerMain> mLayers = new List<LayerMain>();
 	private int mBannerHeight;
+	private bool mStartDialogsClosed;
 
 	void Awake() {
 		GameData data = GameData.GetInstance();
@@ -53,6 +54,7 @@ public class GameMain : MonoBehaviour {
 		PromotionalGift.getInstance().m_GameMain = this;
 
 		AdManager.AddADUpdateListener(OnADUpdate);
+		PromotionalGift.AddPromotionalGiftListener(OnPromotionalGiftUpdate);
 	}
 
 	void Start() {
@@ -82,6 +84,16 @@ public class GameMain : MonoBehaviour {
 
 	void OnDestroy() {
 		AdManager.RemoveADUpdateListener(OnADUpdate);
+		PromotionalGift.RemovePromotionalGiftListener(OnPromotionalGiftUpdate);
+	}
+
+	/// <summary>
+	/// The gift becoming ready (-1) after the start dialogs closed opens its dialog then.
+	/// </summary>
+	private void OnPromotionalGiftUpdate(int timeState) {
+		if (timeState == -1 && mStartDialogsClosed) {
+			PromotionalGift.getInstance().ActiveShowPromotionalGiftDialogFirstOpen();
+		}
 	}
 
 	private bool HasSignedInToday() {
@@ -107,6 +119,7 @@ public class GameMain : MonoBehaviour {
 		} else {
 			ShowStartGameFullScreen();
 		}
+		mStartDialogsClosed = true;
 		PromotionalGift.getInstance().ActiveShowPromotionalGiftDialogFirstOpen();
 	}
 

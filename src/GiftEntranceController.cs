@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The promotional gift entrance on the game screen: an instance of the campaign bundle's entrance
@@ -23,14 +24,17 @@ public class GiftEntranceController : MonoBehaviour {
 			}
 			return;
 		}
+		// Loading the prefab writes the time left into its "time_text", which the entrance copies.
+		GameObject prefab = PromotionalGift.getInstance().LoadPromotionalGiftEntrancePrefab();
+		if (prefab == null) {
+			return;
+		}
 		if (mEntrance == null) {
-			GameObject prefab = PromotionalGift.getInstance().LoadPromotionalGiftEntrancePrefab();
-			if (prefab == null) {
-				return;
-			}
 			mEntrance = Instantiate(prefab, transform) as GameObject;
 			SceneUtil.AttachNguiButton(mEntrance, OnEntranceClick, false);
 		}
+		Text timeText = SceneUtil.FindChild(prefab, "time_text").GetComponent<Text>();
+		SceneUtil.SetText(SceneUtil.FindChild(mEntrance, "time_text"), timeText.text);
 		mEntrance.SetActive(true);
 	}
 

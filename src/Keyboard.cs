@@ -27,7 +27,8 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 	public float m_Radius;
 
 	/// <summary>
-	/// False from SetLetters until the board is laid out (OnGameReady); input is ignored meanwhile.
+	/// False from SetLetters, or from a resume, until the board is laid out (OnGameReady); input is
+	/// ignored meanwhile.
 	/// </summary>
 	public bool isGameReady;
 
@@ -143,7 +144,7 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 	}
 
 	public void OnPointerDown(PointerEventData eventData) {
-		if (!isGameReady) {
+		if (!isGameReady || !m_CrosswordMain.CanClick()) {
 			return;
 		}
 		GameObject letter = FindLetter(eventData.pointerPress != null ? eventData.pointerPress : eventData.pointerEnter);

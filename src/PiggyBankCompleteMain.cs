@@ -126,6 +126,10 @@ public class PiggyBankCompleteMain : Dialog
         }
     }
 
+    public override void OnBackPressed() {
+        Close();
+    }
+
     private void Close() {
         Dissmiss();
         Invoke("CompleteByInvoke", 1f);

@@ -124,6 +124,9 @@ public class PiggyBankDialogMain : Dialog
 		m_CoinText.text = "" + m_CoinNum;
 	}
 
+    public override void OnBackPressed() {
+    }
+
     private void Close() {
         Dissmiss();
         // The 1s delay lets this dialog dismiss before the full-bank screen is pushed.

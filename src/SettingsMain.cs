@@ -38,6 +38,14 @@ public class SettingsMain : Dialog {
         }
 	}
 
+    /// <summary>
+    /// A GDPR answer from the native side shows or hides the permission entry at once.
+    /// </summary>
+    public override bool HandleMessage(Message msg) {
+        m_PermissionItem.SetActive(GameData.GetInstance().GetBool(KeyDef.GD_GDPR_SETTING_SWITCH_ACTIVE, false));
+        return true;
+    }
+
     public override void OnClick(GameObject go) {
         if (!CanClick()) return;
         switch (go.name) {

@@ -110,6 +110,10 @@ public class SignInDialog : Dialog {
 		}
 	}
 
+	public override void OnBackPressed() {
+		Close();
+	}
+
 	void Close() {
         if (OnDialogClose != null)
         {

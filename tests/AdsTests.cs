@@ -179,6 +179,24 @@ public class AdsTests : IDisposable {
 	}
 
 	[Fact]
+	public void BackOnTheSignInDialogRunsTheStartChainAndTheGiftDialogOpensOnceReady() {
+		Game.Start();
+		Data.SetInt("level_finish", 6);
+		Data.SetInt("sign_in_show_dayhash", 0);
+		GameMain game = Game.Start(Game.DataFolder);
+		Assert.Equal("SignInDialog", Game.Top(game));
+		Player.PressEscape();
+		Player.Run(1f);
+		Assert.Equal("Home", Game.Top(game));
+		Assert.Contains("ad: full screen shown and closed, module 7922", mHost);
+
+		// Without the sign-in the start's dialogs close before the gift's bundle is ready.
+		Data.SetInt("unlocked_level_id", 8);
+		game = Game.Start(Game.DataFolder);
+		Assert.Equal("gift_dialog", Game.Top(game));
+	}
+
+	[Fact]
 	public void BackOnHomeQuitsThroughTheLoadedQuitAd() {
 		Restart(6);
 		Player.Run(7f);

@@ -16,9 +16,11 @@ static class Game {
 		dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "crossword-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
 		Player.Reset();
-		// Statics a new app process starts without: purchases begun and the gift bundle's readiness.
+		// Statics a new app process starts without: purchases begun, the gift bundle's readiness and its dialog shown.
 		Array.Clear(BillingManager.m_UserBuy);
-		typeof(PromotionalGift).GetField("m_IsReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		foreach (string field in new[] { "m_IsReady", "isActiveShownPromotionalGift" }) {
+			typeof(PromotionalGift).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		}
 		// And AdManager's ad flags (ads loaded, video ready, banner state).
 		foreach (FieldInfo field in typeof(AdManager).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)) {
 			if (field.FieldType == typeof(bool)) field.SetValue(null, false);

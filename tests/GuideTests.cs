@@ -93,6 +93,13 @@ public class GuideTests : IDisposable {
 		foreach (string side in new[] { "top", "left", "right", "bottom" }) {
 			Assert.NotNull(Find(game, "GuideExtraWords", "mask_" + side));
 		}
+		// The hole between the side masks is the button's width.
+		float left = Find(game, "GuideExtraWords", "mask_left").GetComponent<RectTransform>().offsetMax.x;
+		Assert.Equal(120f, Find(game, "GuideExtraWords", "mask_right").GetComponent<RectTransform>().offsetMin.x - left);
+		// The modal guide keeps swipes from the keyboard under it.
+		Game.Swipe("eat");
+		Game.Swipe("tea");
+		Assert.Equal(1, Data.GetInt("level_finish"));
 		Game.Click("btn_positive");
 		Assert.True(Data.GetBool("guide_extra_words"));
 	}

@@ -158,12 +158,16 @@ public class PlayLevelTests {
 		Game.Click("btn_gotit");
 		Game.Swipe("cat");
 		LetterCell cell = Crossword(game).m_Panel.GetComponentInChildren<LetterCell>();
-		game.PlayNextLevel();
-		Player.Run(1f);
+		Game.Click("menu");
+		Game.Click("home");
+		int sounds = GameMain.m_SoundAudioSource.played.Count;
+		Game.Click("play");
 		Assert.Equal("Crossword", Game.Top(game));
 		Assert.True(cell != null);
 		Assert.True(Crossword(game).m_Keyboard.isGameReady);
 		Assert.Equal(3, Shown(game));
+		// The restored word is silent.
+		Assert.DoesNotContain(ResourceDef.MUSIC_SPELL_WORD_EXIST, GameMain.m_SoundAudioSource.played.Skip(sounds));
 	}
 
 	[Fact]
@@ -172,12 +176,16 @@ public class PlayLevelTests {
 		Game.Swipe("top");
 		Game.Swipe("stop", 2f);
 		Assert.Equal("PiggyBankDialog", Game.Top(game));
+		// Back is ignored while the score is banked, and closes the full bank's screen as its button does.
+		Player.PressEscape();
 		Player.Run(4f);
 		Assert.Equal(2, Data.GetInt("piggy_bank_coin"));
 		Assert.Equal("PiggyBankComplete", Game.Top(game));
 		Assert.Contains("btn_ok", Player.Screen());
-		Game.Click("btn_ok", 2f);
+		Player.PressEscape();
+		Player.Run(2f);
 		Assert.Equal("Complete", Game.Top(game));
+		Assert.Equal(0, Data.GetInt("current_score"));
 		Game.Click("next");
 		// Only a chapter's last level (progress 100) pays a reward.
 		Assert.Equal(125, Data.GetInt("coins"));
@@ -187,6 +195,7 @@ public class PlayLevelTests {
 	[Fact]
 	public void LastLevelEndsInTheComingSoonDialog() {
 		GameMain game = Play(39);
+		Game.Click("btn_close");
 		Game.Swipe("rate");
 		Game.Swipe("tear", 5f);
 		Player.Run(5f);

@@ -51,22 +51,23 @@ public class ScreensTests : IDisposable {
 	}
 
 	[Fact]
-	public void SettingsAboutShowsTheVersionAndPermissionWithdrawsConsent() {
+	public void SettingsAboutShowsTheVersionAndPermissionWithdrawsTheConsentTheStartFound() {
 		GameMain game = Home();
 		Game.Click("settings");
-		Assert.False(Player.Click("permission"));
 		Game.Click("about");
 		Assert.Equal("AboutUsDialog", Game.Top(game));
 		Assert.Contains("version \"-    V1.0.2 (2)    -\"", Player.Screen());
 		Game.Click("btn_close");
 
-		Data.SetBool("gdpr_setting_switch_active", true);
+		Assert.Contains("gdpr: " + MsgCode.MSG_GDPR_CHECK + " 0 0", mHost);
 		Game.Click("settings");
 		Game.Click("permission");
 		Assert.Equal("GdprCancelAuthorizeDialog", Game.Top(game));
 		Game.Click("btn_positive");
 		Assert.Contains("gdpr: " + MsgCode.MSG_GDPR_DISAGREE + " 0 0", mHost);
 		Assert.Equal("Settings", Game.Top(game));
+		Assert.False(Player.Click("permission"));
+		Assert.False(Data.GetBool("gdpr_setting_switch_active"));
 	}
 
 	[Fact]

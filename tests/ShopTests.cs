@@ -174,6 +174,18 @@ public class ShopTests {
 		Assert.Contains("gift_content_title \"2/3\"", Screen);
 	}
 
+	[Fact]
+	public void GiftEntranceShowsTheTimeLeftAtEachMinutesTick() {
+		Game.Start();
+		Game.Click("close");
+		Game.Click("play", 2f);
+		Assert.Contains("time_text \"1D 23H\"", Screen);
+		// As 46 and a half hours later.
+		typeof(PromotionalGift).GetProperty("m_EndTime").SetValue(null, System.DateTime.Now.AddMinutes(90));
+		Player.Run(60f);
+		Assert.Contains("time_text \"0D 1H\"", Screen);
+	}
+
 	// What the game screen does when a level from 9 on is complete with `score` points.
 	static void Bank(GameMain game, int score, float seconds) {
 		game.PushLayer("PiggyBankDialog", Message.Obtain(20012, score, 9, null));

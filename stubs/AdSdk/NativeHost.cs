@@ -104,6 +104,14 @@ namespace Com.FQ.AdSdk
                 case 4111:
                     Player.HostLog("feedback mail: " + extra);
                     break;
+                case 4404: // GDPR check: consent applies and was given (device fact) answers 1
+                    Player.HostLog("gdpr: " + what + " " + arg1 + " " + arg2);
+                    Answer("AdManager", "HandleMessage", 4405, Setting("gdpr_consent_given").GetBoolean() ? 1 : 0, 0, null);
+                    break;
+                case 4408: // GDPR consent withdrawn
+                    Player.HostLog("gdpr: " + what + " " + arg1 + " " + arg2);
+                    Answer("AdManager", "HandleMessage", 4409, 0, 0, null);
+                    break;
                 default:
                     Player.HostLog((what >= 4404 && what <= 4409 ? "gdpr: " : "host: ") + what + " " + arg1 + " " + arg2 + (extra != null ? " " + extra : ""));
                     break;
