@@ -24,7 +24,6 @@ public class GameMain : MonoBehaviour {
 	public static AudioSource m_SoundAudioSource;
 
 	public AdManager m_AdManager;
-	public BillingManager m_BillingManager;
 
 	private List<LayerMain> mLayers = new List<LayerMain>();
 	private int mBannerHeight;
@@ -44,8 +43,8 @@ public class GameMain : MonoBehaviour {
 
 		// Known before AdManager's first ad requests, which BillingManager.Start would set too late.
 		BillingManager.m_RemovedAd = data.GetBool(KeyDef.GD_REMOVE_ADS);
-		m_BillingManager = new GameObject("BillingManager").AddComponent<BillingManager>();
-		m_BillingManager.m_GameMain = this;
+		BillingManager billingManager = new GameObject("BillingManager").AddComponent<BillingManager>();
+		billingManager.m_GameMain = this;
 		m_AdManager = new GameObject("AdManager").AddComponent<AdManager>();
 		m_AdManager.m_GameMain = this;
 		new GameObject("ThemeManager").AddComponent<ThemeManager>().m_GameMain = this;

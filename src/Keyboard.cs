@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// The letter wheel. One object per letter is made from m_LetterPrefab under m_LetterContainer and
-/// named by its letter. A swipe (press on a letter, enter more letters, release) spells a word,
+/// The letter wheel. One object per letter is made from m_LetterPrefab under this object and named
+/// by its letter. A swipe (press on a letter, enter more letters, release) spells a word,
 /// shown in the "CurrentWord" Text and handed to CrosswordMain on release. Letter objects carry no
 /// pointer handler of their own, so the events reach this component on their parent.
 /// </summary>
@@ -13,18 +13,9 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 	public CrosswordMain m_CrosswordMain;
 	public GameObject m_LetterPrefab;
 	/// <summary>
-	/// Parent of the letter objects; this object when unset.
-	/// </summary>
-	public GameObject m_LetterContainer;
-	/// <summary>
-	/// Shows the word being spelled; when unset, the "CurrentWord" object below this one or else
-	/// below the crossword layer.
+	/// Shows the word being spelled.
 	/// </summary>
 	public Text m_CurrentWord;
-	/// <summary>
-	/// Radius of the circle the letters sit on; 0 takes 35% of the container's smaller side.
-	/// </summary>
-	public float m_Radius;
 
 	/// <summary>
 	/// False from SetLetters, or from a resume, until the board is laid out (OnGameReady); input is
@@ -36,10 +27,6 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 	private List<GameObject> mLetterObjects = new List<GameObject>();
 	private List<GameObject> mSelected = new List<GameObject>();
 	private bool mSwiping;
-
-	public string letters {
-		get { return mLetters; }
-	}
 
 	public string currentWord {
 		get {
@@ -64,7 +51,7 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 		}
 		mLetterObjects = new List<GameObject>();
 		mLetters = letters == null ? string.Empty : letters;
-		Transform parent = GetContainer().transform;
+		Transform parent = transform;
 		foreach (char c in mLetters) {
 			GameObject go = Instantiate(m_LetterPrefab, parent) as GameObject;
 			go.name = c.ToString();
@@ -236,18 +223,7 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 	}
 
 	private void UpdateCurrentWord() {
-		if (m_CurrentWord == null) {
-			GameObject go = SceneUtil.FindChild(gameObject, "CurrentWord");
-			if (go == null && m_CrosswordMain != null) {
-				go = SceneUtil.FindChild(m_CrosswordMain.gameObject, "CurrentWord");
-			}
-			if (go != null) {
-				m_CurrentWord = go.GetComponentInChildren<Text>(true);
-			}
-		}
-		if (m_CurrentWord != null) {
-			m_CurrentWord.text = currentWord.ToUpperInvariant();
-		}
+		m_CurrentWord.text = currentWord.ToUpperInvariant();
 	}
 
 	/// <summary>
@@ -260,20 +236,14 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 		}
 	}
 
-	private GameObject GetContainer() {
-		return m_LetterContainer != null ? m_LetterContainer : gameObject;
-	}
-
 	/// <summary>
-	/// Sets the letters on a circle, the first at the top, going clockwise.
+	/// Sets the letters on a circle of 35% of the keyboard's smaller side, the first at the top,
+	/// going clockwise.
 	/// </summary>
 	private void LayoutLetters() {
 		int count = mLetterObjects.Count;
-		float radius = m_Radius;
-		if (radius <= 0) {
-			Rect rect = ((RectTransform)GetContainer().transform).rect;
-			radius = Mathf.Min(rect.width, rect.height) * 0.35f;
-		}
+		Rect rect = ((RectTransform)transform).rect;
+		float radius = Mathf.Min(rect.width, rect.height) * 0.35f;
 		for (int i = 0; i < count; i++) {
 			float angle = Mathf.PI / 2 - 2 * Mathf.PI * i / count;
 			RectTransform rectTransform = (RectTransform)mLetterObjects[i].transform;

@@ -2,7 +2,6 @@
 /// One row of the level sheet.
 /// </summary>
 public class Level {
-	public int id;
 	/// <summary>
 	/// Chapter reward, paid when progress reaches 100.
 	/// </summary>

@@ -41,7 +41,6 @@ public class LevelManager {
 		for (int i = 0; i < rows.Count; i++) {
 			JSONNode row = rows[i];
 			Level level = new Level();
-			level.id = row[KeyDef.CFG_LEVEL_ID].AsInt;
 			level.coin = row[KeyDef.CFG_LEVEL_COIN].AsInt;
 			// A config written as a JSON object reads back as its JSON text.
 			level.config = (string)row[KeyDef.CFG_LEVEL_CONFIG];

@@ -16,16 +16,10 @@ public class MotivateWordUtil {
 	};
 
 	/// <summary>
-	/// Shows comboWord (or the layer's "combo_word" child when none is given) with the text picked
-	/// by value, and hides it SHOW_SECONDS later; showing it again restarts the wait.
+	/// Shows comboWord with the text picked by value, and hides it SHOW_SECONDS later; showing it
+	/// again restarts the wait.
 	/// </summary>
 	public static void ShowMotivateWordForCombo(GameObject layer, GameObject comboWord, int value) {
-		if (comboWord == null && layer != null) {
-			comboWord = SceneUtil.FindChild(layer, "combo_word");
-		}
-		if (comboWord == null) {
-			return;
-		}
 		string word = WORDS[Mathf.Clamp(value, 0, WORDS.Length - 1)];
 		Text text = comboWord.GetComponentInChildren<Text>(true);
 		if (text != null) {

@@ -15,10 +15,6 @@ public abstract class UIAnimation {
 	protected GameObject mTarget;
 	private float mElapsed;
 
-	public GameObject target {
-		get { return mTarget; }
-	}
-
 	public void Start(GameObject target) {
 		if (target == null) {
 			return;

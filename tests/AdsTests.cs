@@ -222,11 +222,7 @@ public class AdsTests : IDisposable {
 	}
 
 	[Fact]
-	public void NewerThemeStoreVersionLightsTheMenuRedDot() {
-		Play(1);
-		Assert.NotNull(GameObject.Find("red_dot"));
-		Assert.Equal(1, Data.GetInt("theme_current_version"));
-
+	public void ThemeStoreVersionNoNewerThanTheStoredOneLeavesTheMenuRedDotOff() {
 		Game.Start();
 		Game.Click("close");
 		Data.SetInt("theme_current_version", 1);

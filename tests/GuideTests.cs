@@ -217,6 +217,7 @@ public class GuideTests : IDisposable {
 		// The theme store's first answer is a newer theme version than none: the red dot comes on.
 		GameMain game = Level(1);
 		Assert.True(Find(game, "Crossword", "red_dot").activeSelf);
+		Assert.Equal(1, Data.GetInt("theme_current_version"));
 		Game.Click("menu");
 		Assert.False(Find(game, "Crossword", "red_dot").activeSelf);
 		Assert.Contains("red_dot \"NEW\"", Player.Screen());
@@ -262,7 +263,7 @@ public class GuideTests : IDisposable {
 		Assert.Equal("b2", Background(game, "Crossword"));
 		Assert.Contains(mHost, line => line.Contains("word_themes_use") && line.Contains("tab=2"));
 
-		game.m_BillingManager.Test();
+		GameObject.Find("BillingManager").GetComponent<BillingManager>().Test();
 		Game.Click("theme_3");
 		Assert.Equal("IN USE", ThemeText(game, 3));
 		Assert.Equal(101, Data.GetIntInArray("gd_theme_state", 2));
@@ -277,6 +278,7 @@ public class GuideTests : IDisposable {
 		Game.Click("support");
 		Player.SetInputText("code", "WELCOME100");
 		Game.Click("ok");
+		Assert.Contains("redeem: WELCOME100 -> coin/100", mHost);
 		Assert.Equal("RedeemCoinDialog", Game.Top(game));
 		Assert.Equal("Crossword", game.GetUnderLayer().name);
 		Game.Click("btn_positive", 0.1f);

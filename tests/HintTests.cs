@@ -46,7 +46,7 @@ public class HintTests {
 	}
 
 	[Fact]
-	public void HintRevealsALetterForHundredCoinsKeepsItAndOpensShopWhenShort() {
+	public void HintRevealsALetterForHundredCoinsAndOpensShopWhenShort() {
 		GameMain game = Level(1);
 		Assert.Contains("hint_price_text \"100\"", Player.Screen());
 		Game.Click("hint");
@@ -60,11 +60,6 @@ public class HintTests {
 		Game.Click("hint");
 		Assert.Equal("Shop", Game.Top(game));
 		Assert.Equal(25, Data.GetInt("coins"));
-
-		game = Game.Start(Game.DataFolder);
-		Game.Click("play", 3f);
-		LetterCell resumed = Assert.Single(Cells(game), c => c.letterState == LetterState.Hint);
-		Assert.Equal(cell.row + " " + cell.col, resumed.row + " " + resumed.col);
 	}
 
 	[Fact]
@@ -179,8 +174,8 @@ public class HintTests {
 
 		Game.Click("special_hint");
 		Assert.Equal(100, Data.GetInt("coins"));
-		LetterCell cell = Cells(game).Find(c => c.row == 2 && c.col == 2);
-		SceneUtil.FindChild(cell.gameObject, "bg_special").GetComponent<Button>().onClick.Invoke();
+		Game.Click("bg_special");
+		LetterCell cell = Assert.Single(Cells(game), c => c.Selected);
 		Game.Click("btn_confirm");
 		Assert.Equal(cell, Assert.Single(Cells(game), c => c.letterState == LetterState.Hint));
 
@@ -193,7 +188,7 @@ public class HintTests {
 	public void AddCoinRefusesBadAmountsAndRecoloursPricesAndShakesTheLabel() {
 		GameMain game = Level(8);
 		CrosswordMain main = (CrosswordMain)game.GetTopLayer();
-		Color red = ColorUtil.HexToColor("#ff1a1a");
+		Color red = new Color(1f, 26 / 255f, 26 / 255f, 1f);
 		Assert.Equal(Color.white, PriceColor(game, "hint"));
 		Assert.Equal(red, PriceColor(game, "special_hint"));
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -209,10 +210,11 @@ public class PlayLevelTests {
 	[Fact]
 	public void ShuffleReordersTheKeyboard() {
 		GameMain game = Play(3);
-		Keyboard keyboard = Crossword(game).m_Keyboard;
-		string before = keyboard.letters;
+		Transform keyboard = Crossword(game).m_Keyboard.transform;
+		Func<string> letters = () => string.Concat(Enumerable.Range(0, keyboard.childCount).Select(i => keyboard.GetChild(i).name));
+		string before = letters();
 		Game.Click("shuffle");
-		Assert.NotEqual(before, keyboard.letters);
-		Assert.Equal(keyboard.letters, string.Concat(Enumerable.Range(0, 4).Select(i => keyboard.transform.GetChild(i).name)));
+		Assert.NotEqual(before, letters());
+		Assert.Equal(before.OrderBy(c => c), letters().OrderBy(c => c));
 	}
 }

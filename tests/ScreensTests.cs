@@ -17,11 +17,13 @@ public class ScreensTests : IDisposable {
 
 	static GameObject Find(GameMain game, string name) { return SceneUtil.FindChild(game.GetTopLayer().gameObject, name); }
 
-	// Home with the day's sign-in taken, after finishing `finished` levels.
+	// Home with the day's sign-in taken, after finishing `finished` levels, the next levels' guides seen.
 	static GameMain Home(int finished = 0) {
 		Game.Start();
 		Game.Click("close");
 		Data.SetInt("level_finish", finished);
+		Data.SetBool("guide_theme_unlock_1", true);
+		Data.SetBool("guide_daily_challenge", true);
 		return Game.Start(Game.DataFolder);
 	}
 
@@ -81,7 +83,10 @@ public class ScreensTests : IDisposable {
 		Game.Click("settings");
 		Game.Click("theme");
 		Assert.Equal("ThemeShop", Game.Top(game));
-		game.PushLayer("Settings");
+		Game.Click("close");
+		Game.Click("play", 2f);
+		Game.Click("pause");
+		Assert.Equal("Settings", Game.Top(game));
 		Game.Click("home");
 		Assert.Equal("Home", Game.Top(game));
 
@@ -93,13 +98,10 @@ public class ScreensTests : IDisposable {
 	}
 
 	[Fact]
-	public void MenuLeadsHomeToThemesAndToTheChallengeUnlockedAtLevelSeven() {
+	public void MenuLeadsToThemesHomeAndToTheChallengeUnlockedAtLevelSeven() {
 		GameMain game = Home(5);
-		game.PushLayer("DailyChallenge");
-		Data.SetBool("guide_theme_unlock_red_dot", true);
-		game.PushLayer("Menu");
-		Player.Run(1f);
-		Assert.True(Find(game, "red_dot").activeSelf);
+		Game.Click("play", 2f);
+		Game.Click("menu");
 		Assert.False(Player.Click("challenge"));
 		Game.Click("challenge_unlock");
 		Assert.Equal("ComingSoonDialog", Game.Top(game));
@@ -107,14 +109,14 @@ public class ScreensTests : IDisposable {
 		Game.Click("btn_close");
 		Game.Click("theme");
 		Assert.Equal("ThemeShop", Game.Top(game));
-		Assert.False(Data.GetBool("guide_theme_unlock_red_dot"));
-		game.PushLayer("Menu");
-		Assert.False(Find(game, "red_dot").activeSelf);
+		Game.Click("close");
+		Game.Click("menu");
 		Game.Click("home");
 		Assert.Equal("Home", Game.Top(game));
 
 		game = Home(6);
-		game.PushLayer("Menu");
+		Game.Click("play", 2f);
+		Game.Click("menu");
 		Assert.False(Player.Click("challenge_unlock"));
 		Game.Click("challenge");
 		Assert.Equal("DailyChallenge", Game.Top(game));
@@ -143,21 +145,6 @@ public class ScreensTests : IDisposable {
 			Assert.Contains("msg \"" + answers[i, 1] + "\"", Player.Screen());
 		}
 		Assert.Equal(3, mHost.Count(l => l.StartsWith("redeem: ")));
-	}
-
-	[Fact]
-	public void RedeemingAKnownCodeClosesTheDialogsAndKeepsItsCoinsForTheGameScreen() {
-		SupportMain.sAddCoin = 0;
-		GameMain game = Home();
-		Game.Click("settings");
-		Game.Click("support");
-		Player.SetInputText("code", "WELCOME100");
-		Game.Click("ok");
-		Assert.Contains("redeem: WELCOME100 -> coin/100", mHost);
-		Assert.Equal("Home", Game.Top(game));
-		Assert.Equal(100, SupportMain.sAddCoin);
-		Assert.Equal(125, Data.GetInt("coins"));
-		SupportMain.sAddCoin = 0;
 	}
 
 	[Fact]

@@ -14,12 +14,28 @@ public class ShopTests {
 
 	static GameData Data { get { return GameData.GetInstance(); } }
 	static string Screen { get { return Player.Screen(); } }
+	static BillingManager Billing { get { return GameObject.Find("BillingManager").GetComponent<BillingManager>(); } }
 
 	// Starts the same player again (the sign-in was shown today already), with the host log from then on.
 	static GameMain Restart(int finished = -1) {
 		if (finished >= 0) Data.SetInt("level_finish", finished);
 		sLog.Clear();
 		return Game.Start(Game.DataFolder);
+	}
+
+	// The level after the finished ones from Home, its guides seen.
+	static void Play() {
+		foreach (string guide in new[] { "guide_new_player", "guide_props", "guide_theme_unlock_1", "guide_theme_unlock_2",
+				"guide_daily_challenge", "guide_special_prop" }) {
+			Data.SetBool(guide, true);
+		}
+		Game.Click("play", 2f);
+	}
+
+	// The Shop from the game screen's coins.
+	static void Shop() {
+		Play();
+		Game.Click("coin_add");
 	}
 
 	static void Drag(ScrollPicker picker, float dx) {
@@ -36,8 +52,7 @@ public class ShopTests {
 		Game.Click("close");
 		GameMain game = Restart(6);
 		Assert.Contains("ad: banner shown, module 7916", sLog);
-		game.PushLayer("Shop");
-		Player.Run(1f);
+		Shop();
 
 		Game.Click("button_coin_500");
 		Assert.Contains("purchase: word.coin_500 (index 2) not bought", sLog);
@@ -51,7 +66,7 @@ public class ShopTests {
 		Assert.Contains("coin_text \"625\"", Screen);
 
 		// A paid answer for a buy the user did not start here (a restore) credits nothing.
-		game.m_BillingManager.HandleMessage("{\"what\":4005,\"arg1\":3,\"arg2\":1,\"extra\":\"word.coin_1200\"}");
+		Billing.HandleMessage("{\"what\":4005,\"arg1\":3,\"arg2\":1,\"extra\":\"word.coin_1200\"}");
 		Assert.Equal(625, Data.GetInt("coins"));
 
 		NativeHost.PayNextPurchase();
@@ -61,7 +76,7 @@ public class ShopTests {
 		Assert.DoesNotContain("button_remove_ads", Screen);
 		sLog.Clear();
 		Game.Click("close", 2f);
-		Assert.Equal("Home", Game.Top(game));
+		Assert.Equal("Crossword", Game.Top(game));
 		Assert.DoesNotContain(sLog, line => line.StartsWith("ad: banner shown"));
 	}
 
@@ -69,7 +84,7 @@ public class ShopTests {
 	public void StartQueryEndsTheSubscriptionAndItsDailyRewardShowsOnce() {
 		GameMain game = Game.Start();
 		Game.Click("close");
-		game.m_BillingManager.Test();
+		Billing.Test();
 		Assert.True(BillingManager.IsInSubsciption());
 		Data.SetInt("selected_theme_id", 3);
 
@@ -85,11 +100,11 @@ public class ShopTests {
 		Assert.Equal(102, Data.GetIntInArray("gd_theme_state", 1));
 		Assert.True(Data.GetBool("guide_theme_subs_renew"));
 
-		game.m_BillingManager.Test();
+		Billing.Test();
 		game = Restart();
 		Assert.Equal("Home", Game.Top(game));
 
-		game.m_BillingManager.Test();
+		Billing.Test();
 		Data.SetInt("subscribe_recent_reward_dayhash", PropUtil.GetTodayHash() - 1);
 		game = Restart();
 		Assert.Equal("VIPGiftsDialog", Game.Top(game));
@@ -102,8 +117,7 @@ public class ShopTests {
 	public void SubscriptionOpensFromTheShopAndOnceAtStart() {
 		GameMain game = Game.Start();
 		Game.Click("close");
-		game.PushLayer("Shop");
-		Player.Run(1f);
+		Shop();
 		Game.Click("subscription");
 		Assert.Equal("Subscription", Game.Top(game));
 		Assert.DoesNotContain("home_content", Screen);
@@ -140,16 +154,15 @@ public class ShopTests {
 		Game.Start();
 		Game.Click("close");
 		GameMain game = Restart(39);
-		// As a level starts with 39 finished: the three growth gifts open, the highest one's dialog shows.
-		GiftUtil.getInstance().CheckGrowthGift(39);
-		Player.Run(1f);
+		// A level started with 39 finished opens the three growth gifts and shows the highest one's dialog.
+		Play();
 		Assert.Equal("GrowthGiftDialog3", Game.Top(game));
-		Assert.Contains("time_text \"47H 59M\"", Screen);
+		// 48 hours from its start: 47H 59M, or 48H 0M when read in the millisecond it started.
+		Assert.Matches("time_text \"(47H 59M|48H 0M)\"", Screen);
 		Game.Click("btn_buy");
 		Assert.Contains("purchase: word.growth_gift_lv3 (index 10) not bought", sLog);
 		Game.Click("btn_close");
-		game.PushLayer("Shop");
-		Player.Run(1f);
+		Game.Click("coin_add");
 		Assert.Contains("gift_content_title \"1/4\"", Screen);
 		Assert.Contains("lv1_time_text \"OFFER ENDS IN: 1D, 23H\"", Screen);
 		Assert.False(Player.Click("gift_button_left"));
@@ -186,19 +199,21 @@ public class ShopTests {
 		Assert.Contains("time_text \"0D 1H\"", Screen);
 	}
 
-	// What the game screen does when a level from 9 on is complete with `score` points.
-	static void Bank(GameMain game, int score, float seconds) {
-		game.PushLayer("PiggyBankDialog", Message.Obtain(20012, score, 9, null));
-		Player.Run(seconds);
+	// Level 9 played from Home and finished with 4 points, which go to the piggy bank.
+	static void FinishLevel9() {
+		Play();
+		Game.Swipe("top");
+		Game.Swipe("stop", 7f);
 	}
 
 	[Fact]
-	public void PiggyBankBanksTheScoreAtARisingRateAndPaysOutWhenFull() {
+	public void FullPiggyBankPaysOutThenACoinCostsMorePointsAndTheEnoughStateSellsTheBank() {
 		Game.Start();
 		Game.Click("close");
-		Data.SetInt("piggy_bank_coin", 40);
-		GameMain game = Restart(9);
-		Bank(game, 25, 7f);
+		Data.SetInt("piggy_bank_coin", 49);
+		GameMain game = Restart(8);
+		FinishLevel9();
+		// 2 points a coin: 51 coins, of which the bank keeps 50.
 		Assert.Equal(50, Data.GetInt("piggy_bank_coin"));
 		Assert.Equal("PiggyBankComplete", Game.Top(game));
 		Game.Click("btn_get_coins", 4f);
@@ -207,19 +222,20 @@ public class ShopTests {
 		Assert.Equal("Complete", Game.Top(game));
 
 		Data.SetInt("piggy_bank_coin", 30);
-		Bank(game, 11, 5f);
-		Assert.Equal(33, Data.GetInt("piggy_bank_coin"));
-		Assert.Contains("x8_coins \"264\"", Screen);
-		Assert.Contains("x30_coins \"990\"", Screen);
+		game = Restart(8);
+		// The gift's own dialog opens at start once 8 levels are unlocked.
+		Game.Click("btn_close");
+		FinishLevel9();
+		// 3 points a coin after one pay-out.
+		Assert.Equal(31, Data.GetInt("piggy_bank_coin"));
+		Assert.Contains("x8_coins \"248\"", Screen);
+		Assert.Contains("x30_coins \"930\"", Screen);
 		Game.Click("btn_buy_x8");
 		Assert.Contains("purchase: word.piggy_bank_x8 (index 12) not bought", sLog);
-		Assert.Equal(33, Data.GetInt("piggy_bank_coin"));
+		Assert.Equal(31, Data.GetInt("piggy_bank_coin"));
 		Assert.Equal(175, Data.GetInt("coins"));
 		Game.Click("btn_close", 2f);
-
-		Data.SetInt("piggy_bank_get_reward_count", 2);
-		Bank(game, 9, 5f);
-		Assert.Equal(35, Data.GetInt("piggy_bank_coin"));
+		Assert.Equal("Complete", Game.Top(game));
 	}
 
 	[Fact]
@@ -236,7 +252,7 @@ public class ShopTests {
 	public void UnreachableGiftBundleIsTriedFiveRounds() {
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
-		string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+		string url = "http://localhost:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
 		free.Stop();
 		HttpListener server = new HttpListener();
 		server.Prefixes.Add(url);

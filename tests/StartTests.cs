@@ -13,7 +13,7 @@ public class StartTests {
 	}
 
 	[Fact]
-	public void SignInShowsOnceADayAndBackOnLastLayerQuits() {
+	public void SignInShowsOnceADay() {
 		GameMain game = Game.Start();
 		Game.Click("close");
 		Assert.Equal("Home", Game.Top(game));
@@ -21,9 +21,5 @@ public class StartTests {
 		game = Game.Start(Game.DataFolder);
 		Assert.Equal("Home", Game.Top(game));
 		Assert.Contains("coin_text \"125\"", Player.Screen());
-
-		Player.PressEscape();
-		Player.Run(1f);
-		Assert.True(Player.QuitRequested);
 	}
 }

@@ -25,7 +25,7 @@ namespace SimpleJSON
         }
 
         public virtual JSONNode this[string aKey] { get { return new JSONNode(); } set { } }
-        public virtual JSONNode this[int aIndex] { get { return new JSONNode(); } set { } }
+        public virtual JSONNode this[int aIndex] { get { return new JSONNode(); } }
         public virtual int Count { get { return 0; } }
 
         public int AsInt
@@ -77,7 +77,6 @@ namespace SimpleJSON
         public override JSONNode this[int aIndex]
         {
             get { return aIndex >= 0 && aIndex < mList.Count ? mList[aIndex] : new JSONNode(); }
-            set { if (aIndex >= 0 && aIndex < mList.Count) mList[aIndex] = value; else mList.Add(value); }
         }
 
         public override int Count { get { return mList.Count; } }

@@ -80,7 +80,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isDone { get { return mTask == null || mTask.IsCompleted; } }
+		bool isDone { get { return mTask == null || mTask.IsCompleted; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public byte[] bytes { get { return isDone && mBytes != null ? mBytes : new byte[0]; } }
 		public string error { get { return isDone ? mError : null; } }

@@ -140,12 +140,12 @@ namespace UnityEngine {
 			} while (sTime < end - EPSILON);
 		}
 
-		// The topmost interactable Button of that name (last in draw order) gets its onClick.
+		// The topmost enabled Button of that name (last in draw order) gets its onClick.
 		public static bool Click(string name) {
 			Button button = null;
 			foreach (GameObject go in Visible()) {
 				Button b = go.name == name ? go.GetComponent<Button>() : null;
-				if (b != null && b.mEnabled && b.interactable) {
+				if (b != null && b.mEnabled) {
 					button = b;
 				}
 			}

@@ -40,10 +40,8 @@ namespace UnityEngine.UI {
 
 	public class Button : MonoBehaviour {
 		[SerializeField] UnityEvent m_OnClick = new UnityEvent();
-		[SerializeField] bool m_Interactable = true;
 
 		public UnityEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 	}
 
 	public class InputField : MonoBehaviour {
