@@ -51,9 +51,8 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 		}
 		mLetterObjects = new List<GameObject>();
 		mLetters = letters == null ? string.Empty : letters;
-		Transform parent = transform;
 		foreach (char c in mLetters) {
-			GameObject go = Instantiate(m_LetterPrefab, parent) as GameObject;
+			GameObject go = Instantiate(m_LetterPrefab, transform) as GameObject;
 			go.name = c.ToString();
 			go.SetActive(true);
 			Text text = go.GetComponentInChildren<Text>(true);

@@ -15,8 +15,6 @@ public class ScreensTests : IDisposable {
 
 	static bool Shows(string part) { return Player.Screen().Contains(part); }
 
-	static GameObject Find(GameMain game, string name) { return SceneUtil.FindChild(game.GetTopLayer().gameObject, name); }
-
 	// Home with the day's sign-in taken, after finishing `finished` levels, the next levels' guides seen.
 	static GameMain Home(int finished = 0) {
 		Game.Start();
