@@ -228,6 +228,8 @@ public class AdManager : MonoBehaviour
                 AppUtils.SendHostMessage(4303, 0, 0);
                 break;
             case 0x10D6: //用户完整看完激励广告（激励广告不能跳过，在广告未看完无法关闭）
+                // The watched video is used up until the next one loads.
+                RewardVedioReady = false;
                 AppUtils.SendHostMessage(4303, 0, 0);
                 // Entrance 2 gives nothing here, and other values such as 4 fall through without a
                 // reward. Listeners still get the finish event either way.

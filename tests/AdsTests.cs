@@ -152,7 +152,14 @@ public class AdsTests : IDisposable {
 		Player.Run(3f);
 		Game.Click("ValratorChest(Clone)");
 		Assert.Equal("ValratorChestDialog", Game.Top(game));
-		Game.Click("btn_positive");
+		Player.Click("btn_positive");
+		Player.Step(0f);
+		// A second video asked for in the frame the first one finished waits for its load.
+		Player.Click("coin_add");
+		Player.Click("close");
+		Player.Click("btn_positive");
+		Assert.Equal("RewardVideoLodingDialog", Game.Top(game));
+		Player.Run(1f);
 		Assert.DoesNotContain("ValratorChest(Clone)", Player.Screen());
 		Assert.Equal(1, Shown(game));
 		Assert.Equal(125, Data.GetInt("coins"));
