@@ -34,6 +34,7 @@ public class ScrollPicker : ScrollRect
     private int mFocusedIndex = 0;
     private bool scrollingToItem = false;
     private bool dragging = false;
+    private int mDragStartIndex;
     private float targetPosition;
 
     public int focusedIndex
@@ -67,10 +68,13 @@ public class ScrollPicker : ScrollRect
         m_NextButton = SceneUtil.FindChild(gameObject, "gift_button_right");
         m_NextButton.GetComponent<Button>().onClick.AddListener(() =>
         {
-            // Clamped to the last item; with no children this is -1 and ScrollToItem would index
-            // out of range.
+            // Clamped to the last item; with no children this is -1 and there is nothing to
+            // scroll to.
             int index = Mathf.Min(mFocusedIndex + 1, childrenContainers.Count - 1);
-            ScrollToItem(index);
+            if (index >= 0)
+            {
+                ScrollToItem(index);
+            }
         });
         SetTitle(mFocusedIndex);
     }
@@ -283,13 +287,15 @@ public class ScrollPicker : ScrollRect
     {
         this.dragging = true;
         this.scrollingToItem = false;
+        this.mDragStartIndex = mFocusedIndex;
 
         base.OnBeginDrag(eventData);
     }
 
     /// <summary>
     /// On release, snaps by fling direction: a velocity above 1 px/s moves one item that way when
-    /// that item is near enough the centre, otherwise it stays.
+    /// that item is near enough the centre and no further than one item from where the drag
+    /// began, otherwise it stays.
     /// </summary>
     public override void OnEndDrag(PointerEventData eventData)
     {
@@ -301,7 +307,9 @@ public class ScrollPicker : ScrollRect
 
         int finalFocusedIndex;
 
-        if (nextFocusedIndex == mFocusedIndex)
+        // The fling steps at most one item from where the drag began, so a drag that already
+        // moved the focus on keeps it.
+        if (nextFocusedIndex == mFocusedIndex || Mathf.Abs(nextFocusedIndex - mDragStartIndex) > 1)
         {
             finalFocusedIndex = mFocusedIndex;
         }

@@ -42,6 +42,8 @@ public class ShopTests {
 		PointerEventData e = new PointerEventData { delta = new Vector2(dx, 0) };
 		picker.OnBeginDrag(e);
 		picker.OnDrag(e);
+		// A frame passes before the release, as on a screen.
+		Player.Step(1f / 30);
 		picker.OnEndDrag(e);
 		Player.Run(1f);
 	}
