@@ -192,6 +192,12 @@ public class CrosswordPanel : MonoBehaviour
 
     public void reLayout() {
         Layout();
+        // Placed cells stop the flood fill, so they take the new sizes here.
+        foreach (LetterCell cell in mCells) {
+            if (cell.gameObject.activeSelf) {
+                SetCellPosition(cell, cell.row, cell.col);
+            }
+        }
     }
 
 	/// <summary>

@@ -30,7 +30,7 @@ public class LuckyConfig
 		// Range excludes the upper bound, giving 0 to 98 for the tables above.
 		int randomValue = Random.Range(0, sSumPercent);
 		for (int i = 0; i < sRewards.Count; i++) {
-			if (randomValue <= sRewards[i].mRightPercent) {
+			if (randomValue < sRewards[i].mRightPercent) {
 				mRewardBean = sRewards[i];
 				return mRewardBean;
 			}

@@ -370,16 +370,19 @@ public class PromotionalGift : MonoBehaviour{
 	}
 
 	/// <summary>
-	/// At most GET_CONFIG_COUNT_LIMIT (5) download rounds run. An empty array
+	/// At most GET_CONFIG_COUNT_LIMIT (5) download rounds run. The first empty array
 	/// marks the gift ready, tells listeners -1, and starts the minute ticker.
 	/// </summary>
 	private void OnAssetsDownloadFinish(int[] incompletes){
 		if (incompletes.Length > 0 && ++tryGetConfigCount <= GET_CONFIG_COUNT_LIMIT ) {
-			DownloadFilesAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Urls, new Action<int[]> (this.OnAssetsDownloadFinish));
+			// Each round's files are hashed again before the gift counts as ready.
+			DownloadFilesAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Urls, delegate (int[] failed) {
+				CheckAssetsAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Md5, new Action<int[]> (this.OnAssetsDownloadFinish));
+			});
 		} else {
 			if (incompletes.Length > 0) {
 				PromotionalGift.Log (string.Concat ("PromotionalGift: failed to download all files, incompletes.Length=", incompletes.Length));
-			} else {
+			} else if (!PromotionalGift.m_IsReady) {
 				PromotionalGift.m_IsReady = true;
 				foreach (OnPromotionalGiftUpdateMethod deleg in mPromotionalGiftUpdateListeners)
 				{
@@ -434,6 +437,7 @@ public class PromotionalGift : MonoBehaviour{
 					onFinish (rets.ToArray ());
 				}
 			}
+			www.Dispose ();
 		}
 	}
 

@@ -172,8 +172,8 @@ public class PropUtil : MonoBehaviour
 			DateTime now = DateTime.Now;
 			if (now.CompareTo (mHintStartTime) >= 0 && now.CompareTo (mHintEndTime) <= 0) {
 				SetHintTimerActive (true);
-				SetHintPriceText ("" + mHintActivityPrice);
 				m_HintCost = mHintActivityPrice;
+				SetHintPriceText ("" + mHintActivityPrice);
                     // The flag keeps repeated listener calls, which arrive every minute, from
                     // stacking coroutines.
                     if (!CheckHintHalfPriceRunning)
@@ -215,8 +215,8 @@ public class PropUtil : MonoBehaviour
             else
             {
                 SetHintTimerActive(true);
-                SetHintPriceText("" + PropUtil.DISCOUNT_HINT_COST);
                 m_HintCost = PropUtil.DISCOUNT_HINT_COST;
+                SetHintPriceText("" + PropUtil.DISCOUNT_HINT_COST);
 
                 mDiscountTime = PropUtil.DISCOUNT_TIME - leaveTime;
                 mHasDiscount = true;
@@ -269,8 +269,8 @@ public class PropUtil : MonoBehaviour
             if (mDiscountTime == 0.0f)
             {
                 SetHintTimerActive(false);
-                SetHintPriceText(PropUtil.HINT_COST + "");
 				m_HintCost = PropUtil.HINT_COST;
+                SetHintPriceText(PropUtil.HINT_COST + "");
                 GameData.GetInstance().SetBool("has_discount", false);
                     ChangeDiscounTimeTextRunning = false;
                 break;

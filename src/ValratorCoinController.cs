@@ -95,9 +95,9 @@ public class ValratorCoinController : MonoBehaviour
         point = new List<Vector3>();
         for (int i = 0; i < n; i++)
         {
-            Vector3 m1 = Vector3.Lerp(gameOjbet_tran[0], gameOjbet_tran[1], i / (n / 2.0f));
-            Vector3 m2 = Vector3.Lerp(gameOjbet_tran[1], gameOjbet_tran[2], i / (n / 2.0f));
-            Vector3 m3 = Vector3.Lerp(m1, m2, i / (n / 2.0f));
+            Vector3 m1 = Vector3.Lerp(gameOjbet_tran[0], gameOjbet_tran[1], i / (n - 1f));
+            Vector3 m2 = Vector3.Lerp(gameOjbet_tran[1], gameOjbet_tran[2], i / (n - 1f));
+            Vector3 m3 = Vector3.Lerp(m1, m2, i / (n - 1f));
             point.Add(m3);
         }
     }

@@ -53,7 +53,7 @@ namespace UnityEngine {
 	}
 
 	// file:// URLs are read from disk at once, http(s):// ones with HttpClient in the background.
-	public class WWW : CustomYieldInstruction {
+	public class WWW : CustomYieldInstruction, IDisposable {
 		static readonly HttpClient sHttp = new HttpClient();
 		readonly Task mTask;
 		byte[] mBytes;
@@ -84,6 +84,8 @@ namespace UnityEngine {
 		public override bool keepWaiting { get { return !isDone; } }
 		public byte[] bytes { get { return isDone && mBytes != null ? mBytes : new byte[0]; } }
 		public string error { get { return isDone ? mError : null; } }
+		// Nothing native to release here.
+		public void Dispose() { }
 	}
 
 	// Records what it played (clip names) in `played`.
