@@ -376,7 +376,7 @@ public class PromotionalGift : MonoBehaviour{
 	private void OnAssetsDownloadFinish(int[] incompletes){
 		if (incompletes.Length > 0 && ++tryGetConfigCount <= GET_CONFIG_COUNT_LIMIT ) {
 			// Each round's files are hashed again before the gift counts as ready.
-			DownloadFilesAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Urls, delegate (int[] failed) {
+			DownloadFilesAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Urls, delegate {
 				CheckAssetsAsync (PromotionalGift.CONFIG_NAME, PromotionalGift.m_FileNames, PromotionalGift.m_Md5, new Action<int[]> (this.OnAssetsDownloadFinish));
 			});
 		} else {
