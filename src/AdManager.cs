@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class AdManager : MonoBehaviour
 {
-    public const int SHOW_FULLSCREEN_AND_BANNER_MIN_LEVERL = 6;
+    public const int SHOW_FULLSCREEN_AND_BANNER_MIN_LEVEL = 6;
     public const int AD_GAME_LEVEL_OVER_FULLSCREEN = 0x1EED;
     public const int AD_QUIT_GAME_FULL_SCREEN = 0x1EEE;
     public const int AD_BACK_GAME_FULL_SCREEN = 0x1EEF;
@@ -19,7 +19,7 @@ public class AdManager : MonoBehaviour
     /// The full-screen ad shown when "next" is pressed on the Complete screen.
     /// </summary>
     public const int BIG_INSERTAD_POS_COMPLETE_CLICK_NEXT = AD_GAME_LEVEL_OVER_FULLSCREEN;
-    private static bool RewardVedioReady = false;
+    private static bool RewardVideoReady = false;
     public static int REWARD_VIDEO_STATE_READY = 0;
     public static int REWARD_VIDEO_STATE_FINISH = 1;
     public static int BANNER_STATE_SHOW = 0;
@@ -28,12 +28,12 @@ public class AdManager : MonoBehaviour
     public static bool bannerReady = false;
     public const int VIDEO_ENTRANCE_SHOP = 1;
     public const int VIDEO_ENTRANCE_CROSSWORD_VALRATOR_CHEST = 2;
-    public const int VIDEO_ENTRANCE_CROSSWARD_COMPLETE_BONUS = 3;
+    public const int VIDEO_ENTRANCE_CROSSWORD_COMPLETE_BONUS = 3;
     public const int VIDEO_ENTRANCE_MATRIXMODE_VALRATOR_CHEST = 4;
-    private GeneralDialog rewardVideoLoadingialog = null;
+    private GeneralDialog rewardVideoLoadingDialog = null;
     public static int videoEntrance = 0;
     public static int videoLevelId;
-    private ValratorChestController valratorChestControler;
+    private ValratorChestController valratorChestController;
 
     public delegate void OnADUpdateMethod(int rewardVideoState, int bannerClose, int bannerSize);
 
@@ -83,9 +83,9 @@ public class AdManager : MonoBehaviour
     }
 
 
-    public static bool isRewardVedioReady()
+    public static bool isRewardVideoReady()
     {
-        return RewardVedioReady;
+        return RewardVideoReady;
     }
 
     public void StartLoadAd()
@@ -134,7 +134,7 @@ public class AdManager : MonoBehaviour
         int currentLevel = LevelManager.sLevelFinished;
         // Banners and full-screen ads appear only after 6 or more finished levels; below that the
         // call does nothing.
-        if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVERL)
+        if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVEL)
         {
             return;
         }
@@ -165,7 +165,7 @@ public class AdManager : MonoBehaviour
             return;
         }
         int currentLevel = LevelManager.sLevelFinished;
-        if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVERL)
+        if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVEL)
         {
             return;
         }
@@ -175,7 +175,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// Unlike the other show calls, this is not gated by the purchase or level checks.
     /// </summary>
-    public static void ShowRewardVedio(int entrance, int levelId)
+    public static void ShowRewardVideo(int entrance, int levelId)
     {
         AppUtils.SendHostMessage(4304, entrance, levelId);
     }
@@ -215,7 +215,7 @@ public class AdManager : MonoBehaviour
                 }
                 break;
             case 0x10D4: //adsdk的激励型视频广告关闭 加载完成
-                RewardVedioReady = true;
+                RewardVideoReady = true;
                 foreach (OnADUpdateMethod deleg in mADUpdateListeners)
                 {
                     deleg(REWARD_VIDEO_STATE_READY, -1, -1);
@@ -223,13 +223,13 @@ public class AdManager : MonoBehaviour
                 OnVideoReady();
                 break;
             case 0x10D5: //adsdk的激励型视频广告关闭 加载失败
-                RewardVedioReady = false;
+                RewardVideoReady = false;
                 // Sends the same request as after a finished video, with zero arguments.
                 AppUtils.SendHostMessage(4303, 0, 0);
                 break;
             case 0x10D6: //用户完整看完激励广告（激励广告不能跳过，在广告未看完无法关闭）
                 // The watched video is used up until the next one loads.
-                RewardVedioReady = false;
+                RewardVideoReady = false;
                 AppUtils.SendHostMessage(4303, 0, 0);
                 // Entrance 2 gives nothing here, and other values such as 4 fall through without a
                 // reward. Listeners still get the finish event either way.
@@ -305,73 +305,73 @@ public class AdManager : MonoBehaviour
             switch (go.name)
             {
                 case "btn_positive":
-                    dialog.Dissmiss();
+                    dialog.Dismiss();
                     WatchVideo(entrance, currentLevelId, null);
                     break;
                 case "btn_close":
-                    dialog.Dissmiss();
+                    dialog.Dismiss();
                     break;
             }
         };
     }
 
-    public bool WatchVideo(int entrance, int currentLevelId, ValratorChestController controler = null)
+    public bool WatchVideo(int entrance, int currentLevelId, ValratorChestController controller = null)
     {
         // Stored first because the finish message and OnVideoReady read these statics later, not
         // the arguments.
         videoEntrance = entrance;
         videoLevelId = currentLevelId;
-        if (isRewardVedioReady())
+        if (isRewardVideoReady())
         {
-            ShowRewardVedio(entrance, currentLevelId);
+            ShowRewardVideo(entrance, currentLevelId);
             return true;
         }
         else
         {
             // Returns false when a loading dialog is shown instead. The video may still start
             // automatically once it loads.
-            showWatchVideoLoadingDialog(controler);
+            showWatchVideoLoadingDialog(controller);
             return false;
         }
 
     }
 
-    private void showWatchVideoLoadingDialog(ValratorChestController controler)
+    private void showWatchVideoLoadingDialog(ValratorChestController controller)
     {
-        rewardVideoLoadingialog = GeneralDialog.ShowGeneralDialog("RewardVideoLodingDialog", m_GameMain);
-        rewardVideoLoadingialog.listener = delegate (Dialog dialog2, GameObject go)
+        rewardVideoLoadingDialog = GeneralDialog.ShowGeneralDialog("RewardVideoLodingDialog", m_GameMain);
+        rewardVideoLoadingDialog.listener = delegate (Dialog dialog2, GameObject go)
         {
             switch (go.name)
             {
                 case "btn_negative":
-                    rewardVideoLoadingialog.Dissmiss();
-                    rewardVideoLoadingialog = null;
-                    if (controler != null)
+                    rewardVideoLoadingDialog.Dismiss();
+                    rewardVideoLoadingDialog = null;
+                    if (controller != null)
                     {
-                        controler.playAnim();
+                        controller.playAnim();
                     }
                     break;
             }
         };
         // Kept so OnVideoReady can finish the chest animation before the video plays.
-        this.valratorChestControler = controler;
+        this.valratorChestController = controller;
     }
     private void OnVideoReady()
     {
         // Acts only while the loading dialog is still open. If the user cancelled it, a late load
         // does not start a video.
-        if (rewardVideoLoadingialog != null)
+        if (rewardVideoLoadingDialog != null)
         {
-            rewardVideoLoadingialog.Dissmiss();
-            rewardVideoLoadingialog = null;
-            if (this.valratorChestControler != null)
+            rewardVideoLoadingDialog.Dismiss();
+            rewardVideoLoadingDialog = null;
+            if (this.valratorChestController != null)
             {
-                valratorChestControler.OnAnimFinish();
-                this.valratorChestControler = null;
+                valratorChestController.OnAnimFinish();
+                this.valratorChestController = null;
             }
             // videoEntrance is kept here because the reward switch still needs it when the video
             // finishes. Only the level id is cleared.
-            ShowRewardVedio(videoEntrance, videoLevelId);
+            ShowRewardVideo(videoEntrance, videoLevelId);
             videoLevelId = -1;
         }
     }
@@ -380,7 +380,7 @@ public class AdManager : MonoBehaviour
     {
         GameData gameData = GameData.GetInstance();
         int currentLevel = LevelManager.sLevelFinished;
-        if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVERL)
+        if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVEL)
         {
             return false;
         }

@@ -29,7 +29,7 @@ public class AddCoinDialogMain : Dialog
         // The dialog closes only when the last coin lands.
         if (lastCoin)
         {
-            Dissmiss();
+            Dismiss();
         }
     }
 }

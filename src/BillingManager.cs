@@ -321,7 +321,7 @@ public class BillingManager : MonoBehaviour
             Dialog dialog = GeneralDialog.ShowSubscriptionDialog("SignupGiftsDialog", gameMain);
             dialog.listener = delegate (Dialog dialog2, GameObject gameObject)
             {
-                dialog.Dissmiss();
+                dialog.Dismiss();
             };
         }
         else
@@ -330,7 +330,7 @@ public class BillingManager : MonoBehaviour
             SceneUtil.SetText(SceneUtil.FindChild(((Component)dialog).gameObject, "super_hint_num"), string.Empty + superHintNum);
             dialog.listener = delegate (Dialog dialog2, GameObject gameObject)
             {
-                dialog.Dissmiss();
+                dialog.Dismiss();
             };
         }
     }

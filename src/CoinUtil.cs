@@ -59,7 +59,7 @@ public class CoinUtil {
 		for (int i = 0; i < count; i++) {
 			GameObject go = Object.Instantiate(coinPrefab, localPosition, coinPrefab.transform.rotation) as GameObject;
 			ValratorCoinController valratorCoinController = go.GetComponent<ValratorCoinController>();
-			valratorCoinController.setoOrigin(go.transform);
+			valratorCoinController.setOrigin(go.transform);
 			valratorCoinController.setTerminus(to.transform);
 			// 30 for the first coin up to 60 (initBezier's cap) for the last.
 			int samplingRate = count == 1 ? 40 : 30 + 30 * i / (count - 1);

@@ -78,7 +78,7 @@ public class CompleteMain : LayerMain
                 case "btn_positive":
                 case "btn_close":
                     Invoke("JumpToHome", 0.5f);
-                    dialog2.Dissmiss();
+                    dialog2.Dismiss();
                     break;
             }
         };
@@ -111,7 +111,7 @@ public class CompleteMain : LayerMain
             if (level == item.unlockLevel)
             {
                 data.SetIntInArray("gd_theme_state", item.id, ((int)(ThemeManager.ThemeState.SELECTABLE)));
-                AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_THREMES_UNLOCK, ValratorEvents.ENCHANT_UPLOAD_EMPTY, item.id);
+                AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_THEMES_UNLOCK, ValratorEvents.ENCHANT_UPLOAD_EMPTY, item.id);
             }
         }
     }
@@ -167,7 +167,7 @@ public class CompleteMain : LayerMain
     }
 
     IEnumerator PlayProgressBar(int fromProgress, int toProgress) {
-        bool enterAnimFnished = false;
+        bool enterAnimFinished = false;
         while (true) {
             if (fromProgress >= (toProgress+1))
             {
@@ -182,9 +182,9 @@ public class CompleteMain : LayerMain
             float angle = -percent * 360f;
             m_BarLeft.localEulerAngles = new Vector3(0, 0, angle);
             fromProgress++;
-            if (enterAnimFnished == false)
+            if (enterAnimFinished == false)
             {
-                enterAnimFnished = true;
+                enterAnimFinished = true;
                 yield return new WaitForSeconds(0.8f);
             }
             else
@@ -200,14 +200,14 @@ public class CompleteMain : LayerMain
         m_Bonus.SetActive(true);
         SceneUtil.SetText(SceneUtil.FindChild(m_Bonus, "coin_text3"), "" + curCoin);
         gameObject.GetComponent<Animator>().SetTrigger("Complete");
-        Invoke("ShowRwardCoinAnim", 2f);
+        Invoke("ShowRewardCoinAnim", 2f);
     }
 
     void CoinShowUp()
     {
     }
 
-    void ShowRwardCoinAnim()
+    void ShowRewardCoinAnim()
     {
         if (isCoinReach)
         {
@@ -264,7 +264,7 @@ public class CompleteMain : LayerMain
         switch (go.name)
         {
             case "btn_positive":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 dialog = PlayerGuide.ShowGuideDialog("GuideRateUs", dialog.m_GameMain);
                 if (dialog != null)
                 {
@@ -273,10 +273,10 @@ public class CompleteMain : LayerMain
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_STAR_SHOW, string.Empty, 0);
                 break;
             case "btn_negative":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 break;
             case "btn_close":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 break;
         }
     }
@@ -286,14 +286,14 @@ public class CompleteMain : LayerMain
         switch (go.name)
         {
             case "btn_positive":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 GameData gameData = GameData.GetInstance();
                 gameData.SetBool("guide_rate_finished", true);
                 AppUtils.SendHostMessage((int)Message.MSG_REDIRECT_TO_MARKET, 0, 0);
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_STAR_GP, string.Empty, 0);
                 break;
             case "btn_negative":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 dialog = PlayerGuide.ShowGuideDialog("GuideFeedback", dialog.m_GameMain);
                 if (dialog != null)
                 {
@@ -302,7 +302,7 @@ public class CompleteMain : LayerMain
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_FEEDBACK_SHOW, string.Empty, 0);
                 break;
             case "btn_close":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 break;
         }
     }
@@ -312,10 +312,10 @@ public class CompleteMain : LayerMain
         switch (go.name)
         {
             case "btn_negative":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 break;
             case "btn_positive":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 InputField inputField = SceneUtil.FindChild(((Component)dialog).gameObject, "feedback_text").GetComponent<InputField>();
                 GameData gameData = GameData.GetInstance();
                 gameData.SetString("guide_feedback_text", inputField.text);
@@ -324,7 +324,7 @@ public class CompleteMain : LayerMain
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_FEEDBACK_SEND, string.Empty, 0);
                 break;
             case "btn_close":
-                dialog.Dissmiss();
+                dialog.Dismiss();
                 break;
         }
     }
@@ -349,7 +349,7 @@ public class CompleteMain : LayerMain
     {
         AdManager.RemoveADUpdateListener(OnADUpdate);
         BillingManager.RemovePurchaseUpdateListener(OnPurchaseUpdate);
-        ThemeManager.RemveThemeChangeListeners(OnThemeChanged);
+        ThemeManager.RemoveThemeChangeListeners(OnThemeChanged);
     }
 
     private void OnThemeChanged(int themeId)

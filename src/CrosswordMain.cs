@@ -136,7 +136,7 @@ public class CrosswordMain : LayerMain {
 		}
 		// Extra words are stored as one string joined by the panel's word separator; empty pieces
 		// are skipped so an empty stored value yields an empty list.
-		string[] words = mAllSelectedExtraWords.Split(CrosswordPanel.WORD_SPLITOR);
+		string[] words = mAllSelectedExtraWords.Split(CrosswordPanel.WORD_SEPARATOR);
 		mSelectedExtraWords.Clear();
 		foreach (string word in words) {
 			if (!string.IsNullOrEmpty(word)) {
@@ -150,7 +150,7 @@ public class CrosswordMain : LayerMain {
 	
 	public void SetSelectedWords() {
 		string lastWords = m_GameData.GetString("last_level_selected_words");
-		string[] words = lastWords.Split(CrosswordPanel.WORD_SPLITOR);
+		string[] words = lastWords.Split(CrosswordPanel.WORD_SEPARATOR);
 		for (int i = 0; i < words.Length; i++) {
 			if (!string.IsNullOrEmpty(words[i])) {
 				OnSelectWordFromKeyboard(words[i], false);
@@ -178,7 +178,7 @@ public class CrosswordMain : LayerMain {
 		}
 	}
 	
-	public bool CheckCanSpeicialHintClick() {
+	public bool CheckCanSpecialHintClick() {
 		return canSpecialHintClick;
 	}
 
@@ -201,7 +201,7 @@ public class CrosswordMain : LayerMain {
 	/// second consecutive word on. Example: a 5-letter word as the third in a row gives 3 + 2 = 5
 	/// points.
 	/// </summary>
-	public void CheckIsComboo(int wordLength) {
+	public void CheckIsCombo(int wordLength) {
 		// A 2-letter word adds nothing here; a 3-letter word adds 1.
 		m_Score += wordLength - 2;
 		m_ComboCount++;
@@ -245,7 +245,7 @@ public class CrosswordMain : LayerMain {
 		localPosition.y += 1;
 		GameObject go = Object.Instantiate(m_ValratorCoin, localPosition, m_ValratorCoin.transform.rotation) as GameObject;
 		ValratorCoinController valratorCoinController = go.GetComponent<ValratorCoinController>();
-		valratorCoinController.setoOrigin (go.transform);
+		valratorCoinController.setOrigin (go.transform);
 		valratorCoinController.setTerminus(m_CoinIcon.transform);
 		valratorCoinController.initBezier(40);
 		valratorCoinController.setCurrentLayer(0);
@@ -276,7 +276,7 @@ public class CrosswordMain : LayerMain {
 				localPosition.y += 1;
 				GameObject go = Object.Instantiate(m_ValratorCoin, localPosition, m_ValratorCoin.transform.rotation) as GameObject;
 				ValratorCoinController valratorCoinController = go.GetComponent<ValratorCoinController>();
-				valratorCoinController.setoOrigin (go.transform);
+				valratorCoinController.setOrigin (go.transform);
 				valratorCoinController.setTerminus(m_CoinIcon.transform);
 				// Later letters get a larger Bezier value (30, 40, 50...), which staggers the
 				// coins so they do not land together.
@@ -406,7 +406,7 @@ public class CrosswordMain : LayerMain {
 	private static OnDialogClickDelegate co = (Dialog dialog, GameObject gameObject) => {
 		switch (gameObject.name) {
 		case "btn_positive":
-			dialog.Dissmiss();
+			dialog.Dismiss();
 			break;
 		}
 	};
@@ -457,7 +457,7 @@ public class CrosswordMain : LayerMain {
 				canSpecialHintClick = false;
 				hintTwo = true;
 				Invoke("SpecialHintCanClick", 1);
-				m_GuideSpecialHintDialog.Dissmiss();
+				m_GuideSpecialHintDialog.Dismiss();
 				// The guide field is replaced by the step-two dialog, so later guide steps still
 				// find it non-null.
 				m_GuideSpecialHintDialog = GeneralDialog.ShowGeneralDialog("GuideSpecialHint2", m_GameMain);
@@ -505,9 +505,9 @@ public class CrosswordMain : LayerMain {
 			}
 			break;
 		case "ValratorChest(Clone)":
-			ValratorChestController controler = mValratorChest.GetComponent<ValratorChestController>();
+			ValratorChestController controller = mValratorChest.GetComponent<ValratorChestController>();
 			AppUtils.Upload101("word_hintbox_click", string.Empty, "1", mCurrentLevelId, true);
-			ShowValratorChestDialog(2, controler, GetCurrentLevelId());
+			ShowValratorChestDialog(2, controller, GetCurrentLevelId());
 			break;
 		case "gift_entrance(Clone)":
 			GiftUtil.getInstance().ShowPromotionalGiftDialog();
@@ -516,7 +516,7 @@ public class CrosswordMain : LayerMain {
 			m_MenuRedDot.SetActive(false);
 			Message m2 = null;
 			if(GuideDailyChallenge1 != null){
-				GuideDailyChallenge1.Dissmiss();
+				GuideDailyChallenge1.Dismiss();
 				GuideDailyChallenge1 = null;
 				m2 = Message.Obtain(20009, 0, 0, null);
 			}
@@ -532,7 +532,7 @@ public class CrosswordMain : LayerMain {
 			break;
 		case "btn_confirm":
 			if(m_GuideSpecialHintDialog != null){
-				m_GuideSpecialHintDialog.Dissmiss();
+				m_GuideSpecialHintDialog.Dismiss();
 				m_GuideSpecialHintDialog = null;
 			}
 			m_Panel.OnConfirmHint();
@@ -560,7 +560,7 @@ public class CrosswordMain : LayerMain {
 	/// </summary>
 	public void ShowGuideSpecialHintDialog3() {
 		if (m_GuideSpecialHintDialog != null) {
-			m_GuideSpecialHintDialog.Dissmiss();
+			m_GuideSpecialHintDialog.Dismiss();
 			m_GuideSpecialHintDialog = GeneralDialog.ShowGeneralDialog("GuideSpecialHint3", m_GameMain);
 		}
 	}
@@ -676,16 +676,16 @@ public class CrosswordMain : LayerMain {
 			UpdateCoins();
 		}
 		if (skuIndex == -1) {
-			GiftEntranceController controler = m_GiftEntrance.GetComponent<GiftEntranceController>();
-			if(controler != null){
-				controler.HidePromotionalGiftDialog();
+			GiftEntranceController controller = m_GiftEntrance.GetComponent<GiftEntranceController>();
+			if(controller != null){
+				controller.HidePromotionalGiftDialog();
 			}
 		}
 		// Purchase indexes 8 to 10 close the growth gift dialog; -1 closes the promotional one.
 		if(10 >= skuIndex && skuIndex >= 8){
-			GiftEntranceController controler = m_GiftEntrance.GetComponent<GiftEntranceController>();
-			if(controler != null){
-				controler.HideGroewthGiftDialog();
+			GiftEntranceController controller = m_GiftEntrance.GetComponent<GiftEntranceController>();
+			if(controller != null){
+				controller.HideGrowthGiftDialog();
 			}
 		}
 		if(skuIndex == 11) {
@@ -716,7 +716,7 @@ public class CrosswordMain : LayerMain {
 	void OnDestroy() {
 		BillingManager.RemovePurchaseUpdateListener(OnPurchaseUpdate);
 		AdManager.RemoveADUpdateListener(OnADUpdate);
-		ThemeManager.RemveThemeChangeListeners(OnThemeChanged);
+		ThemeManager.RemoveThemeChangeListeners(OnThemeChanged);
 	}
 	
 	private void ShowGuideNewPlayer() {
@@ -740,7 +740,7 @@ public class CrosswordMain : LayerMain {
 						switch (gameObject.name) {
 						case "btn_positive":
 							m_GameData.SetBool("guide_props", true);
-							dialog2.Dissmiss();
+							dialog2.Dismiss();
 							break;
 						}
 					};
@@ -761,7 +761,7 @@ public class CrosswordMain : LayerMain {
 						switch (gameObject.name) {
 						case "btn_positive":
 							m_GameData.SetBool("guide_special_word", true);
-							dialog2.Dissmiss();
+							dialog2.Dismiss();
 							break;
 						}
 					};
@@ -782,7 +782,7 @@ public class CrosswordMain : LayerMain {
 					case "btn_positive":
 						m_GameData.SetBool("guide_extra_words", true);
 						mExtraWordGuideShown = true;
-						dialog2.Dissmiss();
+						dialog2.Dismiss();
 						break;
 					}
 				};
@@ -809,7 +809,7 @@ public class CrosswordMain : LayerMain {
 	private void OnGuideDailyChallenge(Dialog dialog, GameObject go) {
 		switch (go.name) {
 		case "btn_positive":
-			dialog.Dissmiss();
+			dialog.Dismiss();
 			GuideDailyChallenge1 = GeneralDialog.ShowGeneralDialog("GuideDailyChallenge1", m_GameMain);
 			break;
 		}
@@ -845,7 +845,7 @@ public class CrosswordMain : LayerMain {
 	private void OnGuideThemeUnlock(Dialog dialog, GameObject go) {
 		switch (go.name) {
 		case "btn_positive":
-			dialog.Dissmiss();
+			dialog.Dismiss();
 			// Only one theme may hold state 103, so any existing one is reset to 101 before the
 			// chosen theme is marked.
 			for(int k = 0; k < ThemeManager.mAllThemeItems.Count; k++) {
@@ -872,7 +872,7 @@ public class CrosswordMain : LayerMain {
 				switch (gameObject.name) {
 				case "btn_positive":
 				case "btn_close":
-					dialog2.Dissmiss();
+					dialog2.Dismiss();
 					break;
 				}
 			};
@@ -1001,21 +1001,21 @@ public class CrosswordMain : LayerMain {
 		AppUtils.Upload101("word_hintbox_show", string.Empty, "1", mCurrentLevelId, true);
 	}
 
-	private void ShowValratorChestDialog(int entrance, ValratorChestController controler, int currentLevelId) {
-		controler.stopAnim();
+	private void ShowValratorChestDialog(int entrance, ValratorChestController controller, int currentLevelId) {
+		controller.stopAnim();
 		GeneralDialog dialog = GeneralDialog.ShowGeneralDialog("ValratorChestDialog", m_GameMain);
 		dialog.listener = (Dialog dialog2, GameObject go) => {
 			switch (go.name) {
 			case "btn_positive":
 				AppUtils.Upload101("word_hintbox_watch", string.Empty, "1", currentLevelId, true);
-				dialog.Dissmiss();
-				if(m_GameMain.m_AdManager.WatchVideo(entrance, currentLevelId, controler)) {
-					controler.OnAnimFinish();
+				dialog.Dismiss();
+				if(m_GameMain.m_AdManager.WatchVideo(entrance, currentLevelId, controller)) {
+					controller.OnAnimFinish();
 				}
 				break;
 			case "btn_close":
-				dialog.Dissmiss();
-				controler.playAnim();
+				dialog.Dismiss();
+				controller.playAnim();
 				break;
 			}
 		};

@@ -16,7 +16,7 @@ public class CrosswordPanel : MonoBehaviour
 	/// </summary>
 	public static readonly int[] DR = { 0, -1, 0, 1 };
 	public static readonly int[] DC = { 1, 0, -1, 0 };
-    public static readonly char[] WORD_SPLITOR = { '|' };
+    public static readonly char[] WORD_SEPARATOR = { '|' };
 	/// <summary>
 	/// Marks an empty square in the level map; every other character is a letter cell.
 	/// </summary>
@@ -222,9 +222,9 @@ public class CrosswordPanel : MonoBehaviour
         mSpecialWord = (string)json["special"];
 		string bonus = (string)json["bonus"];
 		if (bonus != null && bonus.Length > 0) {
-			mExtraWords = bonus.Split(WORD_SPLITOR);
+			mExtraWords = bonus.Split(WORD_SEPARATOR);
 		}
-        string[] map = ((string)json["map"]).Split(WORD_SPLITOR);
+        string[] map = ((string)json["map"]).Split(WORD_SEPARATOR);
 		mRows = map.Length;
 		if (mRows <= 0) {
 			return;
@@ -290,7 +290,7 @@ public class CrosswordPanel : MonoBehaviour
     public void OnClick(GameObject go) {
         switch (go.name) {
             case "bg_special":
-                if (!m_CrosswordMain.CheckCanSpeicialHintClick()) {
+                if (!m_CrosswordMain.CheckCanSpecialHintClick()) {
                     return;
                 }
                 m_CrosswordMain.ShowGuideSpecialHintDialog3();
@@ -455,7 +455,7 @@ public class CrosswordPanel : MonoBehaviour
     private IEnumerator StartShowCorrectWords(WordItem wordItem, string word, bool isUserInput) {
         m_CrosswordMain.OnSelectWordResult(SelectWordResult.OK);
         if (isUserInput) {
-            m_CrosswordMain.CheckIsComboo(word.Length);
+            m_CrosswordMain.CheckIsCombo(word.Length);
         }
         int row = wordItem.mRow;
         int col = wordItem.mCol;
@@ -689,7 +689,7 @@ public class CrosswordPanel : MonoBehaviour
                 gd.SetInt("free_special_hint_count", freeNum);
                 // update free hint label
                 PropUtil.AddSubsFreeHintCount(m_CrosswordMain.m_SpecialHint, 0, false);
-            } else if (!m_CrosswordMain.AddCoin(-PropUtil.getInstance().SPEICIAL_HINT_COST, true)) {
+            } else if (!m_CrosswordMain.AddCoin(-PropUtil.getInstance().SPECIAL_HINT_COST, true)) {
                 return false;
             }
         }
@@ -758,7 +758,7 @@ public class CrosswordPanel : MonoBehaviour
     public static List<string> FindWordsInMap(string jsonString) {
         List<string> result = new List<string>();
         JSONNode json = JSON.Parse(jsonString);
-        string[] map = ((string)json["map"]).Split(WORD_SPLITOR);
+        string[] map = ((string)json["map"]).Split(WORD_SEPARATOR);
         int mRows = map.Length;
         if (mRows <= 0) {
             return result;

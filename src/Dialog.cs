@@ -28,7 +28,7 @@ public class Dialog : LayerMain {
 	/// <summary>
 	/// Closes the dialog; nothing happens when it is already closed.
 	/// </summary>
-	public void Dissmiss() {
+	public void Dismiss() {
 		PopLayer();
 	}
 

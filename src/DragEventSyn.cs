@@ -12,16 +12,16 @@ public class DragEventSyn : MonoBehaviour, IEndDragHandler, IBeginDragHandler, I
     /// <summary>
     /// NULL only between drags; OnEndDrag resets it so each swipe picks its direction again.
     /// </summary>
-    private ORIENTION draggingDirection = ORIENTION.NULL;
+    private ORIENTATION draggingDirection = ORIENTATION.NULL;
 
     public void OnEndDrag(PointerEventData eventData) {
         // A drag that began vertical, or an end with no begin, always goes to the vertical view.
-        if (draggingDirection == ORIENTION.HORIZONTION) {
+        if (draggingDirection == ORIENTATION.HORIZONTAL) {
             mHorizontalScrollRect.OnEndDrag(eventData);
         } else {
             mVerticalScrollRect.OnEndDrag(eventData);
         }
-        draggingDirection = ORIENTION.NULL;
+        draggingDirection = ORIENTATION.NULL;
     }
 
     public void OnBeginDrag(PointerEventData eventData) {
@@ -29,12 +29,12 @@ public class DragEventSyn : MonoBehaviour, IEndDragHandler, IBeginDragHandler, I
         float deltaY = Mathf.Abs(eventData.position.y - eventData.pressPosition.y);
         // Direction is fixed once from the distance since the press; a tie goes vertical.
         if (deltaX > deltaY) {
-            draggingDirection = ORIENTION.HORIZONTION;
+            draggingDirection = ORIENTATION.HORIZONTAL;
         } else {
-            draggingDirection = ORIENTION.VERTICAL;
+            draggingDirection = ORIENTATION.VERTICAL;
         }
 
-        if (draggingDirection == ORIENTION.HORIZONTION) {
+        if (draggingDirection == ORIENTATION.HORIZONTAL) {
             mHorizontalScrollRect.horizontal = true;
             mHorizontalScrollRect.OnBeginDrag(eventData);
         } else {
@@ -50,7 +50,7 @@ public class DragEventSyn : MonoBehaviour, IEndDragHandler, IBeginDragHandler, I
     public void OnDrag(PointerEventData eventData) {
         Vector2 delta = eventData.delta;
         Vector2 position = eventData.position;
-        if (draggingDirection == ORIENTION.HORIZONTION) {
+        if (draggingDirection == ORIENTATION.HORIZONTAL) {
             // The cross axis is zeroed in both delta and position, so the target view sees a pure
             // one-axis drag.
             delta.y = 0f;
@@ -62,15 +62,15 @@ public class DragEventSyn : MonoBehaviour, IEndDragHandler, IBeginDragHandler, I
         eventData.delta = delta;
         eventData.position = position;
 
-        if (draggingDirection == ORIENTION.HORIZONTION) {
+        if (draggingDirection == ORIENTATION.HORIZONTAL) {
             mHorizontalScrollRect.OnDrag(eventData);
         } else {
             mVerticalScrollRect.OnDrag(eventData);
         }
     }
 
-    private enum ORIENTION {
-        HORIZONTION,
+    private enum ORIENTATION {
+        HORIZONTAL,
         VERTICAL,
         NULL
     }

@@ -219,7 +219,7 @@ public class GameMain : MonoBehaviour {
 		int next = LevelManager.sLevelFinished + 1;
 		if (next > LevelManager.mAllLevelConfigs.Count) {
 			GeneralDialog.ShowGeneralDialog("ComingSoonDialog", this, delegate(Dialog dialog, GameObject go) {
-				dialog.Dissmiss();
+				dialog.Dismiss();
 			});
 			return;
 		}
@@ -351,7 +351,7 @@ public class GameMain : MonoBehaviour {
 	/// <summary>
 	/// Closes every open dialog.
 	/// </summary>
-	public void DissmissDialogs() {
+	public void DismissDialogs() {
 		Prune();
 		LayerMain oldTop = GetTopLayer();
 		List<LayerMain> closed = mLayers.FindAll(delegate(LayerMain layer) {

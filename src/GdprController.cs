@@ -36,11 +36,11 @@ public class GdprController {
 			case "btn_positive":
 				AppUtils.Upload101WithEntrance(StatCode.WORD_AUTHORIZATION_CANCEL, string.Empty, string.Empty);
 				AppUtils.SendHostMessage(MsgCode.MSG_GDPR_DISAGREE, 0, 0);
-				dialog2.Dissmiss();
+				dialog2.Dismiss();
 				break;
 			case "btn_negative":
 			case "btn_close":
-				dialog2.Dissmiss();
+				dialog2.Dismiss();
 				break;
 			}
 		};

@@ -60,7 +60,7 @@ public class GiftEntranceController : MonoBehaviour {
 		OnShow();
 	}
 
-	public void HideGroewthGiftDialog() {
+	public void HideGrowthGiftDialog() {
 		GiftUtil.getInstance().HideGrowthGiftDialog();
 	}
 }

@@ -95,14 +95,14 @@ public class GiftUtil : MonoBehaviour {
 			BillingManager.StartPurchasePromotionalGiftSku();
 			break;
 		case "btn_close":
-			dialog.Dissmiss();
+			dialog.Dismiss();
 			break;
 		}
 	}
 
 	public void HidePromotionalGiftDialog() {
 		if (mPromotionalGiftDialog != null) {
-			mPromotionalGiftDialog.Dissmiss();
+			mPromotionalGiftDialog.Dismiss();
 		}
 		mPromotionalGiftDialog = null;
 	}
@@ -154,7 +154,7 @@ public class GiftUtil : MonoBehaviour {
 				StartPurchaseGrowthGift(tier);
 				break;
 			case "btn_close":
-				dialog2.Dissmiss();
+				dialog2.Dismiss();
 				break;
 			}
 		};
@@ -173,7 +173,7 @@ public class GiftUtil : MonoBehaviour {
 
 	public void HideGrowthGiftDialog() {
 		if (mGrowthGiftDialog != null) {
-			mGrowthGiftDialog.Dissmiss();
+			mGrowthGiftDialog.Dismiss();
 		}
 		mGrowthGiftDialog = null;
 	}

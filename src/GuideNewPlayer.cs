@@ -19,14 +19,14 @@ public class GuideNewPlayer : Dialog {
     public override void OnClick(GameObject go) {
         switch (go.name) {
 			case "btn_close":
-				Dissmiss ();
+				Dismiss ();
 				// Closing with btn_close does not save the flag, so the guide can show again.
 				break;
 			case "btn_gotit":
 	            GameData gd = GameData.GetInstance ();
 	            // Only "got it" saves the flag that HasNewPlayerGuideShown reads.
 	            gd.SetBool ("guide_new_player", true);
-	            Dissmiss ();
+	            Dismiss ();
 				break;
 			case "next_page_1":
 			case "btn_next_1":

@@ -47,12 +47,8 @@ public class KeyDef
     public const int GD_CURRENT_VERSION = 2;
 
     public const string GD_LEVEL_EXTRA_WORDS = "level_extra_words";
-    /// <summary>
-    /// The names say EXTAR while the key strings say extra; keep the strings as they are so saved
-    /// progress still matches.
-    /// </summary>
-    public const string GD_LEVEL_NEW_EXTAR_WORD_COUNT = "level_extra_word_count";
-    public const string GD_LEVEL_NEW_EXTAR_WORD_SCORE = "level_extra_word_score";
+    public const string GD_LEVEL_NEW_EXTRA_WORD_COUNT = "level_extra_word_count";
+    public const string GD_LEVEL_NEW_EXTRA_WORD_SCORE = "level_extra_word_score";
     public const string GD_LEVEL_SPECIAL_WORD_COIN_COLLECTED = "level_special_word_coin_collected";
 
     public const string GD_LEVEL_VERSION_CODE = "level_version_code";
@@ -122,7 +118,7 @@ public class KeyDef
     /// The string is spelled differently from the constant name, and stored data is found by the
     /// string.
     /// </summary>
-    public const string GD_FIRST_CALLENGE_MONTH_HASH = "first_chllenge_month_hash";
+    public const string GD_FIRST_CHALLENGE_MONTH_HASH = "first_chllenge_month_hash";
     public const string GD_DAILY_CHALLENGE_GUIDE_FINISH = "daily_challenge_guide_finish";
     public const string GD_DAILY_CHALLENGE_DAY_HASHES = "daily_challenge_day_hashes";
     public const string GD_DAILY_CHALLENGE_COMPLETE_COUNT = "daily_challenge_complete_count";
@@ -133,9 +129,9 @@ public class KeyDef
     /// <summary>
     /// "hightest" is part of the stored key and must stay as written.
     /// </summary>
-    public const string GD_DAILY_CHALLENGE_CURRENT_DAILY_HIGHTEST_SCORE = "daily_challenge_current_daily_hightest_score";
+    public const string GD_DAILY_CHALLENGE_CURRENT_DAILY_HIGHEST_SCORE = "daily_challenge_current_daily_hightest_score";
     public const string GD_DAILY_CHALLENGE_SUCCESS_JSONARRAY = "daily_challenge_success_jsonarray";
-    public const string GD_DAILY_CHALLENGE_HIGHTEST_SCORE_JSONARRAY = "daily_challenge_hightest_score_jsonarray";
+    public const string GD_DAILY_CHALLENGE_HIGHEST_SCORE_JSONARRAY = "daily_challenge_hightest_score_jsonarray";
     public const string GD_DAILY_CHALLENGE_STARS_NUM = "daily_challenge_stars_num";
 	public const string GD_DAILY_CHALLENGE_PROP_GUIDE = "daily_challenge_prop_guide";
     #endregion
@@ -240,10 +236,7 @@ public class LayerDef
     public const string LAYER_CROSSWORD = "Crossword";
     public const string LAYER_COMPLETE = "Complete";
     public const string LAYER_MATRIX_MODE = "MatrixMode";
-    /// <summary>
-    /// "DAILLY" is a typo in the name only; the string itself is spelled correctly.
-    /// </summary>
-    public const string LAYER_DAILLY_CHALLENGE = "DailyChallenge";
+    public const string LAYER_DAILY_CHALLENGE = "DailyChallenge";
     public const string LAYER_DAILY_CHALLENGE_COMPLETE = "DailyChallengeComplete";
 
 
@@ -538,7 +531,7 @@ public class StatCode
     /// Logged when a full-screen ad is requested, so it can be set against the count of ads
     /// actually shown.
     /// </summary>
-    public const string TRIGGER_FUL_SHOW = "ad_full_trigger";
+    public const string TRIGGER_FULL_SHOW = "ad_full_trigger";
     #endregion
 
     #region Subscription

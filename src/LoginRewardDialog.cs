@@ -12,7 +12,7 @@ public class LoginRewardDialog : Dialog
     /// Static, so the flag passed to ShowLoginRewardDialog carries over to the instance created
     /// from the prefab.
     /// </summary>
-    public static bool mhasOtherDialog = false;
+    public static bool mHasOtherDialog = false;
 
     public GameObject m_chest1;
     public GameObject m_chest2;
@@ -56,7 +56,7 @@ public class LoginRewardDialog : Dialog
 			return null;
 		}
 		dialog.m_GameMain = gameMain;
-        mhasOtherDialog = hasOtherDialog;
+        mHasOtherDialog = hasOtherDialog;
         mChestIndex = chestIndex;
         // A new dialog draws anew: the reward cached for the last chest is cleared.
         LuckyConfig.mRewardBean = null;
@@ -78,12 +78,12 @@ public class LoginRewardDialog : Dialog
                 break;
             case "collect_coin":
                 ClickCollectCoin(go);
-                Dissmiss();
+                Dismiss();
                 break;
             case "collect_discount":
                 ClickCollectDiscount();
                 AppUtils.Upload101("word_login_award", string.Empty, string.Empty, 5, true);
-                Dissmiss();
+                Dismiss();
                 break;
             case "close":
                 OnBackPressed();

@@ -67,7 +67,7 @@ public class MenuMain : Dialog {
                     switch (gameObject.name) {
                         case "btn_positive":
                         case "btn_close":
-                            comingSoonDialog.Dissmiss();
+                            comingSoonDialog.Dismiss();
                             break;
                     }
                 };
@@ -81,7 +81,7 @@ public class MenuMain : Dialog {
         // screen can continue the guide. The 0.3s wait lets the dismissal play before this menu is
         // popped.
         if(GuideDailyChallenge2 != null){
-            GuideDailyChallenge2.Dissmiss();
+            GuideDailyChallenge2.Dismiss();
             GuideDailyChallenge2 = null;
             msg = Message.Obtain (20009, 0, 0, null);
             yield return new WaitForSeconds (0.3f);

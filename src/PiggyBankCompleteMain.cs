@@ -131,7 +131,7 @@ public class PiggyBankCompleteMain : Dialog
     }
 
     private void Close() {
-        Dissmiss();
+        Dismiss();
         Invoke("CompleteByInvoke", 1f);
     }
 

@@ -128,7 +128,7 @@ public class PiggyBankDialogMain : Dialog
     }
 
     private void Close() {
-        Dissmiss();
+        Dismiss();
         // The 1s delay lets this dialog dismiss before the full-bank screen is pushed.
         Invoke("CompleteByInvoke", 1f);
     }

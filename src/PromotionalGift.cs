@@ -459,8 +459,8 @@ public class PromotionalGift : MonoBehaviour{
 			return false;
 		}
 		GameData gameDataInstance = GameData.GetInstance ();
-		int pirateNum = gameDataInstance.GetInt ("unlocked_level_id");
-		if (pirateNum < SHOW_PROMOTIONAL_DIALOG_FIRST_OPEN_LEVEL_MIN)
+		int unlockedLevelId = gameDataInstance.GetInt ("unlocked_level_id");
+		if (unlockedLevelId < SHOW_PROMOTIONAL_DIALOG_FIRST_OPEN_LEVEL_MIN)
 			return false;
 		if (IsBuyed ())
 			return false;

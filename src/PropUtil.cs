@@ -35,7 +35,7 @@ public class PropUtil : MonoBehaviour
 
 	public int m_SuperHintCost;
 
-    public int SPEICIAL_HINT_COST = 200;
+    public int SPECIAL_HINT_COST = 200;
 
     /// <summary>
     /// The discount lasts 3600 seconds, counted from discount_end_time.
@@ -46,7 +46,7 @@ public class PropUtil : MonoBehaviour
 
     private bool mHasDiscount;
 
-    public bool ChangeDiscounTimeTextRunning;
+    public bool ChangeDiscountTimeTextRunning;
 
     public bool CheckHintHalfPriceRunning;
 
@@ -98,7 +98,7 @@ public class PropUtil : MonoBehaviour
     public void RegisterHintTimer(GameObject hint)
     {
         mHintTimerList.Add(hint);
-        if (ChangeDiscounTimeTextRunning)
+        if (ChangeDiscountTimeTextRunning)
             SetHintTimerText(discountTimeInfo);
         else if (CheckHintHalfPriceRunning)
             SetHintTimerText(promotionalTimeInfo);
@@ -220,10 +220,10 @@ public class PropUtil : MonoBehaviour
 
                 mDiscountTime = PropUtil.DISCOUNT_TIME - leaveTime;
                 mHasDiscount = true;
-                if (!ChangeDiscounTimeTextRunning)
+                if (!ChangeDiscountTimeTextRunning)
                 {
-                    ChangeDiscounTimeTextRunning = true;
-                    StartCoroutine(ChangeDiscounTimeText());
+                    ChangeDiscountTimeTextRunning = true;
+                    StartCoroutine(ChangeDiscountTimeText());
                 }
 
             }
@@ -262,7 +262,7 @@ public class PropUtil : MonoBehaviour
     /// Ticks once a second down to zero, then restores the price of 100 and clears has_discount.
     /// For example, 125 seconds left shows "02M 05S ".
     /// </summary>
-    private IEnumerator ChangeDiscounTimeText()
+    private IEnumerator ChangeDiscountTimeText()
     {
         while (mDiscountTime >= 0.0f)
         {
@@ -272,7 +272,7 @@ public class PropUtil : MonoBehaviour
 				m_HintCost = PropUtil.HINT_COST;
                 SetHintPriceText(PropUtil.HINT_COST + "");
                 GameData.GetInstance().SetBool("has_discount", false);
-                    ChangeDiscounTimeTextRunning = false;
+                    ChangeDiscountTimeTextRunning = false;
                 break;
             }
             mDiscountTime--;
@@ -309,7 +309,7 @@ public class PropUtil : MonoBehaviour
 				text.text = string.Empty + cost;
 				break;
 			case 3:
-				cost = SPEICIAL_HINT_COST;
+				cost = SPECIAL_HINT_COST;
 				break;
 			}
            

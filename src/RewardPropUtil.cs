@@ -12,9 +12,9 @@ public class RewardPropUtil : MonoBehaviour
     //获得hint道具的触发概率
     public static int PROP_REWARD_RATE_HINT = 50;
     //没有倒计时的关卡获得洗牌道具的触发概率
-    public static int PROP_WHITOUT_TIME_REWARD_RATE_SHUFFLE = 40;
+    public static int PROP_WITHOUT_TIME_REWARD_RATE_SHUFFLE = 40;
     //没有倒计时的关卡获得hint道具的触发概率
-    public static int PROP_WHITOUT_TIME_REWARD_RATE_HINT = 60;
+    public static int PROP_WITHOUT_TIME_REWARD_RATE_HINT = 60;
 
     /// <summary>
     /// 产出道具类型
@@ -45,6 +45,6 @@ public class RewardPropUtil : MonoBehaviour
                     REWARD_PROP.PropShuffle : REWARD_PROP.PropHint;
         }
         // A single threshold of 40: values 1..40 take the first branch and 41..99 the second.
-        return randomValue <= PROP_WHITOUT_TIME_REWARD_RATE_SHUFFLE ? REWARD_PROP.PropShuffle : REWARD_PROP.PropHint;
+        return randomValue <= PROP_WITHOUT_TIME_REWARD_RATE_SHUFFLE ? REWARD_PROP.PropShuffle : REWARD_PROP.PropHint;
     }
 }

@@ -135,7 +135,7 @@ public class SettingsMain : Dialog {
         aboutUsDialog.listener = delegate(Dialog dialog2, GameObject go) {
             switch (go.name) {
                 case "btn_close":
-                    dialog2.Dissmiss();
+                    dialog2.Dismiss();
                     break;
                 case "rate":
                     AppUtils.SendHostMessage(4110, 0, 0);
@@ -152,13 +152,13 @@ public class SettingsMain : Dialog {
         quitGamedialog.listener = delegate(Dialog dialog2, GameObject go) {
             switch (go.name) {
                 case "btn_positive":
-                    dialog2.Dissmiss();
+                    dialog2.Dismiss();
                     break;
                 case "btn_negative":
                     // The negative button confirms quitting; the 0.5s delay lets the dialog close
                     // before the layers are popped.
                     Invoke("JumpToDailyChallenge", 0.5f);
-                    dialog2.Dissmiss();
+                    dialog2.Dismiss();
                     break;
             }
         };

@@ -18,7 +18,7 @@ public class SignInDialog : Dialog {
 
 	private int signInCount	;
 
-	private bool isAwaingCoinAnimShowing;
+	private bool isAwardCoinAnimShowing;
 
 	private bool isSignInFinish;
 
@@ -56,13 +56,13 @@ public class SignInDialog : Dialog {
 			AppUtils.Upload101WithTab("word_aprops_login", string.Empty, 0);
 			Dialog dialog1 = GeneralDialog.ShowGeneralDialog("GuideSuperPropUnlock1", m_GameMain);
 			SceneUtil.FindChild(dialog1.gameObject, "btn_positive").SetActive (false);
-			dialog1.listener = (Dialog dialog2, GameObject go2) => {dialog2.Dissmiss();};
+			dialog1.listener = (Dialog dialog2, GameObject go2) => {dialog2.Dismiss();};
 			break;
 		case "btn_ok":
 			// Blocks repeat taps while coins are still flying or after today's reward was taken.
-			if (!isSignInFinish && !isAwaingCoinAnimShowing) {
+			if (!isSignInFinish && !isAwardCoinAnimShowing) {
 				isSignInFinish = true;
-				isAwaingCoinAnimShowing = true;
+				isAwardCoinAnimShowing = true;
 				AppUtils.Upload101("word_login_award", string.Empty, string.Empty, signInCount + 1, true);
 				SetItemState(m_Days[signInCount], SignInDayItem.SIGN_IN_STATE_TOKEN);
 
@@ -104,7 +104,7 @@ public class SignInDialog : Dialog {
 		CoinUtil.AddCoin(1, playSound, m_CoinText);
 		// The dialog closes only after the last coin lands, so every coin is counted.
 		if (lastCoin) {
-			isAwaingCoinAnimShowing = false;
+			isAwardCoinAnimShowing = false;
 
 			Close();
 		}
@@ -121,7 +121,7 @@ public class SignInDialog : Dialog {
             OnDialogClose = null;
         }
 
-        Dissmiss();
+        Dismiss();
 	}
 
 	void ShowGuideSuperPropUnlock() {
@@ -131,11 +131,11 @@ public class SignInDialog : Dialog {
 		dialog1.listener = (Dialog dialog2, GameObject go2) => {
 			switch (go2.name){
 			case "btn_positive":
-                dialog2.Dissmiss();
+                dialog2.Dismiss();
 				m_GameMain.PlayNextLevel();
 				break;
 			case "btn_close":
-                dialog2.Dissmiss();
+                dialog2.Dismiss();
 				break;
 			}
 		};

@@ -41,7 +41,7 @@ public class SubscriptionMain : Dialog
             case "btn_close":
                 {
                     AppUtils.Upload103("word_subscription_close", "" + entrance, AppUtils.isSubsShowUpOnStart() ? 1 : 2, string.Empty);
-                    Dissmiss();
+                    Dismiss();
                     // From the main screen, closing resumes the flow the dialog interrupted: the
                     // banner and then the start-game screen.
                     if (entrance == MAIN_ENTRANCE)
@@ -113,7 +113,7 @@ public class SubscriptionMain : Dialog
     /// </summary>
     private void OnPurchaseUpdate(bool removeAd, int addCoin, int skuIndex, bool userBuy)
     {
-		Dissmiss();
+		Dismiss();
         BillingManager.CheckSubsReward(m_GameMain);
 	}
 

@@ -13,7 +13,7 @@ public class SupportMain : Dialog {
     private const string MSG_NO_CONNECTION = "Connection fail, please try again later.";
 
     public const string REDEEM_TYPE_COIN = "coin";
-    private static readonly char[] REDEEM_INFO_SEPERATOR = new char[]{'/'};
+    private static readonly char[] REDEEM_INFO_SEPARATOR = new char[]{'/'};
 
     public static int sAddCoin {
         get; set;
@@ -36,7 +36,7 @@ public class SupportMain : Dialog {
                 Support();
                 break;
             case "close":
-                Dissmiss();
+                Dismiss();
                 break;
         }
     }
@@ -63,7 +63,7 @@ public class SupportMain : Dialog {
                 if (success) {
                     // Success extra is "type/value"; a missing or unparsable value becomes 0, so a
                     // coin grant adds nothing.
-                    string[] tempInfo = msg.extra.Split(REDEEM_INFO_SEPERATOR, System.StringSplitOptions.RemoveEmptyEntries);
+                    string[] tempInfo = msg.extra.Split(REDEEM_INFO_SEPARATOR, System.StringSplitOptions.RemoveEmptyEntries);
                     if (tempInfo.Length > 0) {
                         string type = tempInfo[0];
                         int value = 0;
@@ -78,8 +78,8 @@ public class SupportMain : Dialog {
                 } else {
                     m_MsgText.text = GetErrorMessage(msg.extra);
                     if (mRequestDialog != null) {
-                        Debug.Log("mRequestDialog.Dissmiss();");
-                        mRequestDialog.Dissmiss();
+                        Debug.Log("mRequestDialog.Dismiss();");
+                        mRequestDialog.Dismiss();
                         mRequestDialog = null;
                     }
                 }
@@ -119,7 +119,7 @@ public class SupportMain : Dialog {
         }
 
         AppUtils.Upload101 ("word_compensation", string.Empty, string.Empty, mCode, true);
-        m_GameMain.DissmissDialogs();
+        m_GameMain.DismissDialogs();
     }
 
     public static void CheckRedeem(GameMain gameMain, OnRedeem onRedeem) {
@@ -131,7 +131,7 @@ public class SupportMain : Dialog {
                 // Any button clears the pending amount before the grant, so the coins are handed
                 // over once.
                 sAddCoin = 0;
-                dialog2.Dissmiss();
+                dialog2.Dismiss();
                 onRedeem.Invoke(REDEEM_TYPE_COIN, coin);
             });
         }

@@ -67,7 +67,7 @@ public class ThemeManager : MonoBehaviour
         mThemeChangeListeners.Add(deleg);
     }
 
-    public static void RemveThemeChangeListeners(OnThemeChange deleg)
+    public static void RemoveThemeChangeListeners(OnThemeChange deleg)
     {
         mThemeChangeListeners.Remove(deleg);
     }

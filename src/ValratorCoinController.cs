@@ -35,7 +35,7 @@ public class ValratorCoinController : MonoBehaviour
 
     public const int VALRATOR_COIN_LAYER_SHOP = 9;
 
-    private List<Vector3> gameOjbet_tran = new List<Vector3>();
+    private List<Vector3> mControlPoints = new List<Vector3>();
 
     private List<Vector3> point = new List<Vector3>();
 
@@ -74,7 +74,7 @@ public class ValratorCoinController : MonoBehaviour
         this.mEndTransform = terminus;
     }
 
-    public void setoOrigin(Transform origin)
+    public void setOrigin(Transform origin)
     {
         this.mStartTransform = origin;
     }
@@ -82,11 +82,11 @@ public class ValratorCoinController : MonoBehaviour
     public void initBezier(int samplingRate)
     {
         samplingRate = Mathf.Min(samplingRate, 60);
-        gameOjbet_tran.Add(mStartTransform.position);
+        mControlPoints.Add(mStartTransform.position);
         Vector3 middleV = (mStartTransform.position + mEndTransform.position) / 2;
         middleV.y = mEndTransform.position.y;
-        gameOjbet_tran.Add(middleV);
-        gameOjbet_tran.Add(mEndTransform.position);
+        mControlPoints.Add(middleV);
+        mControlPoints.Add(mEndTransform.position);
         Init(samplingRate + 10);
     }
 
@@ -95,8 +95,8 @@ public class ValratorCoinController : MonoBehaviour
         point = new List<Vector3>();
         for (int i = 0; i < n; i++)
         {
-            Vector3 m1 = Vector3.Lerp(gameOjbet_tran[0], gameOjbet_tran[1], i / (n - 1f));
-            Vector3 m2 = Vector3.Lerp(gameOjbet_tran[1], gameOjbet_tran[2], i / (n - 1f));
+            Vector3 m1 = Vector3.Lerp(mControlPoints[0], mControlPoints[1], i / (n - 1f));
+            Vector3 m2 = Vector3.Lerp(mControlPoints[1], mControlPoints[2], i / (n - 1f));
             Vector3 m3 = Vector3.Lerp(m1, m2, i / (n - 1f));
             point.Add(m3);
         }

@@ -9,7 +9,7 @@ public class ValratorEvents
     public const string ENCHANT_UPLOAD_WORD_SHOP_ENTER = StatCode.WORD_SHOP_ENTER;
     public const string ENCHANT_UPLOAD_WORD_COMBO_POINT = StatCode.WORD_COMBO_POINT;
     public const string ENCHANT_UPLOAD_WORD_COMBO_TOTAL = StatCode.WORD_COMBO_TOTAL;
-    public const string ENCHANT_UPLOAD_WORD_THREMES_UNLOCK = StatCode.WORD_THEMES_UNLOCK;
+    public const string ENCHANT_UPLOAD_WORD_THEMES_UNLOCK = StatCode.WORD_THEMES_UNLOCK;
     public const string ENCHANT_UPLOAD_WORD_RATE_SHOW = StatCode.WORD_RATE_SHOW;
     public const string ENCHANT_UPLOAD_WORD_STAR_SHOW = StatCode.WORD_STAR_SHOW;
     public const string ENCHANT_UPLOAD_WORD_STAR_GP = StatCode.WORD_STAR_GP;

@@ -54,7 +54,7 @@ public class AdsTests : IDisposable {
 			Assert.Contains("ad: loaded, module " + module, mHost);
 		}
 		Assert.Contains("ad: rewarded video loaded", mHost);
-		Assert.True(AdManager.isQuitGameFullScreenReady && AdManager.isRewardVedioReady());
+		Assert.True(AdManager.isQuitGameFullScreenReady && AdManager.isRewardVideoReady());
 
 		mHost.Clear();
 		Data.SetBool("remove_ads", true);

@@ -31,14 +31,14 @@ public class UncalledPartsTests {
 		Near(4.9f, 0f, b.position);
 
 		a.m_Damping = 0.5f;
-		a.accerlation = new Vector2(0f, -20f);
+		a.acceleration = new Vector2(0f, -20f);
 		a.UpdatePosition(0.1f);
 		Assert.False(a.IsStopped());
 		a.UpdateUIPosition();
 		Near(-0.15f, -0.2f, ((RectTransform)a.transform).anchoredPosition);
 
 		a.m_Damping = 0f;
-		a.accerlation = Vector2.zero;
+		a.acceleration = Vector2.zero;
 		a.UpdatePosition(0.1f);
 		Assert.True(a.IsStopped());
 	}

@@ -7,8 +7,6 @@ using System;
 
 using Random = UnityEngine.Random;
 
-using DictionaryToxic = System.Collections.Generic.Dictionary<string, object>;
-using ListToxic = System.Collections.Generic.List<object>;
 using UnityEngine.EventSystems;
 
 namespace AssemblyCSharp

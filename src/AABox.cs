@@ -5,14 +5,14 @@ using UnityEngine;
 /// </summary>
 public class AABox : MonoBehaviour
 {
-	public const float STOP_EPSLON = 0.01f;
+	public const float STOP_EPSILON = 0.01f;
 
 	public int m_Width;
 	public int m_Height;
 	public float m_InvMass;
 	public float m_Damping = 1.0f;
 
-	public Vector2 accerlation { get; set; }
+	public Vector2 acceleration { get; set; }
 
 	public Vector2 position {
 		get { return mPosition; }
@@ -41,7 +41,7 @@ public class AABox : MonoBehaviour
 		Vector2 oldPos = mPosition;
 		// Verlet step: the previous displacement, scaled by damping, plus acceleration times dt
 		// squared.
-		mPosition += (mPosition - mOldPosition) * m_Damping + accerlation * dt * dt;
+		mPosition += (mPosition - mOldPosition) * m_Damping + acceleration * dt * dt;
 		mOldPosition = oldPos;
 	}
 
@@ -90,7 +90,7 @@ public class AABox : MonoBehaviour
 	}
 
 	public bool IsStopped() {
-		return (mPosition - mOldPosition).magnitude < STOP_EPSLON;
+		return (mPosition - mOldPosition).magnitude < STOP_EPSILON;
 	}
 
 	/// <summary>
