@@ -95,9 +95,9 @@ public class AdManager : MonoBehaviour
         {
             return;
         }
-        AppUtils.SendHostMessage(4300, AD_START_GAME_FULL_SCREEN, 0);
-        AppUtils.SendHostMessage(4300, AD_GAME_BOTTOM_BANNER, 0);
-        AppUtils.SendHostMessage(4300, AD_LEVEL_START_FULL_SCREEN, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_START_GAME_FULL_SCREEN, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_GAME_BOTTOM_BANNER, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_LEVEL_START_FULL_SCREEN, 0);
         // Invoked by method name, so renaming LoadFullScreenAdDelay silently stops these later
         // requests. The delay is 10 s when IsInterstitialWild is true, otherwise 7 s.
         Invoke("LoadFullScreenAdDelay",AppUtils.IsInterstitialWild()?10f:7f);
@@ -105,9 +105,9 @@ public class AdManager : MonoBehaviour
 
     public void LoadFullScreenAdDelay()
     {
-        AppUtils.SendHostMessage(4300, AD_GAME_LEVEL_OVER_FULLSCREEN, 0);
-        AppUtils.SendHostMessage(4300, AD_QUIT_GAME_FULL_SCREEN, 0);
-        AppUtils.SendHostMessage(4300, AD_BACK_GAME_FULL_SCREEN, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_GAME_LEVEL_OVER_FULLSCREEN, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_QUIT_GAME_FULL_SCREEN, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_BACK_GAME_FULL_SCREEN, 0);
     }
 
     public static void LoadBanner()
@@ -116,7 +116,7 @@ public class AdManager : MonoBehaviour
         {
             return;
         }
-        AppUtils.SendHostMessage(4300, AD_GAME_BOTTOM_BANNER, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_LOAD_AD, AD_GAME_BOTTOM_BANNER, 0);
     }
 
     public static void ShowBanner()
@@ -138,18 +138,15 @@ public class AdManager : MonoBehaviour
         {
             return;
         }
-        int moduleId = AD_GAME_BOTTOM_BANNER;
         // The module id is also passed as the size argument.
-        int bannerSize = AD_GAME_BOTTOM_BANNER;
-        AppUtils.SendHostMessage(4301, moduleId, bannerSize);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_SHOW_AD, AD_GAME_BOTTOM_BANNER, AD_GAME_BOTTOM_BANNER);
         bannerReady = false;
         bannerClose = false;
     }
 
     public static void hideBanner()
     {
-        int module_banner = AD_GAME_BOTTOM_BANNER;
-        AppUtils.SendHostMessage(4302, module_banner, 0);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_HIDE_AD, AD_GAME_BOTTOM_BANNER, 0);
         bannerClose = true;
         foreach (OnADUpdateMethod deleg in mADUpdateListeners)
         {
@@ -169,7 +166,7 @@ public class AdManager : MonoBehaviour
         {
             return;
         }
-        AppUtils.SendHostMessage(4301, moduleId, moduleId);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_SHOW_AD, moduleId, moduleId);
     }
 
     /// <summary>
@@ -177,7 +174,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     public static void ShowRewardVideo(int entrance, int levelId)
     {
-        AppUtils.SendHostMessage(4304, entrance, levelId);
+        AppUtils.SendHostMessage(MsgCode.MSG_START_SHOW_REWARDED_VIDEO, entrance, levelId);
     }
 
     //---------------------------ad start-------------------------------
@@ -187,7 +184,7 @@ public class AdManager : MonoBehaviour
         Message msg = Message.Obtain(msgString);
         switch (msg.what)
         {
-            case 0x10D1: //adsdk广告加载完成消息（终端用户层）
+            case MsgCode.MSG_NOTIFY_TO_UNITY_AD_MODULE_LOADED: //adsdk广告加载完成消息（终端用户层）
                 Debug.Log("unity -> AdManager : 收到android广告加载完成消息 moduleid = " + msg.arg1);
                 int module_finished = msg.arg1;
                 if (module_finished == AD_GAME_BOTTOM_BANNER)
@@ -205,7 +202,7 @@ public class AdManager : MonoBehaviour
                     isStartGameFullScreenReady = true;
                 }
                 break;
-            case 0x10D3://如果用户的退出游戏全屏广告关闭
+            case MsgCode.MSG_NOTIFY_TO_UNITY_AD_MODULE_CLOSED://如果用户的退出游戏全屏广告关闭
                 int module_close = msg.arg1;
                 if (module_close == AD_QUIT_GAME_FULL_SCREEN)
                 {
@@ -214,7 +211,7 @@ public class AdManager : MonoBehaviour
                     Application.Quit();
                 }
                 break;
-            case 0x10D4: //adsdk的激励型视频广告关闭 加载完成
+            case MsgCode.MSG_NOTIFY_TO_UNITY_REWARDED_VIDEO_READY: //adsdk的激励型视频广告关闭 加载完成
                 RewardVideoReady = true;
                 foreach (OnADUpdateMethod deleg in mADUpdateListeners)
                 {
@@ -225,25 +222,25 @@ public class AdManager : MonoBehaviour
             case 0x10D5: //adsdk的激励型视频广告关闭 加载失败
                 RewardVideoReady = false;
                 // Sends the same request as after a finished video, with zero arguments.
-                AppUtils.SendHostMessage(4303, 0, 0);
+                AppUtils.SendHostMessage(MsgCode.MSG_CHECK_REWARDED_VIDEO_STATE, 0, 0);
                 break;
-            case 0x10D6: //用户完整看完激励广告（激励广告不能跳过，在广告未看完无法关闭）
+            case MsgCode.MSG_NOTIFY_TO_UNITY_REWARDED_VIDEO_FINISHED: //用户完整看完激励广告（激励广告不能跳过，在广告未看完无法关闭）
                 // The watched video is used up until the next one loads.
                 RewardVideoReady = false;
-                AppUtils.SendHostMessage(4303, 0, 0);
+                AppUtils.SendHostMessage(MsgCode.MSG_CHECK_REWARDED_VIDEO_STATE, 0, 0);
                 // Entrance 2 gives nothing here, and other values such as 4 fall through without a
                 // reward. Listeners still get the finish event either way.
                 switch (videoEntrance)
                 {
-                    case 1:
+                    case VIDEO_ENTRANCE_SHOP:
                         GameData gameData = GameData.GetInstance();
                         int currentCoins = gameData.GetInt("coins");
-                        gameData.SetInt("coins", currentCoins + 25);
+                        gameData.SetInt("coins", currentCoins + CrosswordMain.REWARD_VIDEO_COIN_GET);
                         m_GameMain.PushLayer("AddCoinDialog");
                         break;
-                    case 2:
+                    case VIDEO_ENTRANCE_CROSSWORD_VALRATOR_CHEST:
                         break;
-                    case 3:
+                    case VIDEO_ENTRANCE_CROSSWORD_COMPLETE_BONUS:
                         GameData gameData1 = GameData.GetInstance();
                         // Rewards the level just finished. For example, sLevelFinished 8 reads
                         // mAllLevelConfigs[7]. It needs sLevelFinished of at least 1, or the index
@@ -259,14 +256,14 @@ public class AdManager : MonoBehaviour
                     deleg(REWARD_VIDEO_STATE_FINISH, -1, -1);
                 }
                 break;
-            case 0x10D9://adsdk的 返回全屏广告 用户因为点击跳转时
+            case MsgCode.MSG_NOTIFY_TO_UNITY_BANNER_CLOSE://adsdk的 返回全屏广告 用户因为点击跳转时
                 bannerClose = true;
                 foreach (OnADUpdateMethod deleg in mADUpdateListeners)
                 {
                     deleg(-1, getBannerState(), -1);
                 }
                 break;
-            case 0x10D2: //banner广告关闭
+            case MsgCode.MSG_NOTIFY_TO_UNITY_AD_MODULE_SHOWN: //banner广告展示
                 int moduleClose = msg.arg1;
                 int bannerSize = msg.arg2;
                 // Only the bottom banner notifies listeners, passing arg2 through as the size.
@@ -285,7 +282,7 @@ public class AdManager : MonoBehaviour
                 GameData.GetInstance().SetBool(KeyDef.GD_GDPR_SETTING_SWITCH_ACTIVE, msg.what == MsgCode.MSG_GDPR_NOTIFY_TO_UNITY_CHECK_RESULT && msg.arg1 == 1);
                 m_GameMain.DispatchMessage(LayerDef.DIALOG_SETTINGS, msg);
                 break;
-            case 0x10DA://adsdk的返回全屏广告点击展示
+            case MsgCode.MSG_NOTIFY_TO_UNITY_SHOW_RESUME_GAME_INTERSTITIAL://adsdk的返回全屏广告点击展示
                 Debug.Log("ad_sdk: 收到展示返回全屏");
                 ShowFullScreenAd(AD_BACK_GAME_FULL_SCREEN);
                 break;
@@ -378,7 +375,6 @@ public class AdManager : MonoBehaviour
 
     public static bool canShowQuitGameFullScreen()
     {
-        GameData gameData = GameData.GetInstance();
         int currentLevel = LevelManager.sLevelFinished;
         if (currentLevel < SHOW_FULLSCREEN_AND_BANNER_MIN_LEVEL)
         {

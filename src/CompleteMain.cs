@@ -64,7 +64,7 @@ public class CompleteMain : LayerMain
                 break;
             case "bonus":
                 int level = LevelManager.sLevelFinished;
-                m_GameMain.m_AdManager.WatchVideo(3, level, null);
+                m_GameMain.m_AdManager.WatchVideo(AdManager.VIDEO_ENTRANCE_CROSSWORD_COMPLETE_BONUS, level, null);
                 break;
         }
     }
@@ -110,7 +110,7 @@ public class CompleteMain : LayerMain
         {
             if (level == item.unlockLevel)
             {
-                data.SetIntInArray("gd_theme_state", item.id, ((int)(ThemeManager.ThemeState.SELECTABLE)));
+                data.SetIntInArray("gd_theme_state", item.id, (int)ThemeManager.ThemeState.SELECTABLE);
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_THEMES_UNLOCK, ValratorEvents.ENCHANT_UPLOAD_EMPTY, item.id);
             }
         }
@@ -289,7 +289,7 @@ public class CompleteMain : LayerMain
                 dialog.Dismiss();
                 GameData gameData = GameData.GetInstance();
                 gameData.SetBool("guide_rate_finished", true);
-                AppUtils.SendHostMessage((int)Message.MSG_REDIRECT_TO_MARKET, 0, 0);
+                AppUtils.SendHostMessage(Message.MSG_REDIRECT_TO_MARKET, 0, 0);
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_STAR_GP, string.Empty, 0);
                 break;
             case "btn_negative":
@@ -316,11 +316,11 @@ public class CompleteMain : LayerMain
                 break;
             case "btn_positive":
                 dialog.Dismiss();
-                InputField inputField = SceneUtil.FindChild(((Component)dialog).gameObject, "feedback_text").GetComponent<InputField>();
+                InputField inputField = SceneUtil.FindChild(dialog.gameObject, "feedback_text").GetComponent<InputField>();
                 GameData gameData = GameData.GetInstance();
                 gameData.SetString("guide_feedback_text", inputField.text);
                 gameData.SetBool("guide_rate_finished", true);
-                AppUtils.SendHostMessage((int)Message.MSG_REDIRECT_TO_MAIL, 0, 0, inputField.text);
+                AppUtils.SendHostMessage(Message.MSG_REDIRECT_TO_MAIL, 0, 0, inputField.text);
                 AppUtils.Upload101WithTab(ValratorEvents.ENCHANT_UPLOAD_WORD_FEEDBACK_SEND, string.Empty, 0);
                 break;
             case "btn_close":

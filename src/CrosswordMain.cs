@@ -86,7 +86,7 @@ public class CrosswordMain : LayerMain {
 	
 	// Use this for initialization
 	void Start () {
-		AppUtils.SendHostMessage(4501, 1, 0);
+		AppUtils.SendHostMessage(MsgCode.REQUEST_INNER_STORE_BG, 1, 0);
 		
 		m_HintMask = SceneUtil.FindChild(this.gameObject, "hint_mask");
 		
@@ -126,7 +126,7 @@ public class CrosswordMain : LayerMain {
 		mNewExtraWordCount = m_GameData.GetIntInArray("level_extra_word_count", mCurrentLevelId);
 		
 		m_Json = json.ToString();
-		string letters = LevelManager.RearrangeLetters((string)json["letters"]);
+		string letters = LevelManager.RearrangeLetters(json["letters"]);
 		m_Keyboard.SetLetters(letters, m_LettersSprites.m_Sprites, m_CurrentWordsLettersSprites.m_Sprites);
 		m_Panel.SetPuzzle(json, editorMode, m_LettersSprites.m_Sprites, !mSpecialWordCoinCollected);
 		
@@ -243,12 +243,12 @@ public class CrosswordMain : LayerMain {
 		Transform cameraTransform = Camera.main.transform;
 		Vector3 localPosition = cameraTransform.InverseTransformPoint(terminus);
 		localPosition.y += 1;
-		GameObject go = Object.Instantiate(m_ValratorCoin, localPosition, m_ValratorCoin.transform.rotation) as GameObject;
+		GameObject go = Object.Instantiate(m_ValratorCoin, localPosition, m_ValratorCoin.transform.rotation);
 		ValratorCoinController valratorCoinController = go.GetComponent<ValratorCoinController>();
 		valratorCoinController.setOrigin (go.transform);
 		valratorCoinController.setTerminus(m_CoinIcon.transform);
 		valratorCoinController.initBezier(40);
-		valratorCoinController.setCurrentLayer(0);
+		valratorCoinController.setCurrentLayer(ValratorCoinController.VALRATOR_COIN_LAYER_CROSSWORDMAIN);
 		valratorCoinController.setFirstValratorCoin(true);
 		valratorCoinController.setLastValratorCoin(false);
 		valratorCoinController.setValratorCoinReachListener(OnValratorCoinReach);
@@ -274,14 +274,14 @@ public class CrosswordMain : LayerMain {
 				flyCoin = true;
 				Vector3 localPosition = cameraTransform.InverseTransformPoint(position[i]);
 				localPosition.y += 1;
-				GameObject go = Object.Instantiate(m_ValratorCoin, localPosition, m_ValratorCoin.transform.rotation) as GameObject;
+				GameObject go = Object.Instantiate(m_ValratorCoin, localPosition, m_ValratorCoin.transform.rotation);
 				ValratorCoinController valratorCoinController = go.GetComponent<ValratorCoinController>();
 				valratorCoinController.setOrigin (go.transform);
 				valratorCoinController.setTerminus(m_CoinIcon.transform);
 				// Later letters get a larger Bezier value (30, 40, 50...), which staggers the
 				// coins so they do not land together.
 				valratorCoinController.initBezier(20 + (i + 1) * 10);
-				valratorCoinController.setCurrentLayer(0);
+				valratorCoinController.setCurrentLayer(ValratorCoinController.VALRATOR_COIN_LAYER_CROSSWORDMAIN);
 				// Only the first spawned coin is flagged first; the rest pass false.
 				if (!hasPlayed) {
 					hasPlayed = true;
@@ -308,7 +308,7 @@ public class CrosswordMain : LayerMain {
 	/// Only entrance 0 credits coins; each arriving coin adds exactly one.
 	/// </summary>
 	private void OnValratorCoinReach(bool playSound, int entrance, bool lastCoin) {
-		if (entrance == 0) {
+		if (entrance == ValratorCoinController.VALRATOR_COIN_LAYER_CROSSWORDMAIN) {
 			AddCoin(1, playSound);
 			// Completion runs once, from the coin flagged last, and only when the special word was
 			// the final word of the puzzle.
@@ -388,13 +388,13 @@ public class CrosswordMain : LayerMain {
 	void CompleteByInvoke() {
 		// From level 9 on, the piggy bank dialog is shown with the score instead of the plain
 		// completion layer.
-		if (mCurrentLevelId >= 9) {
+		if (mCurrentLevelId >= KeyDef.GD_PIGGY_BANK_START_LEVEL) {
 			PushLayer("PiggyBankDialog");
-			Message m = Message.Obtain(20012, m_Score, mCurrentLevelId, null);
+			Message m = Message.Obtain(MsgCode.MSG_PIGGY_BANK_START_EXCHANGE_COIN, m_Score, mCurrentLevelId, null);
 			m_GameMain.DispatchMessage("PiggyBankDialog", m);
 		} else {
 			PushLayer("Complete");
-			Message m = Message.Obtain(20003, mCurrentLevelId, 0, null);
+			Message m = Message.Obtain(MsgCode.MSG_COMPLETE_CROSSWORD, mCurrentLevelId, 0, null);
 			m_GameMain.DispatchMessage("Complete", m);
 		}
 	}
@@ -482,7 +482,7 @@ public class CrosswordMain : LayerMain {
 			break;
 		case "extra_words":
 			PushLayer("ExtraWords");
-			Message m1 = Message.Obtain(20005, 0, 0, mSelectedExtraWords);
+			Message m1 = Message.Obtain(MsgCode.MSG_SET_EXTRA_WORDS, 0, 0, mSelectedExtraWords);
 			m_GameMain.DispatchMessage("ExtraWords", m1);
 			break;
 		case "coin_add":
@@ -500,14 +500,14 @@ public class CrosswordMain : LayerMain {
 			SceneUtil.FindChild(this.gameObject, "super_hint").SetActive(true);
 			m_GameData.SetBool("super_prop_unlock", true);
 			UpdateCoins();
-			if(mCurrentLevelId == 6){
+			if(mCurrentLevelId == KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL){
 				m_GameData.SetBool("guide_daily_challenge", true);
 			}
 			break;
 		case "ValratorChest(Clone)":
 			ValratorChestController controller = mValratorChest.GetComponent<ValratorChestController>();
 			AppUtils.Upload101("word_hintbox_click", string.Empty, "1", mCurrentLevelId, true);
-			ShowValratorChestDialog(2, controller, GetCurrentLevelId());
+			ShowValratorChestDialog(AdManager.VIDEO_ENTRANCE_CROSSWORD_VALRATOR_CHEST, controller, GetCurrentLevelId());
 			break;
 		case "gift_entrance(Clone)":
 			GiftUtil.getInstance().ShowPromotionalGiftDialog();
@@ -518,7 +518,7 @@ public class CrosswordMain : LayerMain {
 			if(GuideDailyChallenge1 != null){
 				GuideDailyChallenge1.Dismiss();
 				GuideDailyChallenge1 = null;
-				m2 = Message.Obtain(20009, 0, 0, null);
+				m2 = Message.Obtain(MsgCode.MSG_DAILY_CHALLENGE_GUIDE_SHOW, 0, 0, null);
 			}
 			AppUtils.Upload101("word_menu", string.Empty, string.Empty, 0, true);
 			
@@ -568,11 +568,11 @@ public class CrosswordMain : LayerMain {
 	public override bool HandleMessage (Message msg)
 	{
 		switch (msg.what) {
-		case 20002:
+		case MsgCode.MSG_START_CROSSWORD:
 			mCurrentLevelId = msg.arg1;
 			StartCrossword ();
 			break;
-		case 20014:
+		case MsgCode.MSG_RESUME_CROSSWORD:
 			m_Keyboard.isGameReady = false;
 			SetHintWords(true);
 			SetSelectedWords();
@@ -585,13 +585,13 @@ public class CrosswordMain : LayerMain {
 	}
 	
 	private void StartCrossword () {
-		AdManager.ShowFullScreenAd(7920);
+		AdManager.ShowFullScreenAd(AdManager.AD_LEVEL_START_FULL_SCREEN);
 		
 		// Level ids are 1-based while the config list is 0-based.
 		Level level = LevelManager.mAllLevelConfigs [mCurrentLevelId - 1];
 
 		// The special hint button is only available from level 8.
-		SceneUtil.FindChild(this.gameObject, "special_hint").SetActive(mCurrentLevelId >= 8);
+		SceneUtil.FindChild(this.gameObject, "special_hint").SetActive(mCurrentLevelId >= KeyDef.GD_SPECIAL_PROP_MIN_LEVEL);
 		GiftUtil.getInstance().CheckGrowthGift(mCurrentLevelId - 1);
 
 		m_GameData.SetInt ("playing_level_id", mCurrentLevelId);
@@ -635,7 +635,7 @@ public class CrosswordMain : LayerMain {
 		if (add == 0) {
 			return false;
 		}
-		if (add > 1000000 || (mCoins + add > 1000000)) {
+		if (add > KeyDef.GD_MAX_COINS || (mCoins + add > KeyDef.GD_MAX_COINS)) {
 			return false;
 		}
 		if (mCoins + add < 0) {
@@ -696,10 +696,10 @@ public class CrosswordMain : LayerMain {
 	private void OnADUpdate(int rewardVideoState, int bannerState, int bannerSize) {
 		if (rewardVideoState == AdManager.REWARD_VIDEO_STATE_FINISH) {
 			switch (AdManager.videoEntrance) {
-			case 1:
+			case AdManager.VIDEO_ENTRANCE_SHOP:
 				UpdateCoins();
 				break;
-			case 2:
+			case AdManager.VIDEO_ENTRANCE_CROSSWORD_VALRATOR_CHEST:
 				// Reward video entrance 2 is the chest video: grants a free hint and stops the
 				// chest appearing again on this level.
 				m_Panel.Hint(true);
@@ -720,7 +720,7 @@ public class CrosswordMain : LayerMain {
 	}
 	
 	private void ShowGuideNewPlayer() {
-		if (mCurrentLevelId == 1 && !PlayerGuide.HasNewPlayerGuideShown()) {
+		if (mCurrentLevelId == PlayerGuide.GUIDE_NEW_PLAYER_LEVEL && !PlayerGuide.HasNewPlayerGuideShown()) {
 			string dialogName = "GuideNewPlayer";
 			if (!m_GameMain.IsLayerAttached(dialogName)) {
 				PlayerGuide.ShowGuideDialog(dialogName, m_GameMain);
@@ -731,7 +731,7 @@ public class CrosswordMain : LayerMain {
 	}
 	
 	private void ShowGuideProps() {
-		if (mCurrentLevelId == 3 && !PlayerGuide.HasPropsGuideShown()) {
+		if (mCurrentLevelId == PlayerGuide.GUIDE_PROPS_LEVEL && !PlayerGuide.HasPropsGuideShown()) {
 			string dialogName = "GuideProps";
 			if (!m_GameMain.IsLayerAttached(dialogName)) {
 				Dialog dialog = PlayerGuide.ShowGuideDialog(dialogName, m_GameMain);
@@ -752,7 +752,7 @@ public class CrosswordMain : LayerMain {
 	}
 	
 	private void ShowGuideSpecialWord() {
-		if (mCurrentLevelId == 10 && !PlayerGuide.HasSpecialWordGuideShown()) {
+		if (mCurrentLevelId == PlayerGuide.GUIDE_SPECIAL_WORD_LEVEL && !PlayerGuide.HasSpecialWordGuideShown()) {
 			string dialogName = "GuideSpecialWord";
 			if (!m_GameMain.IsLayerAttached(dialogName)) {
 				Dialog dialog = PlayerGuide.ShowGuideDialog(dialogName, m_GameMain);
@@ -795,7 +795,7 @@ public class CrosswordMain : LayerMain {
 	private void ShowGuideDailyChallengeUnlock() {
 		// Shown once, on the seventh level or later, and the flag is saved at once so it never
 		// repeats.
-		if(!hasGuideDailyChallenge() && mCurrentLevelId - 1 >= 6) {
+		if(!hasGuideDailyChallenge() && mCurrentLevelId - 1 >= KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL) {
 			Dialog dialog = GeneralDialog.ShowGeneralDialog("GuideDailyChallengeUnlock", m_GameMain);
 			dialog.listener = OnGuideDailyChallenge;
 			m_GameData.SetBool("guide_daily_challenge", true);
@@ -819,7 +819,7 @@ public class CrosswordMain : LayerMain {
 		
 		// Each theme unlock dialog shows once, from level 5 and level 8, and both can appear on
 		// the same start.
-		if(!m_GameData.GetBool("guide_theme_unlock_1") && mCurrentLevelId >= 5) {
+		if(!m_GameData.GetBool("guide_theme_unlock_1") && mCurrentLevelId >= KeyDef.GD_THEME_MIN_LEVEL_1) {
 			Dialog dialog = GeneralDialog.ShowGeneralDialog("GuideThemeUnlock", m_GameMain);
 			dialog.gameObject.GetComponent<TagData>().data = 1;
 			SceneUtil.SetImage(SceneUtil.FindChild(dialog.gameObject, "theme"), 
@@ -829,7 +829,7 @@ public class CrosswordMain : LayerMain {
 			m_GameData.SetBool("guide_theme_unlock_red_dot", true);
 			m_MenuRedDot.SetActive(true);
 		}
-		if(!m_GameData.GetBool("guide_theme_unlock_2") && mCurrentLevelId >= 8) {
+		if(!m_GameData.GetBool("guide_theme_unlock_2") && mCurrentLevelId >= KeyDef.GD_THEME_MIN_LEVEL_2) {
 			Dialog dialog = GeneralDialog.ShowGeneralDialog("GuideThemeUnlock", m_GameMain);
 			dialog.gameObject.GetComponent<TagData>().data = 2;
 			SceneUtil.SetImage(SceneUtil.FindChild(dialog.gameObject, "theme"), 
@@ -849,13 +849,13 @@ public class CrosswordMain : LayerMain {
 			// Only one theme may hold state 103, so any existing one is reset to 101 before the
 			// chosen theme is marked.
 			for(int k = 0; k < ThemeManager.mAllThemeItems.Count; k++) {
-				if(m_GameData.GetIntInArray("gd_theme_state", k) == 103) {
-					m_GameData.SetIntInArray("gd_theme_state", k, 101);
+				if(m_GameData.GetIntInArray("gd_theme_state", k) == ThemeItem.STATE_SELECTED) {
+					m_GameData.SetIntInArray("gd_theme_state", k, ThemeItem.STATE_OWN);
 				}
 			}
 			int id = dialog.gameObject.GetComponent<TagData>().data;
 			m_GameData.SetInt("selected_theme_id", id);
-			m_GameData.SetIntInArray("gd_theme_state", id, 103);
+			m_GameData.SetIntInArray("gd_theme_state", id, ThemeItem.STATE_SELECTED);
 			ThemeManager.ChangeTheme(id);
 			break;
 		}
@@ -881,7 +881,7 @@ public class CrosswordMain : LayerMain {
 	}
 
 	private void ShowGuideSpecialPropUnlock1() {
-		if(mCurrentLevelId >= 8 && !m_GameData.GetBool("guide_special_prop")){
+		if(mCurrentLevelId >= KeyDef.GD_SPECIAL_PROP_MIN_LEVEL && !m_GameData.GetBool("guide_special_prop")){
 			m_GuideSpecialHintDialog = GeneralDialog.ShowGeneralDialog("GuideSpecialHint1", m_GameMain);
 			m_GameData.SetBool("guide_special_prop", true);
 		}
@@ -911,7 +911,7 @@ public class CrosswordMain : LayerMain {
 				AddCoin(value - 5);
 				coinFlyCount = 5;
 			}
-			CoinUtil.PlayValratorCoinAnim(this.gameObject, m_CoinIcon, m_ValratorCoin, coinFlyCount, OnValratorCoinReach, 0);
+			CoinUtil.PlayValratorCoinAnim(this.gameObject, m_CoinIcon, m_ValratorCoin, coinFlyCount, OnValratorCoinReach, ValratorCoinController.VALRATOR_COIN_LAYER_CROSSWORDMAIN);
 			break;
 		}
 	}
@@ -939,7 +939,7 @@ public class CrosswordMain : LayerMain {
 		// The loop sets the red dot for each theme, so it ends on for any theme in state 104 and
 		// otherwise off.
 		for(int i=0;i<ThemeManager.mAllThemeItems.Count;i++){
-			if(m_GameData.GetIntInArray("gd_theme_state", i) == 104){
+			if(m_GameData.GetIntInArray("gd_theme_state", i) == ThemeItem.STATE_NEW_UNLOCK){
 				m_MenuRedDot.SetActive(true);
 				break;
 			}else{
@@ -989,7 +989,7 @@ public class CrosswordMain : LayerMain {
 		}
 		
 		if (mValratorChest == null) {
-			mValratorChest = Instantiate(m_ValratorChestPrefab, this.gameObject.transform) as GameObject;
+			mValratorChest = Instantiate(m_ValratorChestPrefab, this.gameObject.transform);
 			SceneUtil.AttachNguiButton (mValratorChest, OnClick, false);
 		}
 		
@@ -1077,7 +1077,7 @@ public class CrosswordMain : LayerMain {
 		Message message = Message.Obtain(jsonStr);
 		switch (message.what) {
 		// update  theme_data
-		case 4502:
+		case MsgCode.RESULT_REQUEST_INNER_STORE_BG:
 			if (message.extra == "fail") {
 				return;
 			} else {

@@ -24,7 +24,7 @@ public class CrosswordPanel : MonoBehaviour
     private const float PADDING_FACTOR = 0f; // 内边距百分比
     private const float GAP_FACTOR = 0.05f; // 单元间空隙百分比
     public const string WORD_CONNECTOR = "|";
-    private const int HORIZONAL = 0;
+    private const int HORIZONTAL = 0;
     private const int VERTICAL = 3;
     public CrosswordMain m_CrosswordMain;
 
@@ -218,9 +218,9 @@ public class CrosswordPanel : MonoBehaviour
     public void SetPuzzle(JSONNode json, bool editorMode, Sprite[] mLetterImages, bool showSpecialWordCoin) {
         Reset();
         mEditorMode = editorMode;
-        letters = LevelManager.RearrangeLetters((string)json["letters"]);
-        mSpecialWord = (string)json["special"];
-		string bonus = (string)json["bonus"];
+        letters = LevelManager.RearrangeLetters(json["letters"]);
+        mSpecialWord = json["special"];
+		string bonus = json["bonus"];
 		if (bonus != null && bonus.Length > 0) {
 			mExtraWords = bonus.Split(WORD_SEPARATOR);
 		}
@@ -238,7 +238,7 @@ public class CrosswordPanel : MonoBehaviour
 			for (int col = 0; col < mCols; col++) {
 				char c = map[row][col];
                 if (c != SPACE) {
-					GameObject prefab = (GameObject)Instantiate(m_LetterCellPrefab, parent);
+					GameObject prefab = Instantiate(m_LetterCellPrefab, parent);
                     SceneUtil.AttachNguiButtonsInViewTree(prefab.transform, new OnClickDelegate(OnClick), false);
                     LetterCell cell = prefab.GetComponent<LetterCell>();
 					cell.mLetterImages = mLetterImages;
@@ -254,12 +254,12 @@ public class CrosswordPanel : MonoBehaviour
 					
 					// Each letter cell is tried as the start of a horizontal word, and in crossing
 					// mode also a vertical one.
-					FindWord(map, row, col, HORIZONAL);
+					FindWord(map, row, col, HORIZONTAL);
 					if (!m_UncrossMode) {
 						FindWord(map, row, col, VERTICAL);
 					}
 				} else if (mEditorMode) {
-                    GameObject prefab = (GameObject)Instantiate(m_LetterCellPrefab, parent);
+                    GameObject prefab = Instantiate(m_LetterCellPrefab, parent);
                     LetterCell cell = prefab.GetComponent<LetterCell>();
                     mCells.Add(cell);
                     cell.letter = ' ';
@@ -542,7 +542,7 @@ public class CrosswordPanel : MonoBehaviour
                         continue;
                     }
 
-                    GameObject prefab = (GameObject)Instantiate(m_HintAnimPrefab, transform);
+                    GameObject prefab = Instantiate(m_HintAnimPrefab, transform);
                     prefab.transform.localPosition = (((RectTransform)cell.transform).anchoredPosition);
                     HintWord(cell);
                     StartCoroutine(DestroyHintPrefab(prefab));
@@ -589,8 +589,8 @@ public class CrosswordPanel : MonoBehaviour
             }
             bool canCrossed = false;
             for (int j = 0; j < wordItem.mLength; j++) {
-                int row = wordItem.mRow + (wordItem.mDirection == HORIZONAL ? 0 : j);
-                int col = wordItem.mCol + (wordItem.mDirection == HORIZONAL ? j : 0);
+                int row = wordItem.mRow + (wordItem.mDirection == HORIZONTAL ? 0 : j);
+                int col = wordItem.mCol + (wordItem.mDirection == HORIZONTAL ? j : 0);
                 LetterCell cell = mCellMap[row, col];
                 if (HasHint(hintCells, cell)) {
                     canCrossed = true;
@@ -600,8 +600,8 @@ public class CrosswordPanel : MonoBehaviour
             if (!canCrossed) {
                 bool isSearch = false;
                 for (int j = 0; j < wordItem.mLength; j++) {
-                    int row = wordItem.mRow + (wordItem.mDirection == HORIZONAL ? 0 : j);
-                    int col = wordItem.mCol + (wordItem.mDirection == HORIZONAL ? j : 0);
+                    int row = wordItem.mRow + (wordItem.mDirection == HORIZONTAL ? 0 : j);
+                    int col = wordItem.mCol + (wordItem.mDirection == HORIZONTAL ? j : 0);
                     LetterCell cell = mCellMap[row, col];
                     if (!HasHint(hintCellsIndex, cell) && !isSearch && cell.letterState == LetterState.Hidden) {
                         HintWord(cell);
@@ -643,8 +643,8 @@ public class CrosswordPanel : MonoBehaviour
             }
             List<LetterCell> hintLetterCellsIndex = new List<LetterCell>();
             for (int j = 0; j < wordItem.mLength; j++) {
-                int row = wordItem.mRow + (wordItem.mDirection == HORIZONAL ? 0 : j);
-                int col = wordItem.mCol + (wordItem.mDirection == HORIZONAL ? j : 0);
+                int row = wordItem.mRow + (wordItem.mDirection == HORIZONTAL ? 0 : j);
+                int col = wordItem.mCol + (wordItem.mDirection == HORIZONTAL ? j : 0);
                 LetterCell cell = mCellMap[row, col];
                 if (cell.letterState == LetterState.Hidden) {
                     hintLetterCellsIndex.Add(cell);
@@ -768,7 +768,7 @@ public class CrosswordPanel : MonoBehaviour
             for (int j = 0; j < mCols; j++) {
                 char c = map[i][j];
                 if (c != SPACE) {
-                    string word1 = FindWord(map, mRows, mCols, i, j, HORIZONAL);
+                    string word1 = FindWord(map, mRows, mCols, i, j, HORIZONTAL);
                     string word2 = FindWord(map, mRows, mCols, i, j, VERTICAL);
                     if (word1.Length > 1) {
                         result.Add(word1);

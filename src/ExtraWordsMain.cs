@@ -31,8 +31,7 @@ public class ExtraWordsMain : Dialog {
 
 	public override bool HandleMessage (Message msg)
 	{
-		int mMsg_what = msg.what;
-		switch (mMsg_what) {
+		switch (msg.what) {
 		case Messages.MSG_UPDATE_EXTRAWORDS:
 			List<String> extraWords = msg.obj as List<String>;
 			// Fills one slot per word and hides the rest; words beyond the slot count are not

@@ -154,8 +154,8 @@ public class LoginRewardDialog : Dialog
         // the total stays mCoinCount; e.g. 50 adds 45 now plus 5 on arrival. Below 5 coins, Max
         // keeps the direct part at zero.
         CoinUtil.AddCoin(Mathf.Max(0, mRewardBean.mCoinCount - 5), false, GameObject.Find("coin_text").GetComponent<Text>());
-        // Entrance 2 marks coins from this dialog so OnValratorCoinReach ignores other flights.
-        CoinUtil.PlayValratorCoinAnim(go, coinIcon, m_ValratorCoin, Mathf.Min(5, mRewardBean.mCoinCount), new ValratorCoinController.OnValratorCoinReach(OnValratorCoinReach), 2);
+        // The home entrance marks coins from this dialog so OnValratorCoinReach ignores other flights.
+        CoinUtil.PlayValratorCoinAnim(go, coinIcon, m_ValratorCoin, Mathf.Min(5, mRewardBean.mCoinCount), new ValratorCoinController.OnValratorCoinReach(OnValratorCoinReach), ValratorCoinController.VALRATOR_COIN_LAYER_HOME);
 
         // Only these amounts map to an award code; other amounts send no event.
         switch (mRewardBean.mCoinCount)
@@ -187,7 +187,7 @@ public class LoginRewardDialog : Dialog
 
     void OnValratorCoinReach(bool playSound, int entrance, bool lastCoin) {
         // Coins from other entrances belong to other listeners.
-        if (entrance != 2) {
+        if (entrance != ValratorCoinController.VALRATOR_COIN_LAYER_HOME) {
             return;
         }
         CoinUtil.AddCoin(1, playSound, GameObject.Find("coin_text").GetComponent<Text>());

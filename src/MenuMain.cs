@@ -15,14 +15,14 @@ public class MenuMain : Dialog {
     public override void OnShow() {
         int nowlevelFinished = LevelManager.sLevelFinished;
         // Daily challenge unlocks after 6 finished levels; exactly one of the two icons is shown.
-        dailyIcon.SetActive(nowlevelFinished >= 6);
-        dailyIconUnlock.SetActive(nowlevelFinished < 6);
+        dailyIcon.SetActive(nowlevelFinished >= KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL);
+        dailyIconUnlock.SetActive(nowlevelFinished < KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL);
         GameData gd = GameData.GetInstance ();
         // The red dot shows if any theme has state 104; the loop stops at the first match,
         // otherwise the last theme checked decides. With no themes the dot keeps its previous
         // state.
         for (int i = 0; i < ThemeManager.mAllThemeItems.Count; i++) {
-            if (gd.GetIntInArray("gd_theme_state", i) == 104) {
+            if (gd.GetIntInArray("gd_theme_state", i) == ThemeItem.STATE_NEW_UNLOCK) {
                 m_MenuRedDot.SetActive(true);
                     break;
                 }else{
@@ -77,13 +77,13 @@ public class MenuMain : Dialog {
 
     private IEnumerator JumpToChallenge() {
         Message msg = null;
-        // When guide part 2 is open, it is closed and a 20009 message is passed on so the next
+        // When guide part 2 is open, it is closed and a guide-show message is passed on so the next
         // screen can continue the guide. The 0.3s wait lets the dismissal play before this menu is
         // popped.
         if(GuideDailyChallenge2 != null){
             GuideDailyChallenge2.Dismiss();
             GuideDailyChallenge2 = null;
-            msg = Message.Obtain (20009, 0, 0, null);
+            msg = Message.Obtain (MsgCode.MSG_DAILY_CHALLENGE_GUIDE_SHOW, 0, 0, null);
             yield return new WaitForSeconds (0.3f);
         }
         PopLayer();
@@ -93,7 +93,7 @@ public class MenuMain : Dialog {
 
     public override bool HandleMessage(Message msg) {
         switch (msg.what) {
-            case 20009:
+            case MsgCode.MSG_DAILY_CHALLENGE_GUIDE_SHOW:
                 // The guide dialog is kept so JumpToChallenge can close it and pass the guide on.
                 GuideDailyChallenge2 = GeneralDialog.ShowGeneralDialog ("GuideDailyChallenge2", m_GameMain);
                 break;

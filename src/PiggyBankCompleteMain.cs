@@ -20,7 +20,7 @@ public class PiggyBankCompleteMain : Dialog
     public GameObject m_CoinIcon;
 
     /// <summary>
-    /// These multipliers match the x8 and x30 labels; CheckPiggyBankState uses the literals.
+    /// These multipliers match the x8 and x30 labels.
     /// </summary>
     private const int TIMES_1 = 8;
     private const int TIMES_2 = 30;
@@ -53,7 +53,7 @@ public class PiggyBankCompleteMain : Dialog
         int coin = GameData.GetInstance().GetInt("piggy_bank_coin", 0);
         // The bank holds at most 50 coins, so progress is a percentage of 50; for example 30 coins
         // gives 60.
-        m_ProgressBar.SetProgress(coin * 100/ 50);
+        m_ProgressBar.SetProgress(coin * 100/ KeyDef.GD_PIGGY_BANK_MAX_COINS);
         m_PopupCoinText.text = "" + coin;
         CheckPiggyBankState(coin);
     }
@@ -61,20 +61,20 @@ public class PiggyBankCompleteMain : Dialog
     private void CheckPiggyBankState(int totalCoins) {
         // Both payouts are kept for every state, because OnPurchaseUpdate reads them whatever
         // panel is shown.
-        cur_Coins1 = totalCoins * 8;
-        cur_Coins2 = totalCoins * 30;
+        cur_Coins1 = totalCoins * TIMES_1;
+        cur_Coins2 = totalCoins * TIMES_2;
 
         // Below 25 is empty, 25..49 offers the paid x8/x30 cash-out, and 50 is full.
-        if (totalCoins < 25) {
+        if (totalCoins < KeyDef.GD_PIGGY_BANK_ENOUGH_COINS) {
             m_EmptyState.SetActive(true);
             m_EnoughState.SetActive(false);
             m_FullState.SetActive(false);
-        } else if (totalCoins < 50) {
+        } else if (totalCoins < KeyDef.GD_PIGGY_BANK_MAX_COINS) {
             m_EmptyState.SetActive(false);
             m_EnoughState.SetActive(true);
             m_FullState.SetActive(false);
-            cur_Coins1 = totalCoins * 8;
-            cur_Coins2 = totalCoins * 30;
+            cur_Coins1 = totalCoins * TIMES_1;
+            cur_Coins2 = totalCoins * TIMES_2;
             m_8TimesText.text = "" + cur_Coins1;
             m_30TimesText.text = "" + cur_Coins2;
         } else {
@@ -105,7 +105,7 @@ public class PiggyBankCompleteMain : Dialog
                 CoinUtil.AddCoin(coinNum - 5, m_CoinText);
                 // Entrance 8 tags these coins so OnValratorCoinReach ignores animations from other
                 // callers.
-                CoinUtil.PlayValratorCoinAnim(go, m_CoinIcon, m_ValratorCoin, 5, OnValratorCoinReach, 8);
+                CoinUtil.PlayValratorCoinAnim(go, m_CoinIcon, m_ValratorCoin, 5, OnValratorCoinReach, ValratorCoinController.VALRATOR_COIN_LAYER_PIGGY_BANK_COMPLETE_DIALOG);
                 AppUtils.Upload101WithTab("word_bank_coin", string.Empty, 0);
                 break;
             case "btn_get_coins_grey":
@@ -138,12 +138,12 @@ public class PiggyBankCompleteMain : Dialog
     private void CompleteByInvoke() {
         PushLayer("Complete");
         int levelId = LevelManager.sLevelFinished;
-        Message msg = Message.Obtain(20003, levelId, 0, null);
+        Message msg = Message.Obtain(MsgCode.MSG_COMPLETE_CROSSWORD, levelId, 0, null);
         m_GameMain.DispatchMessage("Complete", msg);
     }
 
     private void OnValratorCoinReach(bool playSound, int entrance, bool lastCoin) {
-        if(entrance != 8) return;
+        if(entrance != ValratorCoinController.VALRATOR_COIN_LAYER_PIGGY_BANK_COMPLETE_DIALOG) return;
         // Each arriving coin adds one; after the last coin the dialog closes and the Complete
         // screen follows.
         CoinUtil.AddCoin(1, playSound, m_CoinText);

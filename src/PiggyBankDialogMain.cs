@@ -28,8 +28,8 @@ public class PiggyBankDialogMain : Dialog
 
     public override bool HandleMessage(Message msg) {
         switch (msg.what) {
-            case 20012:
-                // Message 20012 carries the level score in arg1 and the level id in arg2.
+            case MsgCode.MSG_PIGGY_BANK_START_EXCHANGE_COIN:
+                // The message carries the level score in arg1 and the level id in arg2.
                 m_ScorePoints = msg.arg1;
                 mCurrentLevelId = msg.arg2;
                 m_CoinNum = 0;
@@ -39,7 +39,7 @@ public class PiggyBankDialogMain : Dialog
                 m_TotalCoins = GameData.GetInstance().GetInt("piggy_bank_coin", 0);
                 m_PopupCoinText.text = "" + m_TotalCoins;
                 // Progress is a percentage of the 50-coin capacity; for example 20 coins gives 40.
-                m_ProgressBar.SetProgress(m_TotalCoins * 100 / 50);
+                m_ProgressBar.SetProgress(m_TotalCoins * 100 / KeyDef.GD_PIGGY_BANK_MAX_COINS);
                 StartCoroutine(StartChangePointsToCoins());
                 
             break;
@@ -60,16 +60,16 @@ public class PiggyBankDialogMain : Dialog
         int rate;
         switch (level) {
             case 0:
-                rate = 2;
+                rate = KeyDef.GD_POINTS_EQUAL_COIN_1;
                 break;
             case 1:
-                rate = 3;
+                rate = KeyDef.GD_POINTS_EQUAL_COIN_2;
                 break;
             case 2:
-                rate = 4;
+                rate = KeyDef.GD_POINTS_EQUAL_COIN_3;
                 break;
             default:
-                rate = 4;
+                rate = KeyDef.GD_POINTS_EQUAL_COIN_3;
                 break;
         }
 
@@ -95,7 +95,7 @@ public class PiggyBankDialogMain : Dialog
 
         int progress = m_ProgressBar.m_Progress;
         // Capped at 100 so the bar never passes full even when the new total is over 50.
-        int toProgress = (m_TotalCoins + m_CoinNum) * 100 / 50;
+        int toProgress = (m_TotalCoins + m_CoinNum) * 100 / KeyDef.GD_PIGGY_BANK_MAX_COINS;
         if (toProgress > 100) {
             toProgress = 100;
         }
@@ -106,9 +106,9 @@ public class PiggyBankDialogMain : Dialog
         }
 
         int totalCoins = m_TotalCoins + m_CoinNum;
-        if (totalCoins > 50) {
+        if (totalCoins > KeyDef.GD_PIGGY_BANK_MAX_COINS) {
             // The stored bank is capped at 50; coins beyond capacity are lost.
-            totalCoins = 50;
+            totalCoins = KeyDef.GD_PIGGY_BANK_MAX_COINS;
         }
         GameData.GetInstance().SetInt("piggy_bank_coin", totalCoins);
         m_PopupCoinText.text = "" + totalCoins;
