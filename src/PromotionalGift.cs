@@ -209,19 +209,19 @@ public class PromotionalGift : MonoBehaviour{
 	}
 
 	public GameObject LoadPromotionalGiftEntrancePrefab(){
-		GameObject prefab = LoadGameObject( (string)(configJson ["AssetBundle"].AsObject ["gift_entrance"].AsObject["prefab_name"]));
+		GameObject prefab = LoadGameObject(configJson ["AssetBundle"].AsObject ["gift_entrance"].AsObject["prefab_name"]);
 		refreshEntranceTimeLeft (prefab);
         return prefab;
     }
 
 	public GameObject LoadPromotionalGiftDialogPrefab(){
-		GameObject prefab = LoadGameObject((string)(configJson ["AssetBundle"].AsObject ["gift_dialog"].AsObject["prefab_name"]));
+		GameObject prefab = LoadGameObject(configJson ["AssetBundle"].AsObject ["gift_dialog"].AsObject["prefab_name"]);
 		refreshDialogTimeLeft (prefab);
 		return prefab;
     }
 
     public GameObject LoadPromotionalGiftShopItemPrefab(){
-		GameObject prefab = LoadGameObject((string)(configJson ["AssetBundle"].AsObject ["gift_shop_item"].AsObject["prefab_name"]));
+		GameObject prefab = LoadGameObject(configJson ["AssetBundle"].AsObject ["gift_shop_item"].AsObject["prefab_name"]);
 		if (prefab != null)	 {
 			refreshShopItemTimeLeft (prefab);
 		}
@@ -346,14 +346,14 @@ public class PromotionalGift : MonoBehaviour{
 		ThreadPool.QueueUserWorkItem ((object state) => {
 			List<int> list = new List<int> ();
 			for (int i = 0; i < fileNames.Length; i++) {
-				string text = this.GetFilesPersistentPath (configName, fileNames [i]);
-				bool flag = File.Exists (text);
-				string text2 = string.Empty;
-				if (flag) {
-					text2 = FileUtils.GetFileMD5 (text);
+				string filePath = this.GetFilesPersistentPath (configName, fileNames [i]);
+				bool exists = File.Exists (filePath);
+				string realMd5 = string.Empty;
+				if (exists) {
+					realMd5 = FileUtils.GetFileMD5 (filePath);
 				}
-				PromotionalGift.Log("PromotionalGift：CheckAssetsAsync, filePath = " + text + "\nexists = " + flag + "\nrealMd5 = " + text2 + "\nmd5 = " + md5[i] + " md5Match=" + (text2 == md5[i])) ;
-				if (!flag || text2 != md5 [i]) {
+				PromotionalGift.Log("PromotionalGift：CheckAssetsAsync, filePath = " + filePath + "\nexists = " + exists + "\nrealMd5 = " + realMd5 + "\nmd5 = " + md5[i] + " md5Match=" + (realMd5 == md5[i])) ;
+				if (!exists || realMd5 != md5 [i]) {
 					list.Add (i);
 				}
 			}
@@ -386,7 +386,7 @@ public class PromotionalGift : MonoBehaviour{
 				PromotionalGift.m_IsReady = true;
 				foreach (OnPromotionalGiftUpdateMethod deleg in mPromotionalGiftUpdateListeners)
 				{
-					deleg.Invoke (-1);
+					deleg.Invoke (TIME_NULL);
 				}
 				StartCoroutine (FlushTimeText());
 			}
@@ -501,7 +501,7 @@ public class PromotionalGift : MonoBehaviour{
 
 			foreach (OnPromotionalGiftUpdateMethod deleg in mPromotionalGiftUpdateListeners)
 			{
-				deleg.Invoke (-1);
+				deleg.Invoke (TIME_NULL);
 			}
 
             Log("===============PromotionalGift 配置信息 Start=================");

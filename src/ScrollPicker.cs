@@ -265,14 +265,13 @@ public class ScrollPicker : ScrollRect
 
     private float DistFromChildToCenterOfViewPort(int index)
     {
-        // Despite its name, this holds the x of the viewport centre in its own local space.
-        float viewWidth = viewport.rect.center.x;
+        float viewportCenterX = viewport.rect.center.x;
         GameObject childObj = childrenContainers[index];
 
         if (childObj == null)
             Debug.Log("DistFromChildToCenterOfViewPort, child is null, index = " + index);
         Vector3 panelCenterPos = viewport.InverseTransformPoint(childObj.transform.position);
-        return Mathf.Abs(viewWidth - panelCenterPos.x);
+        return Mathf.Abs(viewportCenterX - panelCenterPos.x);
     }
 
     private void OnItemFocused(int index)

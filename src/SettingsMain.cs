@@ -59,7 +59,7 @@ public class SettingsMain : Dialog {
 				int currentLevel = LevelManager.sLevelFinished;
 				// Same 6-level unlock as the main menu; below it the click does nothing and
 				// nothing is logged.
-				if (currentLevel < 6) {
+				if (currentLevel < KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL) {
 					return;
 				}
                 // Leaving MatrixMode goes through a confirmation; isBackToHome picks where
@@ -138,7 +138,7 @@ public class SettingsMain : Dialog {
                     dialog2.Dismiss();
                     break;
                 case "rate":
-                    AppUtils.SendHostMessage(4110, 0, 0);
+                    AppUtils.SendHostMessage(MsgCode.MSG_TURN_TO_GP_VIA_UNITY, 0, 0);
                     break;
                 case "privacy":
                     Application.OpenURL(PRIVACY_POLICY);

@@ -72,7 +72,7 @@ public class ShopMain : Dialog
                     SceneUtil.AttachNguiButton(btn, OnClick, false);
                     // Delayed refresh: the new child must be laid out before ScrollPicker measures
                     // positions.
-                    Invoke("test", 0.5f);
+                    Invoke("RefreshGiftCarousel", 0.5f);
                     anyGift = true;
                 }
             }
@@ -187,7 +187,7 @@ public class ShopMain : Dialog
         }
 
         // Always schedules a carousel refresh, even when nothing changed.
-        Invoke("test", 0.5f);
+        Invoke("RefreshGiftCarousel", 0.5f);
 
         return growthGiftActive;
     }
@@ -209,7 +209,7 @@ public class ShopMain : Dialog
             case "subscription":
                 {
                     AppUtils.Upload103("word_subscription_show", string.Empty, AppUtils.isSubsShowUpOnStart() ? 1 : 2, "2");
-                    Message msg = Message.Obtain(20013, SubscriptionMain.SHOP_ENTRANCE, 0, string.Empty);
+                    Message msg = Message.Obtain(MsgCode.MSG_TO_SUBSCRIPTION_ENTRANCE, SubscriptionMain.SHOP_ENTRANCE, 0, string.Empty);
                     m_GameMain.PushLayer("Subscription", msg);
                     mShouldShowRewardVideoDialog = false;
                 }
@@ -239,7 +239,7 @@ public class ShopMain : Dialog
         }
     }
 
-    void test()
+    void RefreshGiftCarousel()
     {
         m_GiftScrollRect.OnContentChange();
     }
@@ -256,7 +256,7 @@ public class ShopMain : Dialog
         {
             GameData data = GameData.GetInstance();
             int levelId = data.GetInt("playing_level_id");
-            m_GameMain.m_AdManager.showWatchVideoDialog(1, levelId);
+            m_GameMain.m_AdManager.showWatchVideoDialog(AdManager.VIDEO_ENTRANCE_SHOP, levelId);
 
             mShouldShowRewardVideoDialog = false;
         }
@@ -329,7 +329,7 @@ public class ShopMain : Dialog
 
     private void OnValratorCoinReach(bool playSound, int entrance, bool lastCoin)
     {
-        if (entrance != 9)
+        if (entrance != ValratorCoinController.VALRATOR_COIN_LAYER_SHOP)
         {
             return;
         }

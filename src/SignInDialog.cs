@@ -82,7 +82,7 @@ public class SignInDialog : Dialog {
 					// As in LoginRewardDialog, five coins are added one by one as the flying coins
 					// arrive.
 					CoinUtil.AddCoin(REWARD_COIN_NUM[signInCount] - 5, false, m_CoinText);
-					CoinUtil.PlayValratorCoinAnim(m_Days[signInCount], m_CoinIcon, m_ValratorCoin, 5, new ValratorCoinController.OnValratorCoinReach(OnValratorCoinReach), 7);
+					CoinUtil.PlayValratorCoinAnim(m_Days[signInCount], m_CoinIcon, m_ValratorCoin, 5, new ValratorCoinController.OnValratorCoinReach(OnValratorCoinReach), ValratorCoinController.VALRATOR_COIN_LAYER_SIGN_IN_DIALOG);
 				}
 
 				// Wraps after day 7 so the calendar starts again at day 1.
@@ -97,8 +97,8 @@ public class SignInDialog : Dialog {
 	}
 
 	void OnValratorCoinReach(bool playSound, int entrance, bool lastCoin) {
-		// Entrance 7 marks coins sent by this dialog.
-		if (entrance != 7) {
+		// The sign-in entrance marks coins sent by this dialog.
+		if (entrance != ValratorCoinController.VALRATOR_COIN_LAYER_SIGN_IN_DIALOG) {
 			return;
 		}
 		CoinUtil.AddCoin(1, playSound, m_CoinText);
@@ -126,7 +126,6 @@ public class SignInDialog : Dialog {
 
 	void ShowGuideSuperPropUnlock() {
 
-        GameData gameData = GameData.GetInstance();
 		Dialog dialog1 = GeneralDialog.ShowGeneralDialog("GuideSuperPropUnlock", m_GameMain);
 		dialog1.listener = (Dialog dialog2, GameObject go2) => {
 			switch (go2.name){

@@ -73,15 +73,14 @@ public class SubscriptionMain : Dialog
     }
 
     /// <summary>
-    /// Message 20013 carries the entrance in arg1 and must arrive before the user acts, since
+    /// The entrance message carries the entrance in arg1 and must arrive before the user acts, since
     /// entrance drives the layout and close behaviour.
     /// </summary>
     public override bool HandleMessage(Message msg)
     {
-        int what = msg.what;
         switch (msg.what)
         {
-            case 20013:
+            case MsgCode.MSG_TO_SUBSCRIPTION_ENTRANCE:
                 {
                     entrance = msg.arg1;
                     if (entrance == MAIN_ENTRANCE)

@@ -49,17 +49,17 @@ public class SupportMain : Dialog {
         } else {
             mRequestDialog = GeneralDialog.ShowGeneralDialog("RequestDialog", m_GameMain);
             //向Andrid请求兑换验证
-            AppUtils.SendHostMessage(4112, 0, 0, mCode);
+            AppUtils.SendHostMessage(MsgCode.MSG_CHECK_REDEEM_CODE, 0, 0, mCode);
         }
     }
 
     //Andrid兑换验证结果
     private void OnRedeemCodeChecked(string msgString) {
-        // The host sends the result as a serialised message; only what 4113 is handled.
+        // The host sends the result as a serialised message; only the check result is handled.
         Message msg = Message.Obtain(msgString);
         switch (msg.what) {
-            case 4113:
-                bool success = (msg.arg1 == 0 ? false : true);
+            case MsgCode.MSG_RESULT_CHECK_REDEEM_CODE:
+                bool success = msg.arg1 != 0;
                 if (success) {
                     // Success extra is "type/value"; a missing or unparsable value becomes 0, so a
                     // coin grant adds nothing.

@@ -89,7 +89,7 @@ public class ThemeManager : MonoBehaviour
         }
         else
         {
-            sprite = LoadGameObject(themeId);
+            sprite = LoadThemeSprite(themeId);
         }
         
         SceneUtil.SetImage(SceneUtil.FindChild(go, "theme_bg"), sprite);
@@ -105,17 +105,17 @@ public class ThemeManager : MonoBehaviour
         }
         else
         {
-            sprite = LoadGameObject(themeId);
+            sprite = LoadThemeSprite(themeId);
         }
 
         SceneUtil.FindChild(go, "theme_bg").GetComponent<SpriteRenderer>().sprite = sprite;
     }
 
-    public static Sprite LoadGameObject(int themeId)
+    public static Sprite LoadThemeSprite(int themeId)
     {
-        String assetBundle = GetFilesPersistentPath(themeId);
+        String bundlePath = GetFilesPersistentPath(themeId);
         // Returns null when the file is missing, which makes the next line throw.
-        AssetBundle theme = AssetBundle.LoadFromFile(assetBundle);
+        AssetBundle theme = AssetBundle.LoadFromFile(bundlePath);
         Sprite sprite = theme.LoadAsset<Sprite>("b" + themeId);
         // Unload(false) keeps loaded assets alive, so the returned sprite stays usable after the
         // bundle is freed.
