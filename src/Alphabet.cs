@@ -33,7 +33,7 @@ public class Alphabet
 			sCharIndex = new int[256];
 			// Every code not in CHARS maps to -1, which marks it invalid.
 			for (int i = 0; i < sCharIndex.Length; i++) {sCharIndex[i] = -1;}
-			for (int i = 0; i < CHARS.Length; i++) {sCharIndex[(int)(CHARS[i])] = i;}
+			for (int i = 0; i < CHARS.Length; i++) {sCharIndex[CHARS[i]] = i;}
 		}
 	}
 
@@ -76,8 +76,8 @@ public class Alphabet
 	};
 	
 	public static bool IsValidChar(char ch) {
-		if ((int)ch >= sCharIndex.Length) {return false;}
-		return sCharIndex[(int)ch] >= 0;
+		if (ch >= sCharIndex.Length) {return false;}
+		return sCharIndex[ch] >= 0;
 	}
 	
 	/// <summary>
@@ -85,7 +85,7 @@ public class Alphabet
 	/// 256 return -1.
 	/// </summary>
 	public static int GetCharIndex(char ch) {
-		return sCharIndex[(int)ch];
+		return sCharIndex[ch];
 	}
 
 	/// <summary>
@@ -95,8 +95,8 @@ public class Alphabet
 	{
 		foreach (char ch in word)
 		{
-			if ((int)ch >= sCharIndex.Length) {return false;}
-			if (sCharIndex[(int)ch] < 0) {return false;}
+			if (ch >= sCharIndex.Length) {return false;}
+			if (sCharIndex[ch] < 0) {return false;}
 		}
 		return true;
 	}

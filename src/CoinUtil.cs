@@ -57,7 +57,7 @@ public class CoinUtil {
 		Vector3 localPosition = cameraTransform.InverseTransformPoint(from.transform.position);
 		localPosition.y += 1;
 		for (int i = 0; i < count; i++) {
-			GameObject go = Object.Instantiate(coinPrefab, localPosition, coinPrefab.transform.rotation) as GameObject;
+			GameObject go = Object.Instantiate(coinPrefab, localPosition, coinPrefab.transform.rotation);
 			ValratorCoinController valratorCoinController = go.GetComponent<ValratorCoinController>();
 			valratorCoinController.setOrigin(go.transform);
 			valratorCoinController.setTerminus(to.transform);

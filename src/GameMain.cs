@@ -90,7 +90,7 @@ public class GameMain : MonoBehaviour {
 	/// The gift becoming ready (-1) after the start dialogs closed opens its dialog then.
 	/// </summary>
 	private void OnPromotionalGiftUpdate(int timeState) {
-		if (timeState == -1 && mStartDialogsClosed) {
+		if (timeState == PromotionalGift.TIME_NULL && mStartDialogsClosed) {
 			PromotionalGift.getInstance().ActiveShowPromotionalGiftDialogFirstOpen();
 		}
 	}
@@ -404,7 +404,7 @@ public class GameMain : MonoBehaviour {
 	}
 
 	private LayerMain AttachLayer(GameObject prefab, string layerName) {
-		GameObject go = Instantiate(prefab, transform) as GameObject;
+		GameObject go = Instantiate(prefab, transform);
 		go.name = layerName;
 		LayerMain layer = go.GetComponent<LayerMain>();
 		if (layer == null) {

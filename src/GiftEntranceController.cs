@@ -30,7 +30,7 @@ public class GiftEntranceController : MonoBehaviour {
 			return;
 		}
 		if (mEntrance == null) {
-			mEntrance = Instantiate(prefab, transform) as GameObject;
+			mEntrance = Instantiate(prefab, transform);
 			SceneUtil.AttachNguiButton(mEntrance, OnEntranceClick, false);
 		}
 		Text timeText = SceneUtil.FindChild(prefab, "time_text").GetComponent<Text>();

@@ -52,7 +52,7 @@ public class Keyboard : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 		mLetterObjects = new List<GameObject>();
 		mLetters = letters == null ? string.Empty : letters;
 		foreach (char c in mLetters) {
-			GameObject go = Instantiate(m_LetterPrefab, transform) as GameObject;
+			GameObject go = Instantiate(m_LetterPrefab, transform);
 			go.name = c.ToString();
 			go.SetActive(true);
 			Text text = go.GetComponentInChildren<Text>(true);

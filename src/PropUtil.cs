@@ -332,8 +332,8 @@ public class PropUtil : MonoBehaviour
         string keyName = isSuperHint ? "free_super_hint_count" : "free_special_hint_count";
         int number = instance.GetInt(keyName);
         number += addCount;
-        if(number >= 99)
-            number = 99;
+        if(number >= KeyDef.GD_FREE_HINT_COUNT_MAX)
+            number = KeyDef.GD_FREE_HINT_COUNT_MAX;
         if (hint != null)
         {
             SceneUtil.FindChild(hint, "free_hint_bg").SetActive(number != 0);
@@ -344,8 +344,7 @@ public class PropUtil : MonoBehaviour
 
 	public static int GetTodayHash () {
 		DateTime day = DateTime.Today;
-		int todayHash = (ChallengeCalendar.DayHash(day.Year, day.Month, day.Day));
-		return todayHash;
+		return ChallengeCalendar.DayHash(day.Year, day.Month, day.Day);
 	}
 
 }
