@@ -928,7 +928,6 @@ public class CrosswordMain : LayerMain {
 		PropUtil.AddSubsFreeHintCount(m_SpecialHint, 0, false);
 		
 		AdManager.ShowBanner();
-		bool alreadyShown = m_GameData.GetBoolInArray("level_valrator_chest_shown", mCurrentLevelId);
 		Invoke("StartValratorChestTimer", 1);
 		PropUtil.getInstance().RegisterHintTimer(m_Hint);
 		PropUtil.getInstance().StartCheckPromotionalHint();
