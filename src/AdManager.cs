@@ -228,7 +228,7 @@ public class AdManager : MonoBehaviour
                 // The watched video is used up until the next one loads.
                 RewardVideoReady = false;
                 AppUtils.SendHostMessage(MsgCode.MSG_CHECK_REWARDED_VIDEO_STATE, 0, 0);
-                // Entrance 2 gives nothing here, and other values such as 4 fall through without a
+                // The chest entrance gives nothing here, and other values such as 4 fall through without a
                 // reward. Listeners still get the finish event either way.
                 switch (videoEntrance)
                 {

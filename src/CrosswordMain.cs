@@ -305,7 +305,7 @@ public class CrosswordMain : LayerMain {
 	}
 	
 	/// <summary>
-	/// Only entrance 0 credits coins; each arriving coin adds exactly one.
+	/// Only the crossword entrance credits coins; each arriving coin adds exactly one.
 	/// </summary>
 	private void OnValratorCoinReach(bool playSound, int entrance, bool lastCoin) {
 		if (entrance == ValratorCoinController.VALRATOR_COIN_LAYER_CROSSWORDMAIN) {
@@ -700,7 +700,7 @@ public class CrosswordMain : LayerMain {
 				UpdateCoins();
 				break;
 			case AdManager.VIDEO_ENTRANCE_CROSSWORD_VALRATOR_CHEST:
-				// Reward video entrance 2 is the chest video: grants a free hint and stops the
+				// The chest video grants a free hint and stops the
 				// chest appearing again on this level.
 				m_Panel.Hint(true);
 				m_GameData.SetBoolInArray("level_valrator_chest_shown", mCurrentLevelId, true);
@@ -846,7 +846,7 @@ public class CrosswordMain : LayerMain {
 		switch (go.name) {
 		case "btn_positive":
 			dialog.Dismiss();
-			// Only one theme may hold state 103, so any existing one is reset to 101 before the
+			// Only one theme may be selected, so any selected one is reset to owned before the
 			// chosen theme is marked.
 			for(int k = 0; k < ThemeManager.mAllThemeItems.Count; k++) {
 				if(m_GameData.GetIntInArray("gd_theme_state", k) == ThemeItem.STATE_SELECTED) {
@@ -935,7 +935,7 @@ public class CrosswordMain : LayerMain {
 		PropUtil.getInstance().SetHintPriceCoinTextColor(mCoins, m_SuperHint, 2);
 		PropUtil.getInstance().SetHintPriceCoinTextColor(mCoins, m_SpecialHint, 3);
 		
-		// The loop sets the red dot for each theme, so it ends on for any theme in state 104 and
+		// The loop sets the red dot for each theme, so it ends on for any newly unlocked theme and
 		// otherwise off.
 		for(int i=0;i<ThemeManager.mAllThemeItems.Count;i++){
 			if(m_GameData.GetIntInArray("gd_theme_state", i) == ThemeItem.STATE_NEW_UNLOCK){
@@ -945,7 +945,7 @@ public class CrosswordMain : LayerMain {
 				m_MenuRedDot.SetActive(false);
 			}
 		}
-		// A pending theme-unlock notice keeps the red dot on even when no theme is in state 104.
+		// A pending theme-unlock notice keeps the red dot on even when no theme is newly unlocked.
 		if(m_GameData.GetBool("guide_theme_unlock_red_dot")){
 			m_MenuRedDot.SetActive(true);
 		}

@@ -18,7 +18,7 @@ public class MenuMain : Dialog {
         dailyIcon.SetActive(nowlevelFinished >= KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL);
         dailyIconUnlock.SetActive(nowlevelFinished < KeyDef.GD_DAILY_CHALLENGE_MIN_LEVEL);
         GameData gd = GameData.GetInstance ();
-        // The red dot shows if any theme has state 104; the loop stops at the first match,
+        // The red dot shows if any theme is newly unlocked; the loop stops at the first match,
         // otherwise the last theme checked decides. With no themes the dot keeps its previous
         // state.
         for (int i = 0; i < ThemeManager.mAllThemeItems.Count; i++) {

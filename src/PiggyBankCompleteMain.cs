@@ -103,7 +103,7 @@ public class PiggyBankCompleteMain : Dialog
                 // Five coins are held back and granted one by one by the flying-coin animation, so
                 // the total is still coinNum. With 50 coins: 45 now plus 5 animated.
                 CoinUtil.AddCoin(coinNum - 5, m_CoinText);
-                // Entrance 8 tags these coins so OnValratorCoinReach ignores animations from other
+                // The piggy-bank entrance tags these coins so OnValratorCoinReach ignores animations from other
                 // callers.
                 CoinUtil.PlayValratorCoinAnim(go, m_CoinIcon, m_ValratorCoin, 5, OnValratorCoinReach, ValratorCoinController.VALRATOR_COIN_LAYER_PIGGY_BANK_COMPLETE_DIALOG);
                 AppUtils.Upload101WithTab("word_bank_coin", string.Empty, 0);
